@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 
-using SF_utils;
 
 namespace elritor
 {

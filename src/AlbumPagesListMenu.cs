@@ -8,10 +8,6 @@ namespace elritor
 
 
 	#region Delegates
-	/// <summary>
-	/// Method to be invoked when Selected event is raised.
-	/// </summary>
-	public delegate void PageSelectedEventHandler( object from, AlbumPopupEventArgs args );
 	#endregion
 
 

@@ -1105,10 +1105,10 @@ namespace elritor {
                 int idx = SF_utils.ListViewSelectedIndex(pageList);
 
                 // update icons
-                foreach (AlbumPageListItem item in pageList.Items) {
+                foreach (AlbumPageListItem pageItem in pageList.Items) {
                     // Page icons are 3 for the selected row and 2 for the others.
-                    if (item.Selected)  item.ImageIndex = 3;
-                    else                item.ImageIndex = 2;
+                    if (pageItem.Selected)  pageItem.ImageIndex = 3;
+                    else                pageItem.ImageIndex = 2;
                 }
 
                 if (idx < 0 || idx >= numPages) {
@@ -1320,7 +1320,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MovePages(new AlbumPage[] { page }, destAlbum, false, true, null);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't move page")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
 
                     page.ListItem.Selected = false;
                     // The page moves between the two album models only after the server reports
@@ -1339,7 +1339,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MoveAlbum(album, afterAlbum);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't move album")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
 
                     SymphonyMain.AlbumsList.Remove(album);
                     // IndexOf returns -1 when afterAlbum is null, so idx becomes 0 and the album
@@ -1365,7 +1365,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MovePages(new AlbumPage[] { page }, destAlbum, true, true, null);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't copy page")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
                     //refresh!
                     string destID = curAlbum.id;
                     string pageID = page.id;
@@ -1395,7 +1395,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MovePhotos(photos, destPage, false);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't move photos")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
 
                     // move to dest page
                     foreach (AlbumPhoto photo in photos) {
@@ -1417,7 +1417,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MovePhotos(photos, destPage, true);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't copy photos")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
                     // After a copy, the destination page is read again so its photo list and
                     // counts come from the server.
                     SymphonyMain.AlbumFunctions.Album_ReadPage(destPage);
@@ -1634,7 +1634,7 @@ namespace elritor {
                     ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_DeletePages(new AlbumPage[] { curPage });
                     if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't delete page")) return;
 
-                    if (status.Status == ResultCode.RESULT_OK) {
+                    if (status.Status == ConnectionStatusTypes.StatusOK) {
                         AlbumData parentAlbum = curPage.Parent;
                         parentAlbum.RemovePage(curPage);
 
@@ -1681,7 +1681,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_DeletePhotos(photos);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Problems deleting photos")) return;
                 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
                     // update structures
                     foreach (AlbumPhoto photo in photos) {
                         curPage.RemovePhoto(photo);
@@ -1724,7 +1724,7 @@ namespace elritor {
                     ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_DeleteAlbums(new AlbumData[] { curAlbum } );
                     if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't delete album")) return;
                     
-                    if (status.Status == ResultCode.RESULT_OK) {
+                    if (status.Status == ConnectionStatusTypes.StatusOK) {
                         SymphonyMain.AlbumsList.Remove(curAlbum);
                         albumList.Items.Remove(curAlbum.ListItem);
                     }
@@ -1786,7 +1786,7 @@ namespace elritor {
                 return;
             }
 
-            if (status.Status == ResultCode.RESULT_OK) {
+            if (status.Status == ConnectionStatusTypes.StatusOK) {
                 AlbumData album = (AlbumData)status.Tag;
                 album.Owner = SymphonyMain.Connection.username;
                 album.Perms = AccessPermissions.ReadWrite;
@@ -1829,7 +1829,7 @@ namespace elritor {
                 return;
             }
 
-            if (status.Status == ResultCode.RESULT_OK) {
+            if (status.Status == ConnectionStatusTypes.StatusOK) {
                 AlbumPage page = (AlbumPage)status.Tag;
                 int idx = curAlbum.Pages.IndexOf(page);
                 AlbumPageListItem listItem = new AlbumPageListItem(page);
@@ -2268,7 +2268,7 @@ namespace elritor {
 			ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_UpdatePage(curPage, pageDetails.Title, pageDetails.Description);
 			if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't update details")) { e.Success = false; return; }
 
-			if (status.Status == ResultCode.RESULT_OK) {
+			if (status.Status == ConnectionStatusTypes.StatusOK) {
 				curPage.title = pageDetails.Title;
                 curPage.desc = pageDetails.Description;
 				if (curPage.ListItem != null) curPage.ListItem.Refresh();
@@ -2293,7 +2293,7 @@ namespace elritor {
 			ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_UpdateAlbumNames(curAlbum, albumDetails.Title, albumDetails.Description);
 			if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't update details")) { e.Success = false; return; }
 
-			if (status.Status == ResultCode.RESULT_OK) {
+			if (status.Status == ConnectionStatusTypes.StatusOK) {
 				curAlbum.title = albumDetails.Title;
                 curAlbum.desc = albumDetails.Description;
 				if (curAlbum.ListItem != null) curAlbum.ListItem.Refresh();
@@ -2566,7 +2566,7 @@ namespace elritor {
 				ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_BuildTree(userName);
 				if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't connect other album")) return;
 
-				if (status.Status == ResultCode.RESULT_OK) {
+				if (status.Status == ConnectionStatusTypes.StatusOK) {
                     UpdateAlbumsOfUser(userName);
 				}
 			}
@@ -2576,7 +2576,7 @@ namespace elritor {
 			ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_GetPermissions(null);
 			if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't read album permissions")) return;
 
-			if (status.Status == ResultCode.RESULT_OK) {
+			if (status.Status == ConnectionStatusTypes.StatusOK) {
 				SymphonyPermissions perms = (SymphonyPermissions)status.Tag;
 				SymphonyMain.AlbumPermissionsForm.UpdateFromPerms(perms);
 				SymphonyMain.AlbumPermissionsForm.ShowDialog(null);
@@ -2623,7 +2623,7 @@ namespace elritor {
 				ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_GetPermissions(curAlbum);
 				if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't read album permissions")) return;
 
-				if (status.Status == ResultCode.RESULT_OK) {
+				if (status.Status == ConnectionStatusTypes.StatusOK) {
 					SymphonyPermissions perms = (SymphonyPermissions)status.Tag;
 					SymphonyMain.AlbumPermissionsForm.UpdateFromPerms(perms);
 					SymphonyMain.AlbumPermissionsForm.ShowDialog(curAlbum);
@@ -2689,7 +2689,7 @@ namespace elritor {
                         // A failure for one user stops the loop, so later users are not refreshed.
                         if (! SymphonyMain.MainForm.ContinueFunc(status, msg)) return;
 
-                        if (status.Status == ResultCode.RESULT_OK) {
+                        if (status.Status == ConnectionStatusTypes.StatusOK) {
                             UpdateAlbumsOfUser(u);
                         }
                     }
@@ -2700,7 +2700,7 @@ namespace elritor {
                     string msg = SymphonyMain.Connection.username.Equals(e.User) ? "Can't refresh album" : "Can't connect other album";
                     if (! SymphonyMain.MainForm.ContinueFunc(status, msg)) return;
 
-                    if (status.Status == ResultCode.RESULT_OK) {
+                    if (status.Status == ConnectionStatusTypes.StatusOK) {
                         UpdateAlbumsOfUser(e.User);
                     }
                 
@@ -2763,7 +2763,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_MovePages(new AlbumPage[] { page }, curAlbum, false, false, afterPage);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't move page")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
                     curAlbum.Pages.Remove(page);
                     // A null afterPage gives IndexOf -1, so idx is 0 and the page becomes the
                     // first page. "Place as first page" passes null for this. The page is removed
@@ -2838,7 +2838,7 @@ namespace elritor {
                 ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_PhotoRotate(photo, angle);
                 if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't rotate photo")) return;
 
-                if (status.Status == ResultCode.RESULT_OK) {
+                if (status.Status == ConnectionStatusTypes.StatusOK) {
                     // After a successful rotate, the thumbnail is put at the front of the
                     // thumbnail queue so it is redrawn first.
                     SymphonyMain.AlbumThumbnailsThread.AddThumbnailFirst(thItem);

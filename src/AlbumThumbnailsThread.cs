@@ -127,11 +127,11 @@ namespace elritor
             
             ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_GetImageStream(
                                                                     photo, 
-																	AlbumPhotoSize.Thumbnail, 
+																	AlbumPhotoSize.Small, 
 																	out stream,
 																	out imageLength);
 			// On a failed status the stream is closed before the item is marked failed.
-			if(status.Status != ConnectionStatusTypes.StatusSuccess)
+			if(status.Status != ConnectionStatusTypes.StatusOK)
 			{
 				if(stream != null)
 				{

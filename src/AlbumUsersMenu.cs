@@ -8,10 +8,6 @@ namespace elritor
 
 
 	#region Delegates
-	/// <summary>
-	/// Delegate for the AlbumUserSelected event.
-	/// </summary>
-	public delegate void AlbumUserSelectedEventHandler( object from, AlbumUserEventArgs args );
 	#endregion
 
 

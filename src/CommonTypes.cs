@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using SymphonyMain;
 
 namespace elritor
 {
@@ -161,7 +160,15 @@ namespace elritor
     /// </summary>
     LocalSystemFolderType=0,
     LocalFolderType=1,
-    LocalFileType=2
+    LocalFileType=2,
+    /// <summary>
+    /// The ".." entry that leads to the parent folder.
+    /// </summary>
+    LocalParentFolderType=3,
+    /// <summary>
+    /// A file-system root.
+    /// </summary>
+    LocalVolumeType=4
   }
 
   public enum TransferType

@@ -76,7 +76,7 @@ namespace elritor
 				ConnectionStatusTypes uploadStatus = con.CheckErrorHeader(response);
 
 				// any error reported?
-				if(uploadStatus != ConnectionStatusTypes.StatusSuccess)
+				if(uploadStatus != ConnectionStatusTypes.StatusOK)
 				{
 					// An album error on an album transfer still counts as an answer, and its XML
 					// is parsed.

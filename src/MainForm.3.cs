@@ -1117,7 +1117,7 @@ namespace elritor
 					while (localListView.SelectedItems.Count > 0)
 					{
 						LocalItem	item	=	(LocalItem)(localListView.SelectedItems[0]);
-						if (item._itemType == LocalItemType.LocalFolderUpType)
+						if (item._itemType == LocalItemType.LocalParentFolderType)
 						{
 							item.Selected = false;
 							continue;

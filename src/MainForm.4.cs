@@ -589,7 +589,7 @@ namespace elritor
             BCItem curItem = (BCItem)remoteListView.GetItemAt(curPosition.X, curPosition.Y);
 			if (e.Data.GetDataPresent(typeof(BCItem[]).ToString(), true)) 
 			{
-				if (curItem != null && curItem._itemType == IconType.RemoteFolder)
+				if (curItem != null && curItem._itemType == BCItemType.BCFolderType)
 				{
 					e.Effect = DragDropEffects.Move;
 				}
@@ -606,7 +606,7 @@ namespace elritor
 				prevRemoteListItem.Selected = false;
 				prevRemoteListItem = null;
 			}
-			if (curItem != null && curItem._itemType == IconType.RemoteFolder) 
+			if (curItem != null && curItem._itemType == BCItemType.BCFolderType) 
 			{
 				// An already selected folder is not recorded, so leaving it later does not drop
 				// the user's own selection.
@@ -764,7 +764,7 @@ namespace elritor
 						{
 							currentFolder._BCItems.Remove(currentItem);
 							targetTreeFolder._BCItems.Add(currentItem);
-							if (currentItem._itemType == IconType.RemoteFolder) 
+							if (currentItem._itemType == BCItemType.BCFolderType) 
 							{
 								TreeFolder fld = currentItem.ThisFolder;
 								// Without a cached node the folder is looked up under the current

@@ -9,7 +9,6 @@ namespace elritor
 	using System.IO;
 	using Shell32;
 	using ICSharpCode.SharpZipLib.Zip;
-	using ICSharpCode.SharpZipLib.Checksums;
 	using AxSHDocVw;
 	using SHDocVw;
 
@@ -73,7 +72,7 @@ namespace elritor
 				// tree reloads the list for the new folder.
 				localTreeView.SelectedNode = curNode;
 			}
-			else if (selItem._itemType == LocalItemType.ShellFolderType)
+			else if (selItem._itemType == LocalItemType.LocalSystemFolderType)
 			{
 				FolderItem selFolderItem = selItem._shellFolderInfo;
 				String nodeLabel = selItem.Text;
@@ -238,7 +237,7 @@ namespace elritor
 				e.Effect = DragDropEffects.Move;
 			}
 			// Shell folders are no legal drop point.
-			if ((selectedItem != null) && selectedItem._itemType == LocalItemType.ShellFolderType)
+			if ((selectedItem != null) && selectedItem._itemType == LocalItemType.LocalSystemFolderType)
 			{
 				e.Effect = DragDropEffects.None;
 			}
@@ -292,7 +291,7 @@ namespace elritor
 				destPath = ((FileSystemInfo)dropItem._dirInfo).FullName;
 			}
 			// Dropping on an item but said item isn't a valid drop point for folders, abort.
-			else if ((dropItem != null) && (dropItem._itemType == LocalItemType.ShellFolderType))
+			else if ((dropItem != null) && (dropItem._itemType == LocalItemType.LocalSystemFolderType))
 			{
 				return;
 			}

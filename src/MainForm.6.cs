@@ -833,10 +833,32 @@ namespace elritor
 			return ContinueFunc(stat, failureMsg, true);
 		}
 
+		/// <summary>
+		/// ContinueFunc for worker threads: no message, no UI
+		/// </summary>
+		public bool ContinueFunc(ConnectionStatus stat)
+		{
+			return ContinueFunc(stat, null, false);
+		}
+
+		/// <summary>
+		/// Shows that a sign-in is in progress, and keeps the window's place of the first sign-in
+		/// </summary>
+		public void StartLogin()
+		{
+			this.Cursor = Cursors.WaitCursor;
+			symphonyStatusBar.StartAction("Signing in");
+			if (firstSignIn)
+			{
+				OriginalLocation = Location;
+				firstSignIn = false;
+			}
+		}
+
 		public bool ContinueFunc(ConnectionStatus stat, string failureMsg, bool mainThread)
 		{					
 			// regular
-			if ((stat.Status==ConnectionStatusTypes.StatusSuccess) || (stat.Status==ConnectionStatusTypes.StatusOldVersion))
+			if ((stat.Status==ConnectionStatusTypes.StatusOK) || (stat.Status==ConnectionStatusTypes.StatusOldVersion))
 			{
 				return true;
 			}
@@ -1081,7 +1103,7 @@ namespace elritor
 					ConnectionStatus stat=con.ReSendPassword(pass);					
 										
 
-					if (stat.Status==ConnectionStatusTypes.StatusSuccess)
+					if (stat.Status==ConnectionStatusTypes.StatusOK)
 					{
 						done=true;
 					}					

@@ -53,7 +53,7 @@ namespace elritor
                 BCaseUpdate update = null;
                 while ((update = updateQueue.NextUpdate()) != null)
                 {
-                    if (update.type == updateType.newSingle)
+                    if (update.type == BCaseUpdateType.UpdateItem)
                     {
                         // add the item to the tree
                         TreeFolder parent = FindFolderNodeInTree(update.parentID);
@@ -438,7 +438,7 @@ namespace elritor
                 }
 
                 // ContinueFunc may let other statuses through, but a tree is added only on OK.
-                if (stat.Status == ConnectionStatus.OK)
+                if (stat.Status == ConnectionStatusTypes.StatusOK)
                     remoteTreeView.Nodes.Add(newTree);
             }
 		}

@@ -403,7 +403,7 @@ namespace elritor
 			Stream s = null;
 			int streamsize;
 			ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_GetImageStream(photo, AlbumPhotoSize.Medium, out s, out streamsize);
-			if (status.Status != SolraRio.SymDll.SymDll.ConnStatus.OK)
+			if (status.Status != ConnectionStatusTypes.StatusOK)
 			{
 				ShowError("Can't get image");
 				return;

@@ -288,7 +288,7 @@ namespace elritor
 			                                                                           out strm, 
 			                                                                           out size);
 			
-			if(status.Status != Symphony_Status.SYMPH_OK)
+			if(status.Status != ConnectionStatusTypes.StatusOK)
 			{
 				lbErr.Text = "Can't get image";
 				return;

@@ -750,9 +750,9 @@ namespace elritor
 				bool xnull1 = false;
 				bool ynull1 = false;
 
-				if(xx._itemType == LocalItemType.LocalParentFolder)
+				if(xx._itemType == LocalItemType.LocalParentFolderType)
 					xnull1 = true;
-				if(yy._itemType == LocalItemType.LocalParentFolder)
+				if(yy._itemType == LocalItemType.LocalParentFolderType)
 					ynull1 = true;
 
 				if(xnull1)

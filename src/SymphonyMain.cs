@@ -567,8 +567,8 @@ namespace elritor
 			}
 			catch (Exception e)
 			{
-				debugWindow.AddDebug(e);
-				debugWindow.SelectLast();
+				DebugWindow.AddDebug(e);
+				DebugWindow.SelectLast();
 				MessageBox.Show("Unknown error has occured. Please contact symphony@provider.example");
 			}
 		}
@@ -798,7 +798,7 @@ namespace elritor
 			{
 				photoViewer.PrepareDispose();
 			}
-			debugWindow.AddDebug("exiting");
+			DebugWindow.AddDebug("exiting");
 			Application.Exit();
 		}
 

@@ -996,7 +996,7 @@ namespace elritor
 						{
 							return;
 						}
-						if (status.Status == Connection.Ok)
+						if (status.Status == ConnectionStatusTypes.StatusOK)
 						{
 							this.ShowPage(this.curPage);
 							SymphonyMain.MainForm.albumPanel1.UpdateListView(curPage);

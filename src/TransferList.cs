@@ -24,11 +24,25 @@ namespace elritor
 		public TransferItem item;
 		public TimeSpan timeElapsed;
 		public bool zip;
-		public TransferType type=TransferType.ADD_FILE;
+		public TransferType type=TransferType.Briefcase;
 		public string ContentType="application/force-download";
 
 		// for internal use only
 		private DateTime lastTimeStamp;
+
+		/// <summary>
+		/// A transfer waiting in the queue
+		/// </summary>
+		public TransferDetails(string uniqueId, string displayName, string dest, long totalSize, bool zip, TransferType type)
+		{
+			this.uniqueId = uniqueId;
+			this.displayName = displayName;
+			this.dest = dest;
+			this.totalSize = totalSize;
+			this.zip = zip;
+			this.type = type;
+			status = TransferStatus.Waiting;
+		}
 		public int Tries=0;
 		public object Tag=null; // for a custom use; very unsafe...
 

@@ -341,7 +341,7 @@ namespace elritor
                 trans.Fail("Problems uploading file");
                 return;
             }
-            if (status.Status == ConnectionStatusTypes.StatusComplete)
+            if (status.Status == ConnectionStatusTypes.StatusOK)
             {
                 trans.Complete();
 
@@ -838,7 +838,7 @@ namespace elritor
                 trans.Fail("Problems uploading file");
                 return;
             }
-            if (status.Status == ConnectionStatusTypes.StatusComplete)
+            if (status.Status == ConnectionStatusTypes.StatusOK)
             {
                 trans.Complete();
                 if (trans.groupNum != 0)

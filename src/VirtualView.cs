@@ -4,7 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Collections;
 
-using SymphonyMain;
+using static elritor.SymphonyMain;
 
 namespace elritor
 {
@@ -67,8 +67,8 @@ namespace elritor
                                                                        this.dateHeader  });
       this.Dock = System.Windows.Forms.DockStyle.Fill;
       this.HideSelection = false;
-      this.LargeImageList = MainForm.remoteLargeIconsList;
-      this.SmallImageList = MainForm.remoteSmallIconsList;
+      this.LargeImageList = SymphonyMain.MainForm.remoteLargeIconsList;
+      this.SmallImageList = SymphonyMain.MainForm.remoteSmallIconsList;
       this.TabIndex = 0;
 
     }
@@ -89,7 +89,7 @@ namespace elritor
 
   protected override void OnColumnClick(ColumnClickEventArgs e)
   {
-    MainForm.TimerTimeoutRestart();
+    SymphonyMain.MainForm.TimerTimeoutRestart();
 
     this.Columns[0].Width = this.Columns[0].Width;
 
@@ -234,7 +234,7 @@ namespace elritor
   protected override void OnDoubleClick(EventArgs e)
   {
     base.OnDoubleClick (e);
-    MainForm.TimerTimeoutRestart();
+    SymphonyMain.MainForm.TimerTimeoutRestart();
 
     //single selections only
     int selCount=this.SelectedItems.Count;
