@@ -493,12 +493,12 @@ namespace elritor
 			}
 		}
 
-		private void BtSaveClick(object sender, System.EventArgs e)
+		public void BtSaveClick(object sender, System.EventArgs e)
 		{
 			
 		}
 
-		private void BtCancelClick(object sender, System.EventArgs e)
+		public void BtCancelClick(object sender, System.EventArgs e)
 		{
 			// This only hides the control; the entered values stay in the fields.
 			this.Hide();

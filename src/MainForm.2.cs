@@ -1492,6 +1492,8 @@ namespace elritor
 			this.signInPanel.Name = "signInPanel";
 			this.signInPanel.Size = new System.Drawing.Size(464, 374);
 			this.signInPanel.TabIndex = 58;
+			this.signInPanel.lnkSignUp.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LnkSignUpLinkClicked);
+			this.signInPanel.lnkOnlineHelp.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LnkOnlineHelpLinkClicked);
 			// 
 			// nameHeaderLocal
 			// 

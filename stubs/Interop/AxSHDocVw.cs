@@ -1,0 +1,94 @@
+// Stands in for the Windows Forms wrapper of the Internet Explorer browser control (AxSHDocVw,
+// generated from shdocvw.dll). A plain Control rather than an AxHost, whose Mono version throws:
+// it renders no page but shows the address it was sent to and any posted data and headers.
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace AxSHDocVw
+{
+	/// <summary>
+	/// The embedded browser: shows the address it was last sent to.
+	/// </summary>
+	public class AxWebBrowser : Control, ISupportInitialize
+	{
+		private TextBox _address;
+		private Label _details;
+		private Control _containingControl;
+		private AxHost.State _ocxState;
+
+		/// <summary>
+		/// Raised when a navigation starts.
+		/// </summary>
+		public event EventHandler DownloadBegin;
+
+		/// <summary>
+		/// An empty browser.
+		/// </summary>
+		public AxWebBrowser()
+		{
+			_address = new TextBox();
+			_address.Dock = DockStyle.Top;
+			_address.ReadOnly = true;
+			_details = new Label();
+			_details.Dock = DockStyle.Fill;
+			_details.UseMnemonic = false;
+			Controls.Add(_details);
+			Controls.Add(_address);
+		}
+
+		/// <summary>
+		/// The form that hosts the control (kept, not used).
+		/// </summary>
+		public Control ContainingControl
+		{
+			get { return _containingControl; }
+			set { _containingControl = value; }
+		}
+
+		/// <summary>
+		/// The control's saved state from the resources (kept, not used; may be null).
+		/// </summary>
+		public AxHost.State OcxState
+		{
+			get { return _ocxState; }
+			set { _ocxState = value; }
+		}
+
+		/// <summary>
+		/// The address last navigated to.
+		/// </summary>
+		public string LocationURL
+		{
+			get { return _address.Text; }
+		}
+
+		/// <summary>
+		/// Starts initialisation (nothing to do).
+		/// </summary>
+		public void BeginInit()
+		{
+		}
+
+		/// <summary>
+		/// Ends initialisation (nothing to do).
+		/// </summary>
+		public void EndInit()
+		{
+		}
+
+		/// <summary>
+		/// Goes to URL: shows it with PostData (a byte[] or string) and Headers, then raises
+		/// DownloadBegin. Flags and TargetFrameName are ignored.
+		/// </summary>
+		public void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
+		{
+			_address.Text = URL;
+			_details.Text = SHDocVw.InternetExplorer.Describe(PostData, Headers);
+			if (DownloadBegin != null)
+			{
+				DownloadBegin(this, EventArgs.Empty);
+			}
+		}
+	}
+}
