@@ -835,8 +835,8 @@ namespace elritor
 				if (res == DialogResult.Yes) 
 				{
 					mainForm.symphonyStatusBar.StartAction("Signing out");
-					SymphonyMain.Connection.SignOutAll(cs);
-					if (cs.Status==ConnectionStatusTypes.StatusIPChanged)
+					ConnectionStatus outStatus = SymphonyMain.Connection.SignOutAll(cs);
+					if (outStatus.Status==ConnectionStatusTypes.StatusIPChanged)
 					{
 						mainForm.IPChanged();
 					}
@@ -873,6 +873,7 @@ namespace elritor
 				}
 				// modify form (OTA code) to require more info
 				MainForm.SetOTA(true, otaStuff[0], otaStuff[1]);
+				mainForm.symphonyStatusBar.StopAction();
 				mainForm.Cursor = Cursors.Default;
 				return;
 			}

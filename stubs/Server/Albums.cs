@@ -1,6 +1,7 @@
 // Stand-in for the service's server, written for this project's tests and trials.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -20,9 +21,7 @@ namespace ServerStandIn
 		private static readonly string[] FormActions = { "Album.Save", "Album.Remove", "Album.Reorder", "Album.DisplaySelected",
 			"Page.Save", "Page.Remove", "Page.Move", "Page.Copy", "Pict.Save", "Pict.Remove", "Pict.Move", "Pict.Copy" };
 
-		/// <summary>
-		/// The image bytes and what was read from them; a linked copy shares its original's.
-		/// </summary>
+		/// <summary>The image bytes and what was read from them; a linked copy shares its original's.</summary>
 		private class Picture
 		{
 			public byte[] Data;
@@ -60,6 +59,7 @@ namespace ServerStandIn
 			public Perms Perms = new Perms();
 		}
 
+		/// <summary>Type is None, All or List; the lists hold names separated by spaces.</summary>
 		private class Perms
 		{
 			public string ReadType = "None", ReadList = "", ReadAuth = "", WriteType = "None", WriteList = "", WriteAuth = "";
@@ -70,21 +70,14 @@ namespace ServerStandIn
 			}
 		}
 
-		/// <summary>
-		/// What one album request addresses: the session user, the owner named in the URL, and
-		/// the album, page and photo found (or made) so far.
-		/// </summary>
+		/// <summary>What one album request addresses: the session user, the owner in the URL, and
+		/// the album, page and photo found (or made) so far.</summary>
 		private class AlbumCtx
 		{
 			public Account Me, Owner;
 			public Album Album;
 			public Page Page;
 			public Photo Photo;
-		}
-
-		private Reply AlbumFail(Account me, string message)
-		{
-			return Xml(13, message, Quota(me));
 		}
 
 		private static string[] Names(string s)
@@ -100,16 +93,8 @@ namespace ServerStandIn
 		{
 			Func<string, string, bool> allows = (type, list) => type == "All" ||
 				(type == "List" && Names(list).Contains(me.Name, StringComparer.OrdinalIgnoreCase));
-			if (string.Equals(al.Owner, me.Name, StringComparison.OrdinalIgnoreCase) || allows(al.Perms.WriteType, al.Perms.WriteList))
-			{
-				return "ReadWrite";
-			}
+			if (string.Equals(al.Owner, me.Name, StringComparison.OrdinalIgnoreCase) || allows(al.Perms.WriteType, al.Perms.WriteList)) return "ReadWrite";
 			return allows(al.Perms.ReadType, al.Perms.ReadList) ? "ReadOnly" : "NoRead";
-		}
-
-		private Album AnyAlbum(string id)
-		{
-			return accounts.Values.SelectMany(a => a.Albums).FirstOrDefault(al => al.Id == id);
 		}
 
 		private static IEnumerable<Picture> Pictures(Account a)
@@ -117,28 +102,18 @@ namespace ServerStandIn
 			return a.Albums.SelectMany(al => al.Pages).SelectMany(p => p.Photos).Select(p => p.Pic).Distinct();
 		}
 
-		/// <summary>
-		/// Whether the pictures fit in the quota of the owner of the album they go to.
-		/// </summary>
+		/// <summary>Whether the pictures fit in the quota of the owner of the album they go to.</summary>
 		private bool PicturesFit(IEnumerable<Photo> photos, Album dest)
 		{
 			Account owner = accounts[dest.Owner];
 			return Fits(owner, photos.Select(p => p.Pic).Distinct().Except(Pictures(owner)).Sum(p => (long)p.Data.Length));
 		}
 
+		/// <summary>Inserts after the item with id `after`; "*" is the start, empty or unknown the end.</summary>
 		private static void InsertAfter<T>(List<T> list, IEnumerable<T> items, string after, Func<T, string> id)
 		{
-			int at = list.Count;
-			if (after == "*")
-			{
-				at = 0;
-			}
-			else if (!string.IsNullOrEmpty(after))
-			{
-				int k = list.FindIndex(x => id(x) == after);
-				at = k >= 0 ? k + 1 : at;
-			}
-			list.InsertRange(at, items.ToList());
+			int k = string.IsNullOrEmpty(after) ? -1 : list.FindIndex(x => id(x) == after);
+			list.InsertRange(after == "*" ? 0 : k >= 0 ? k + 1 : list.Count, items.ToList());
 		}
 
 		private Photo LinkTo(Photo p)
@@ -150,7 +125,7 @@ namespace ServerStandIn
 		/// Album.Item.Read/Write (+List, +Auth): Registered is All, List with empty lists is None.
 		/// Absent fields change nothing.
 		/// </summary>
-		private static void ApplyPerms(Perms p, System.Collections.Specialized.NameValueCollection f)
+		private static void ApplyPerms(Perms p, NameValueCollection f)
 		{
 			if (f["Album.Item.Read"] != null)
 			{
@@ -206,99 +181,75 @@ namespace ServerStandIn
 		{
 			Reply err;
 			Account me = SignedIn(r, r.Arg(0), out err);
-			if (me == null)
-			{
-				return err;
-			}
+			if (me == null) return err;
 			r.AddFields(r.RawArgs.Skip(7));
 			AlbumCtx c = new AlbumCtx { Me = me };
-			string owner = r.Arg(1).Length > 0 ? r.Arg(1) : me.Name;
-			string albumId = r.Arg(2), pageId = r.Arg(3), item = r.Arg(4), command = r.Arg(5);
-			if (!accounts.TryGetValue(owner, out c.Owner))
-			{
-				return AlbumFail(me, "No such user: " + owner);
-			}
-			c.Album = c.Owner.Albums.FirstOrDefault(a => a.Id == albumId);
-			if (albumId.Length > 0 && albumId != "root" && c.Album == null)
-			{
-				return AlbumFail(me, "No such album");
-			}
-			if (c.Album != null && Access(c.Album, me) == "NoRead")
-			{
-				return AlbumFail(me, "You may not see this album");
-			}
+			string owner = r.Arg(1).Length > 0 ? r.Arg(1) : me.Name, albumId = r.Arg(2), pageId = r.Arg(3), item = r.Arg(4), command = r.Arg(5);
+			accounts.TryGetValue(owner, out c.Owner);
+			c.Album = c.Owner == null ? null : c.Owner.Albums.FirstOrDefault(a => a.Id == albumId);
 			c.Page = c.Album == null ? null : c.Album.Pages.FirstOrDefault(p => p.Id == pageId);
-			if (pageId.Length > 0 && c.Page == null)
-			{
-				return AlbumFail(me, "No such page");
-			}
 			c.Photo = c.Page == null ? null : c.Page.Photos.FirstOrDefault(p => p.Id == item);
-			bool write = c.Album != null && Access(c.Album, me) == "ReadWrite";
-
-			string fail = null;
-			if (command == "Album.Display")
+			string access = c.Album == null ? null : Access(c.Album, me);
+			string fail = c.Owner == null ? "No such user: " + owner
+				: albumId.Length > 0 && albumId != "root" && c.Album == null ? "No such album"
+				: access == "NoRead" ? "You may not see this album"
+				: pageId.Length > 0 && c.Page == null ? "No such page"
+				: null;
+			bool write = access == "ReadWrite";
+			if (fail != null)
 			{
-				// render only
+				// answered below
 			}
 			else if (command == "Form")
 			{
 				fail = FormAction(r, c, item, write);
 			}
-			else if (command.StartsWith("Pict.Display"))
+			else if (command.StartsWith("Pict.Display") || command == "Pict.Detach" || command.StartsWith("Album.Rotate"))
 			{
-				if (c.Photo == null)
+				fail = c.Photo == null ? "No such photo" : !write && !command.StartsWith("Pict.Display") ? "You may not change this album" : null;
+				if (fail == null && command.StartsWith("Pict.Display"))
 				{
-					return AlbumFail(me, "No such photo");
+					byte[] data = command.EndsWith(".Medium") ? Fit(c.Photo.Pic.Data, 400) : command.EndsWith(".Small") ? Fit(c.Photo.Pic.Data, 100) : c.Photo.Pic.Data;
+					return new Reply(0, MimeOf(data), data);
 				}
-				byte[] data = command.EndsWith(".Medium") ? Fit(c.Photo.Pic.Data, 400) :
-					command.EndsWith(".Small") ? Fit(c.Photo.Pic.Data, 100) : c.Photo.Pic.Data;
-				return new Reply(0, MimeOf(data), data);
-			}
-			else if (command == "Pict.Detach" || command.StartsWith("Album.Rotate"))
-			{
-				if (c.Photo == null) { fail = "No such photo"; }
-				else if (!write) { fail = "You may not change this album"; }
-				else if (command.StartsWith("Album.Rotate")) { fail = Rotate(c.Photo.Pic, command); }
-				else if (c.Photo.Link && !Fits(c.Owner, c.Photo.Pic.Data.Length)) { fail = "Not enough free space"; }
-				else if (c.Photo.Link)
+				if (fail == null && command.StartsWith("Album.Rotate"))
 				{
-					c.Photo.Pic = c.Photo.Pic.Copy();
-					c.Photo.Link = false;
+					Rotate(c.Photo.Pic, command);
+				}
+				else if (fail == null && c.Photo.Link)
+				{
+					fail = Fits(c.Owner, c.Photo.Pic.Data.Length) ? null : "Not enough free space";
+					c.Photo.Pic = fail == null ? c.Photo.Pic.Copy() : c.Photo.Pic;
+					c.Photo.Link = fail != null;
 				}
 			}
-			else
+			else if (command != "Album.Display")
 			{
 				fail = "Unknown album command " + command;
 			}
-			return fail != null ? AlbumFail(me, fail) : Render(r.Arg(6), c);
+			return fail != null ? Xml(13, fail, Quota(me)) : Render(r.Arg(6), c);
 		}
 
+		/// <summary>
+		/// The answer a template names, from what the request addressed or made.
+		/// </summary>
 		private Reply Render(string template, AlbumCtx c)
 		{
-			switch (Path.GetFileNameWithoutExtension(template ?? ""))
+			string t = Path.GetFileNameWithoutExtension(template ?? "");
+			if ((t == "showpage" || t == "savepage" || t == "rearrange") && c.Page == null) return Xml(13, "No such page", Quota(c.Me));
+			switch (t)
 			{
 				case "full_tree":
 					return Xml(0, "", Quota(c.Me), c.Owner.Albums.Where(a => Access(a, c.Me) != "NoRead").Select(a => AlbumXml(a, c.Me)));
 				case "showpage":
-					if (c.Page == null)
-					{
-						return AlbumFail(c.Me, "No such page");
-					}
 					return XmlStatus(0, c.Page.Photos.Count > 0 ? "PhotosExist" : "OK", "", PageXml(c.Page), c.Page.Photos.Select(PhotoXml));
 				case "savealbum":
-					if (c.Album == null)
-					{
-						return AlbumFail(c.Me, "No such album");
-					}
+					if (c.Album == null) return Xml(13, "No such album", Quota(c.Me));
 					return Xml(0, "", new XElement("ID", c.Album.Id), new XElement("Title", c.Album.Title), new XElement("Desc", c.Album.Desc),
 						c.Album.Pages.Select(PageXml), Quota(c.Me));
 				case "savepage":
 				case "rearrange":
-					if (c.Page == null)
-					{
-						return AlbumFail(c.Me, "No such page");
-					}
-					return Xml(0, "", PageXml(c.Page), template.Contains("rearrange") ? c.Page.Photos.Select(PhotoXml) : null, Quota(c.Me));
+					return Xml(0, "", PageXml(c.Page), t == "rearrange" ? c.Page.Photos.Select(PhotoXml) : null, Quota(c.Me));
 				case "album_permissions":
 					return Xml(0, "", PermsXml(c.Album != null ? c.Album.Perms : c.Owner.DefaultPerms));
 				default:
@@ -311,27 +262,22 @@ namespace ServerStandIn
 		/// </summary>
 		private string FormAction(Req r, AlbumCtx c, string item, bool write)
 		{
-			System.Collections.Specialized.NameValueCollection f = r.Form;
+			NameValueCollection f = r.Form;
 			string key = f.AllKeys.FirstOrDefault(k => k != null && (FormActions.Contains(k, StringComparer.OrdinalIgnoreCase) ||
 				k.StartsWith("Pict.CutPaste/", StringComparison.OrdinalIgnoreCase)));
-			if (key == null)
-			{
-				return "No action in the form";
-			}
+			if (key == null) return "No action in the form";
 			string action = FormActions.FirstOrDefault(a => a.Equals(key, StringComparison.OrdinalIgnoreCase)) ?? "Pict.CutPaste";
-			bool mine = c.Owner == c.Me;
+			bool mine = c.Owner == c.Me, move = action.EndsWith(".Move");
 			List<string> sel = r.Selected();
 			string noWrite = c.Album == null ? "No album given" : "You may not change this album";
-			string title = f["Album.Item.Title"], desc = f["Album.Item.Desc"];
+			string title = f["Album.Item.Title"], desc = f["Album.Item.Desc"], after = f["Album.Item.After"];
+			string[] place = (f["Album.Place.After"] ?? "").Split('/');
 			switch (action)
 			{
 				case "Album.Save":
 					if (item == "root")
 					{
-						if (!mine)
-						{
-							return "Only the owner may change the default permissions";
-						}
+						if (!mine) return "Only the owner may change the default permissions";
 						ApplyPerms(c.Me.DefaultPerms, f);
 						if (f["Album.Update.Albums"] == "on")
 						{
@@ -341,22 +287,16 @@ namespace ServerStandIn
 					}
 					if (item.Length == 0)
 					{
-						if (!mine)
-						{
-							return "Albums are made in one's own list only";
-						}
+						if (!mine) return "Albums are made in one's own list only";
 						c.Album = new Album { Id = NewId("a"), Owner = c.Me.Name, Title = title ?? "", Desc = desc ?? "", Perms = c.Me.DefaultPerms.Copy() };
 						ApplyPerms(c.Album.Perms, f);
 						c.Album.Pages.Add(new Page { Id = NewId("p"), Title = "Page 1" });
-						InsertAfter(c.Me.Albums, new[] { c.Album }, f["Album.Item.After"], a => a.Id);
+						InsertAfter(c.Me.Albums, new[] { c.Album }, after, a => a.Id);
 						return null;
 					}
 					c.Album = c.Owner.Albums.FirstOrDefault(a => a.Id == item);
-					if (c.Album == null || Access(c.Album, c.Me) != "ReadWrite")
-					{
-						return c.Album == null ? "No such album" : noWrite;
-					}
-					string after = f["Album.Item.After"];
+					if (c.Album == null) return "No such album";
+					if (Access(c.Album, c.Me) != "ReadWrite") return noWrite;
 					if (!mine && (after != null || f["Album.Item.Read"] != null || f["Album.Item.Write"] != null))
 					{
 						return "Only the owner may move an album or change its permissions";
@@ -371,70 +311,40 @@ namespace ServerStandIn
 					}
 					return null;
 				case "Album.Remove":
-					if (!mine)
-					{
-						return "Only the owner may delete albums";
-					}
+					if (!mine) return "Only the owner may delete albums";
 					return c.Owner.Albums.RemoveAll(a => sel.Contains(a.Id)) == sel.Count ? null : "No such album";
-				case "Album.Reorder":
-					if (!write)
-					{
-						return noWrite;
-					}
-					Func<Page, int> order = p =>
-					{
-						int n;
-						return int.TryParse(f["ORD." + p.Id], out n) ? n : int.MaxValue;
-					};
-					c.Album.Pages = c.Album.Pages.OrderBy(order).ToList();
-					return null;
 				case "Album.DisplaySelected":
-					if (sel.Count > 0)
-					{
-						c.Album = c.Owner.Albums.FirstOrDefault(a => a.Id == sel[0]);
-					}
+					c.Album = sel.Count > 0 ? c.Owner.Albums.FirstOrDefault(a => a.Id == sel[0]) : c.Album;
 					return c.Album == null ? "No such album" : Access(c.Album, c.Me) == "NoRead" ? "You may not see this album" : null;
+				case "Album.Reorder":
+					if (!write) return noWrite;
+					int n;
+					c.Album.Pages = c.Album.Pages.OrderBy(p => int.TryParse(f["ORD." + p.Id], out n) ? n : int.MaxValue).ToList();
+					return null;
 				case "Page.Save":
-					if (!write)
-					{
-						return noWrite;
-					}
+					if (!write) return noWrite;
 					if (c.Page == null)
 					{
 						int cols, rows;
 						c.Page = new Page { Id = NewId("p"), Title = title ?? "", Desc = desc ?? "",
 							Cols = int.TryParse(f["Album.Item.Cols"], out cols) ? cols : 4, Rows = int.TryParse(f["Album.Item.Rows"], out rows) ? rows : 4 };
-						InsertAfter(c.Album.Pages, new[] { c.Page }, f["Album.Item.After"], p => p.Id);
-						return null;
+						InsertAfter(c.Album.Pages, new[] { c.Page }, after, p => p.Id);
 					}
 					c.Page.Title = title ?? c.Page.Title;
 					c.Page.Desc = desc ?? c.Page.Desc;
 					return null;
 				case "Page.Remove":
-					if (!write)
-					{
-						return noWrite;
-					}
+					if (!write) return noWrite;
 					return c.Album.Pages.RemoveAll(p => sel.Contains(p.Id)) == sel.Count ? null : "No such page";
 				case "Page.Move":
 				case "Page.Copy":
 				{
-					bool move = action == "Page.Move";
-					if (c.Album == null || (move && !write))
-					{
-						return noWrite;
-					}
-					string[] place = (f["Album.Place.After"] ?? "").Split('/');
-					Album dest = place.Length > 2 ? AnyAlbum(place[2]) : null;
-					if (dest == null || Access(dest, c.Me) != "ReadWrite")
-					{
-						return dest == null ? "No such album to put the pages in" : "You may not change the album to put the pages in";
-					}
+					// Album.Place.After=/root/{album}/{after page or *}
+					if (c.Album == null || (move && !write)) return noWrite;
+					Album dest = place.Length > 2 ? accounts.Values.SelectMany(a => a.Albums).FirstOrDefault(al => al.Id == place[2]) : null;
+					if (dest == null || Access(dest, c.Me) != "ReadWrite") return "No album to put the pages in that you may change";
 					List<Page> pages = c.Album.Pages.Where(p => sel.Contains(p.Id)).ToList();
-					if (!PicturesFit(pages.SelectMany(p => p.Photos), dest))
-					{
-						return "Not enough free space";
-					}
+					if (!PicturesFit(pages.SelectMany(p => p.Photos), dest)) return "Not enough free space";
 					if (move)
 					{
 						c.Album.Pages.RemoveAll(pages.Contains);
@@ -448,47 +358,28 @@ namespace ServerStandIn
 					return null;
 				}
 				case "Pict.Save":
-					if (c.Page == null || !write)
-					{
-						return c.Page == null ? "No such page" : noWrite;
-					}
-					if (r.Files.Count == 0)
-					{
-						if (c.Photo == null)
-						{
-							return "No such photo";
-						}
-						c.Photo.Title = title ?? c.Photo.Title;
-						c.Photo.Desc = desc ?? c.Photo.Desc;
-						return null;
-					}
-					return SavePictures(r, c);
+					if (c.Page == null) return "No such page";
+					if (!write) return noWrite;
+					if (r.Files.Count > 0) return SavePictures(r, c);
+					if (c.Photo == null) return "No such photo";
+					c.Photo.Title = title ?? c.Photo.Title;
+					c.Photo.Desc = desc ?? c.Photo.Desc;
+					return null;
 				case "Pict.Remove":
-					if (c.Page == null || !write)
-					{
-						return c.Page == null ? "No such page" : noWrite;
-					}
+					if (c.Page == null) return "No such page";
+					if (!write) return noWrite;
 					return c.Page.Photos.RemoveAll(p => sel.Contains(p.Id)) == sel.Count ? null : "No such photo";
 				case "Pict.Move":
 				case "Pict.Copy":
 				{
-					bool move = action == "Pict.Move";
-					if (c.Page == null || (move && !write))
-					{
-						return c.Page == null ? "No such page" : noWrite;
-					}
-					string[] place = (f["Album.Place.After"] ?? "").Split('/');
-					Album dest = place.Length > 2 ? AnyAlbum(place[1]) : null;
+					// Album.Place.After=/{album}/{page}/ : appended at the end of that page
+					if (c.Page == null) return "No such page";
+					if (move && !write) return noWrite;
+					Album dest = place.Length > 2 ? accounts.Values.SelectMany(a => a.Albums).FirstOrDefault(al => al.Id == place[1]) : null;
 					Page destPage = dest == null ? null : dest.Pages.FirstOrDefault(p => p.Id == place[2]);
-					if (destPage == null || Access(dest, c.Me) != "ReadWrite")
-					{
-						return destPage == null ? "No such page to put the photos in" : "You may not change the album to put the photos in";
-					}
+					if (destPage == null || Access(dest, c.Me) != "ReadWrite") return "No page to put the photos in that you may change";
 					List<Photo> photos = c.Page.Photos.Where(p => sel.Contains(p.Id)).ToList();
-					if (!PicturesFit(photos, dest))
-					{
-						return "Not enough free space";
-					}
+					if (!PicturesFit(photos, dest)) return "Not enough free space";
 					if (move)
 					{
 						c.Page.Photos.RemoveAll(photos.Contains);
@@ -500,11 +391,9 @@ namespace ServerStandIn
 				{
 					// Pict.CutPaste/{album}/{page}/{after}: the selected photos go after {after}.
 					string[] parts = key.Split('/');
-					Page page = c.Album == null || parts.Length < 3 ? c.Page : c.Album.Pages.FirstOrDefault(p => p.Id == parts[2]) ?? c.Page;
-					if (page == null || !write)
-					{
-						return page == null ? "No such page" : noWrite;
-					}
+					Page page = (c.Album == null || parts.Length < 3 ? null : c.Album.Pages.FirstOrDefault(p => p.Id == parts[2])) ?? c.Page;
+					if (page == null) return "No such page";
+					if (!write) return noWrite;
 					List<Photo> photos = page.Photos.Where(p => sel.Contains(p.Id)).ToList();
 					page.Photos.RemoveAll(photos.Contains);
 					InsertAfter(page.Photos, photos, parts.Length > 3 ? parts[3] : "", p => p.Id);
@@ -520,28 +409,15 @@ namespace ServerStandIn
 		private string SavePictures(Req r, AlbumCtx c)
 		{
 			int rows;
-			if (!int.TryParse(r.Form["Form.Matrix.Rows"], out rows) || rows < 1)
-			{
-				rows = 1;
-			}
+			rows = int.TryParse(r.Form["Form.Matrix.Rows"], out rows) && rows > 1 ? rows : 1;
 			for (int i = 1; i <= rows; i++)
 			{
 				Part part = r.Files.FirstOrDefault(p => p.Name == "Album.Item._CheckAttach(Pict[" + i + "])") ?? (rows == 1 ? r.Files[0] : null);
-				if (part == null)
-				{
-					continue;
-				}
-				string name = part.FileName.Substring(part.FileName.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+				if (part == null) continue;
+				string name = BaseName(part.FileName), title = r.Form["Album.Item.Title[" + i + "]"];
 				Picture pic = ReadPicture(part.Data);
-				if (pic == null)
-				{
-					return "'" + name + "' is not a picture";
-				}
-				if (!Fits(c.Owner, part.Data.Length))
-				{
-					return "Not enough free space";
-				}
-				string title = r.Form["Album.Item.Title[" + i + "]"];
+				if (pic == null) return "'" + name + "' is not a picture";
+				if (!Fits(c.Owner, part.Data.Length)) return "Not enough free space";
 				c.Photo = new Photo { Id = NewId("f"), Title = string.IsNullOrEmpty(title) ? name : title, Desc = r.Form["Album.Item.Desc[" + i + "]"] ?? "",
 					FileName = name, Pic = pic, Uploaded = Now() };
 				InsertAfter(c.Page.Photos, new[] { c.Photo }, r.Form["Album.Item.After[" + i + "]"] ?? r.Form["Album.Item.After"], p => p.Id);
@@ -553,11 +429,9 @@ namespace ServerStandIn
 
 		private static string MimeOf(byte[] d)
 		{
-			if (d.Length > 3 && d[0] == 0xFF && d[1] == 0xD8) { return "image/jpeg"; }
-			if (d.Length > 3 && d[0] == 0x89 && d[1] == 'P') { return "image/png"; }
-			if (d.Length > 3 && d[0] == 'G' && d[1] == 'I') { return "image/gif"; }
-			if (d.Length > 3 && d[0] == 'B' && d[1] == 'M') { return "image/bmp"; }
-			return "application/octet-stream";
+			string head = d.Length < 4 ? "" : Encoding.ASCII.GetString(d, 0, 4);
+			return d.Length > 3 && d[0] == 0xFF && d[1] == 0xD8 ? "image/jpeg" : head.EndsWith("PNG") ? "image/png"
+				: head.StartsWith("GIF") ? "image/gif" : head.StartsWith("BM") ? "image/bmp" : "application/octet-stream";
 		}
 
 		private static byte[] Encode(Image img, ImageFormat like)
@@ -567,17 +441,12 @@ namespace ServerStandIn
 			return ms.ToArray();
 		}
 
-		/// <summary>
-		/// The picture scaled down to fit box x box (unchanged when it already fits).
-		/// </summary>
+		/// <summary>The picture scaled down to fit box x box (unchanged when it already fits).</summary>
 		private static byte[] Fit(byte[] data, int box)
 		{
 			using (Image img = Image.FromStream(new MemoryStream(data)))
 			{
-				if (img.Width <= box && img.Height <= box)
-				{
-					return data;
-				}
+				if (img.Width <= box && img.Height <= box) return data;
 				double k = Math.Min((double)box / img.Width, (double)box / img.Height);
 				using (Bitmap b = new Bitmap(Math.Max(1, (int)Math.Round(img.Width * k)), Math.Max(1, (int)Math.Round(img.Height * k))))
 				{
@@ -591,76 +460,63 @@ namespace ServerStandIn
 			}
 		}
 
-		private static string Rotate(Picture pic, string command)
+		private static void Rotate(Picture pic, string command)
 		{
-			RotateFlipType how = command.EndsWith("90") ? RotateFlipType.Rotate90FlipNone :
-				command.EndsWith("180") ? RotateFlipType.Rotate180FlipNone : RotateFlipType.Rotate270FlipNone;
 			using (Image img = Image.FromStream(new MemoryStream(pic.Data)))
 			{
 				ImageFormat format = img.RawFormat;
-				img.RotateFlip(how);
+				img.RotateFlip(command.EndsWith("90") ? RotateFlipType.Rotate90FlipNone :
+					command.EndsWith("180") ? RotateFlipType.Rotate180FlipNone : RotateFlipType.Rotate270FlipNone);
 				pic.Data = Encode(img, format);
 				pic.Width = img.Width;
 				pic.Height = img.Height;
 			}
-			return null;
 		}
 
-		/// <summary>
-		/// Reads size and camera data of an image; null when the bytes are no image.
-		/// </summary>
+		/// <summary>Reads size and camera data of an image; null when the bytes are no image.</summary>
 		private static Picture ReadPicture(byte[] data)
 		{
+			// From a file: Mono's Image.FromStream leaves out the camera data.
+			string tmp = Path.GetTempFileName();
 			Picture p = new Picture { Data = data };
 			try
 			{
-				using (Image img = Image.FromStream(new MemoryStream(data)))
+				File.WriteAllBytes(tmp, data);
+				using (Image img = Image.FromFile(tmp))
 				{
 					p.Width = img.Width;
 					p.Height = img.Height;
-					try
+					foreach (PropertyItem pi in img.PropertyItems)
 					{
-						foreach (PropertyItem pi in img.PropertyItems)
-						{
-							ReadExif(p, pi);
-						}
-					}
-					catch
-					{
-						// no camera data
+						ReadExif(p, pi);
 					}
 				}
 			}
-			catch
+			catch (Exception)
 			{
-				return null;
+				p = p.Width > 0 ? p : null;
 			}
+			File.Delete(tmp);
 			return p;
 		}
 
 		private static void ReadExif(Picture p, PropertyItem pi)
 		{
-			Func<string> ascii = () => Encoding.ASCII.GetString(pi.Value).TrimEnd('\0', ' ');
-			Func<double> ratio = () =>
-			{
-				uint d = BitConverter.ToUInt32(pi.Value, 4);
-				return d == 0 ? 0 : BitConverter.ToUInt32(pi.Value, 0) / (double)d;
-			};
 			CultureInfo inv = CultureInfo.InvariantCulture;
+			string text = pi.Type == 2 ? Encoding.ASCII.GetString(pi.Value).TrimEnd('\0', ' ') : "";
+			double ratio = pi.Type == 5 && pi.Value.Length >= 8 && BitConverter.ToUInt32(pi.Value, 4) != 0 ?
+				BitConverter.ToUInt32(pi.Value, 0) / (double)BitConverter.ToUInt32(pi.Value, 4) : 0;
+			DateTime when;
 			switch (pi.Id)
 			{
-				case 0x010F: p.Producer = ascii(); break;
-				case 0x0110: p.Model = ascii(); break;
-				case 0x9209: p.Flash = (BitConverter.ToUInt16(pi.Value, 0) & 1) != 0 ? "Yes" : "No"; break;
-				case 0x920A: p.FocalLength = ratio().ToString("0.#", inv) + " mm"; break;
-				case 0x829D: p.FNumber = "f/" + ratio().ToString("0.0", inv); break;
-				case 0x829A:
-					double t = ratio();
-					p.ExposureTime = t > 0 && t < 1 ? "1/" + Math.Round(1 / t).ToString(inv) + " s" : t.ToString("0.#", inv) + " s";
-					break;
+				case 0x010F: p.Producer = text; break;
+				case 0x0110: p.Model = text; break;
+				case 0x9209: p.Flash = (pi.Value[0] & 1) != 0 ? "Yes" : "No"; break;
+				case 0x920A: p.FocalLength = ratio.ToString("0.#", inv) + " mm"; break;
+				case 0x829D: p.FNumber = "f/" + ratio.ToString("0.0", inv); break;
+				case 0x829A: p.ExposureTime = ratio > 0 && ratio < 1 ? "1/" + Math.Round(1 / ratio).ToString(inv) + " s" : ratio.ToString("0.#", inv) + " s"; break;
 				case 0x9003:
-					DateTime when;
-					if (DateTime.TryParseExact(ascii(), "yyyy:MM:dd HH:mm:ss", inv, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out when))
+					if (DateTime.TryParseExact(text, "yyyy:MM:dd HH:mm:ss", inv, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out when))
 					{
 						p.PicDate = new DateTimeOffset(when, TimeSpan.Zero).ToUnixTimeSeconds();
 					}

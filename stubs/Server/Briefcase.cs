@@ -39,23 +39,20 @@ namespace ServerStandIn
 				return Children.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 			}
 
-			public void Add(BcNode n)
+			public BcNode Add(BcNode n)
 			{
 				n.Parent = this;
 				Children.Add(n);
+				return n;
 			}
 
-			/// <summary>
-			/// The name itself when free here, else `name (2).ext`, `name (3).ext`...
-			/// </summary>
+			/// <summary>The name itself when free here, else `name (2).ext`, `name (3).ext`...</summary>
 			public string FreeName(string name, bool folder)
 			{
-				string stem = folder ? name : Path.GetFileNameWithoutExtension(name);
-				string ext = folder ? "" : Path.GetExtension(name);
 				string n = name;
 				for (int i = 2; Child(n) != null; i++)
 				{
-					n = stem + " (" + i + ")" + ext;
+					n = folder ? name + " (" + i + ")" : Path.GetFileNameWithoutExtension(name) + " (" + i + ")" + Path.GetExtension(name);
 				}
 				return n;
 			}
@@ -66,15 +63,17 @@ namespace ServerStandIn
 			return string.IsNullOrWhiteSpace(name) || name.IndexOfAny(new char[] { '/', '\\' }) >= 0 || name == "." || name == "..";
 		}
 
+		private static string BaseName(string path)
+		{
+			return path.Substring(path.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+		}
+
+		/// <summary>A Folder (with all it holds) or File element; tag "Item" gives the node alone.</summary>
 		private XElement NodeXml(BcNode n, string owner, string tag = null)
 		{
 			XElement e = new XElement(tag ?? (n.IsFolder ? "Folder" : "File"),
-				new XElement("ID", n.Id), new XElement("Name", n.Name), new XElement("Desc", n.Desc), new XElement("Size", Hex(n.Size)));
-			if (!n.IsFolder)
-			{
-				e.Add(new XElement("ModTime", Hex(n.ModTime)));
-			}
-			e.Add(new XElement("Owner", owner), new XElement("Perms", "ReadWrite"));
+				new XElement("ID", n.Id), new XElement("Name", n.Name), new XElement("Desc", n.Desc), new XElement("Size", Hex(n.Size)),
+				n.IsFolder ? null : new XElement("ModTime", Hex(n.ModTime)), new XElement("Owner", owner), new XElement("Perms", "ReadWrite"));
 			if (n.IsFolder && tag == null)
 			{
 				e.Add(n.Children.Select(c => NodeXml(c, owner)));
@@ -83,134 +82,110 @@ namespace ServerStandIn
 		}
 
 		/// <summary>
-		/// bcase?{op}&amp;{sid}&amp;...
+		/// bcase?{op}&amp;{sid}&amp;...: Tree, NewFolder, Delete, Move, Rename, SetDesc, Upload, Download.
 		/// </summary>
 		private Reply Briefcase(Req r)
 		{
 			Reply err;
 			Account a = SignedIn(r, r.Arg(1), out err);
-			if (a == null)
-			{
-				return err;
-			}
-			string op = r.Arg(0);
+			if (a == null) return err;
+			string op = r.Arg(0), fail = null, name = (r.Form["Name"] ?? "").Trim();
+			BcNode parent = a.Root.Find(r.Form["Parent"] ?? "0"), item = a.Root.Find(r.Form["ID"] ?? "");
 			switch (op)
 			{
 				case "Tree":
 					string user = r.Arg(2).Length > 0 ? r.Arg(2) : a.Name;
-					if (!string.Equals(user, a.Name, StringComparison.OrdinalIgnoreCase))
-					{
-						return Xml(9, "You may not read the briefcase of " + user);
-					}
+					if (!string.Equals(user, a.Name, StringComparison.OrdinalIgnoreCase)) return Xml(9, "You may not read the briefcase of " + user);
 					return Xml(0, "", Quota(a), NodeXml(a.Root, a.Name));
-				case "Upload": return BcUpload(r, a, r.Arg(2));
-				case "Download": return BcDownload(a, r.Arg(3));
-			}
-			string fail = null;
-			BcNode parent = a.Root.Find(r.Form["Parent"] ?? "0");
-			BcNode item = a.Root.Find(r.Form["ID"] ?? "");
-			string name = (r.Form["Name"] ?? "").Trim();
-			switch (op)
-			{
+				case "Upload":
+					return BcUpload(r, a, a.Root.Find(r.Arg(2)));
+				case "Download":
+					return BcDownload(a.Root.Find(r.Arg(3)));
 				case "NewFolder":
-					if (parent == null || !parent.IsFolder) { fail = "No such folder"; }
-					else if (BadName(name)) { fail = "Bad folder name"; }
-					else if (parent.Child(name) != null) { fail = "An item named " + name + " already exists here"; }
-					else
-					{
-						BcNode f = new BcNode { Id = NewId("b"), Name = name, IsFolder = true, ModTime = Now() };
-						parent.Add(f);
-						return Xml(0, f.Id, new XElement("ID", f.Id), Quota(a));
-					}
-					break;
+					fail = parent == null || !parent.IsFolder ? "No such folder" : BadName(name) ? "Bad folder name"
+						: parent.Child(name) != null ? "An item named " + name + " already exists here" : null;
+					if (fail != null) break;
+					BcNode f = parent.Add(new BcNode { Id = NewId("b"), Name = name, IsFolder = true, ModTime = Now() });
+					return Xml(0, f.Id, new XElement("ID", f.Id), Quota(a));
 				case "Delete":
 				case "Move":
-					BcNode dest = op == "Move" ? a.Root.Find(r.Form["Dest"] ?? "") : null;
+					BcNode dest = a.Root.Find(r.Form["Dest"] ?? "");
 					if (op == "Move" && (dest == null || !dest.IsFolder))
 					{
 						fail = "No such folder";
 						break;
 					}
-					foreach (string id in r.Selected())
+					foreach (BcNode n in r.Selected().Select(id => a.Root.Find(id)).ToList())
 					{
-						BcNode n = a.Root.Find(id);
 						if (n == null || n.Parent == null)
 						{
 							fail = "No such item";
 						}
-						else if (op == "Delete")
-						{
-							n.Parent.Children.Remove(n);
-						}
-						else if (n.AllNodes().Contains(dest))
+						else if (op == "Move" && n.AllNodes().Contains(dest))
 						{
 							fail = "A folder cannot go into itself";
 						}
-						else if (n.Parent != dest)
+						else if (op == "Delete" || n.Parent != dest)
 						{
 							n.Parent.Children.Remove(n);
-							n.Name = dest.FreeName(n.Name, n.IsFolder);
-							dest.Add(n);
+							if (op == "Move")
+							{
+								n.Name = dest.FreeName(n.Name, n.IsFolder);
+								dest.Add(n);
+							}
 						}
 					}
 					break;
 				case "Rename":
-					if (item == null || item.Parent == null) { fail = "No such item"; }
-					else if (BadName(name)) { fail = "Bad name"; }
-					else if (item.Parent.Child(name) != null && item.Parent.Child(name) != item) { fail = "An item named " + name + " already exists here"; }
-					else { item.Name = name; }
+					BcNode same = item == null || item.Parent == null ? null : item.Parent.Child(name);
+					fail = item == null || item.Parent == null ? "No such item" : BadName(name) ? "Bad name"
+						: same != null && same != item ? "An item named " + name + " already exists here" : null;
+					if (fail == null)
+					{
+						item.Name = name;
+					}
 					break;
 				case "SetDesc":
-					if (item == null) { fail = "No such item"; }
-					else { item.Desc = r.Form["Desc"] ?? ""; }
+					fail = item == null ? "No such item" : null;
+					if (item != null)
+					{
+						item.Desc = r.Form["Desc"] ?? "";
+					}
 					break;
 				default:
 					fail = "Unknown briefcase command " + op;
 					break;
 			}
-			return fail == null ? Xml(0, "", Quota(a)) : Xml(7, fail, Quota(a));
+			return Xml(fail == null ? 0 : 7, fail ?? "", Quota(a));
 		}
 
-		private Reply BcUpload(Req r, Account a, string destId)
+		/// <summary>
+		/// A file goes into dest (replacing one of the same name when Overwrite=1, else under a free
+		/// name); a zip (Zip=1) is unpacked into a new folder named after the upload.
+		/// </summary>
+		private Reply BcUpload(Req r, Account a, BcNode dest)
 		{
-			BcNode dest = a.Root.Find(destId);
 			Part file = r.Files.FirstOrDefault();
-			if (dest == null || !dest.IsFolder)
+			string name = file == null ? "" : BaseName(file.FileName);
+			if (dest == null || !dest.IsFolder || file == null || BadName(name))
 			{
-				return Xml(7, "No such folder", Quota(a));
-			}
-			if (file == null)
-			{
-				return Xml(7, "No file was sent", Quota(a));
+				return Xml(7, dest == null || !dest.IsFolder ? "No such folder" : file == null ? "No file was sent" : "Bad file name", Quota(a));
 			}
 			bool overwrite = r.Form["Overwrite"] == "1";
-			string name = file.FileName.Substring(file.FileName.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
-			if (BadName(name))
-			{
-				return Xml(7, "Bad file name", Quota(a));
-			}
 			BcNode old = dest.Child(name);
 			if (r.Form["Zip"] != "1")
 			{
 				bool replace = overwrite && old != null && !old.IsFolder;
-				if (!Fits(a, file.Data.Length - (replace ? old.Data.Length : 0)))
+				if (!Fits(a, file.Data.Length - (replace ? old.Data.Length : 0))) return Xml(7, "Not enough free space", Quota(a));
+				if (!replace)
 				{
-					return Xml(7, "Not enough free space", Quota(a));
+					old = dest.Add(new BcNode { Id = NewId("b"), Name = dest.FreeName(name, false) });
 				}
-				if (replace)
-				{
-					old.Data = file.Data;
-					old.ModTime = Now();
-				}
-				else
-				{
-					old = new BcNode { Id = NewId("b"), Name = dest.FreeName(name, false), Data = file.Data, ModTime = Now() };
-					dest.Add(old);
-				}
+				old.Data = file.Data;
+				old.ModTime = Now();
 				return Xml(0, "", NodeXml(old, a.Name, "Item"), Quota(a));
 			}
 
-			// A folder: unpack the zip into a new folder named after the upload.
 			BcNode folder = new BcNode { Id = NewId("b"), IsFolder = true, ModTime = Now() };
 			try
 			{
@@ -220,28 +195,16 @@ namespace ServerStandIn
 					{
 						string[] parts = e.Name.Replace('\\', '/').Split('/').Where(p => p.Length > 0 && p != "." && p != "..").ToArray();
 						BcNode at = folder;
-						int dirs = e.IsDirectory ? parts.Length : parts.Length - 1;
-						for (int i = 0; i < dirs; i++)
+						for (int i = 0; i < (e.IsDirectory ? parts.Length : parts.Length - 1); i++)
 						{
 							BcNode sub = at.Child(parts[i]);
-							if (sub == null || !sub.IsFolder)
-							{
-								sub = new BcNode { Id = NewId("b"), Name = parts[i], IsFolder = true, ModTime = Now() };
-								at.Add(sub);
-							}
-							at = sub;
+							at = sub != null && sub.IsFolder ? sub : at.Add(new BcNode { Id = NewId("b"), Name = parts[i], IsFolder = true, ModTime = Now() });
 						}
-						if (!e.IsDirectory && parts.Length > 0)
-						{
-							MemoryStream data = new MemoryStream();
-							z.CopyTo(data);
-							BcNode f = at.Child(parts[parts.Length - 1]);
-							if (f != null)
-							{
-								at.Children.Remove(f);
-							}
-							at.Add(new BcNode { Id = NewId("b"), Name = parts[parts.Length - 1], Data = data.ToArray(), ModTime = Now() });
-						}
+						if (e.IsDirectory || parts.Length == 0) continue;
+						MemoryStream data = new MemoryStream();
+						z.CopyTo(data);
+						at.Children.RemoveAll(c => string.Equals(c.Name, parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase));
+						at.Add(new BcNode { Id = NewId("b"), Name = parts[parts.Length - 1], Data = data.ToArray(), ModTime = Now() });
 					}
 				}
 			}
@@ -250,10 +213,7 @@ namespace ServerStandIn
 				return Xml(7, "The folder could not be unpacked: " + e.Message, Quota(a));
 			}
 			bool replaceFolder = overwrite && old != null && old.IsFolder;
-			if (!Fits(a, folder.Size - (replaceFolder ? old.Size : 0)))
-			{
-				return Xml(7, "Not enough free space", Quota(a));
-			}
+			if (!Fits(a, folder.Size - (replaceFolder ? old.Size : 0))) return Xml(7, "Not enough free space", Quota(a));
 			if (replaceFolder)
 			{
 				dest.Children.Remove(old);
@@ -263,35 +223,27 @@ namespace ServerStandIn
 			return Xml(0, "", NodeXml(a.Root, a.Name), Quota(a));
 		}
 
-		private Reply BcDownload(Account a, string id)
+		/// <summary>
+		/// A file's bytes; a folder as a zip whose first entry is `Name/`.
+		/// </summary>
+		private Reply BcDownload(BcNode n)
 		{
-			BcNode n = a.Root.Find(id);
-			if (n == null)
-			{
-				return Xml(7, "No such item");
-			}
-			if (!n.IsFolder)
-			{
-				return new Reply(0, "application/octet-stream", n.Data);
-			}
+			if (n == null) return Xml(7, "No such item");
+			if (!n.IsFolder) return new Reply(0, "application/octet-stream", n.Data);
 			MemoryStream ms = new MemoryStream();
 			using (ZipOutputStream z = new ZipOutputStream(ms))
 			{
 				z.IsStreamOwner = false;
 				z.UseZip64 = UseZip64.Off;
 				AddToZip(z, n, "");
-				z.Finish();
 			}
 			return new Reply(0, "application/zip", ms.ToArray());
 		}
 
-		/// <summary>
-		/// Writes a folder as `prefix + Name/` and then everything under it.
-		/// </summary>
 		private static void AddToZip(ZipOutputStream z, BcNode folder, string prefix)
 		{
 			string path = prefix + folder.Name + "/";
-			z.PutNextEntry(new ZipEntry(path) { IsUnicodeText = true, DateTime = DateTime.Now });
+			z.PutNextEntry(new ZipEntry(path) { IsUnicodeText = true });
 			foreach (BcNode c in folder.Children)
 			{
 				if (c.IsFolder)
@@ -299,12 +251,8 @@ namespace ServerStandIn
 					AddToZip(z, c, path);
 					continue;
 				}
-				z.PutNextEntry(new ZipEntry(path + c.Name)
-				{
-					IsUnicodeText = true,
-					Size = c.Data.Length,
-					DateTime = DateTimeOffset.FromUnixTimeSeconds(c.ModTime).LocalDateTime
-				});
+				DateTime when = DateTimeOffset.FromUnixTimeSeconds(c.ModTime).LocalDateTime;
+				z.PutNextEntry(new ZipEntry(path + c.Name) { IsUnicodeText = true, Size = c.Data.Length, DateTime = when });
 				z.Write(c.Data, 0, c.Data.Length);
 			}
 		}

@@ -14,7 +14,7 @@ namespace ServerStandIn
 	{
 		private class Mail
 		{
-			public string Id, From, To, Subject, Body;
+			public string From, To, Subject, Body;
 			public long Time;
 			public bool Read;
 		}
@@ -32,10 +32,7 @@ namespace ServerStandIn
 		{
 			Reply err;
 			Account me = SignedIn(r, r.Arg(0), out err);
-			if (me == null)
-			{
-				return err;
-			}
+			if (me == null) return err;
 			string to = r.Form["To"];
 			if (string.IsNullOrWhiteSpace(to))
 			{
@@ -60,11 +57,11 @@ namespace ServerStandIn
 			foreach (string name in names)
 			{
 				Account a = accounts[name];
-				a.Mail["inbox"].Add(new Mail { Id = NewId("m"), From = me.Name, To = a.Name, Subject = r.Form["Subject"] ?? "",
+				a.Mail["inbox"].Add(new Mail { From = me.Name, To = a.Name, Subject = r.Form["Subject"] ?? "",
 					Body = r.Form["Body"] ?? "", Time = Now() });
 				a.MailIn++;
 			}
-			me.Mail["sent"].Add(new Mail { Id = NewId("m"), From = me.Name, To = string.Join(", ", names),
+			me.Mail["sent"].Add(new Mail { From = me.Name, To = string.Join(", ", names),
 				Subject = r.Form["Subject"] ?? "", Body = r.Form["Body"] ?? "", Time = Now(), Read = true });
 			return Html(0, "Message sent", "<p>Sent to " + HttpUtility.HtmlEncode(string.Join(", ", names)) + ".</p>");
 		}
@@ -76,10 +73,7 @@ namespace ServerStandIn
 		{
 			Reply err;
 			Account me = SignedIn(r, r.Arg(1), out err);
-			if (me == null)
-			{
-				return err;
-			}
+			if (me == null) return err;
 			string folder = r.Arg(2).Length > 0 ? r.Arg(2) : "inbox";
 			List<Mail> list;
 			if (!me.Mail.TryGetValue(folder, out list))

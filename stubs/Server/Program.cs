@@ -11,42 +11,24 @@ namespace ServerStandIn
 	/// </summary>
 	public class ServerOptions
 	{
-		/// <summary>
-		/// Port to listen on (127.0.0.1 only); 0 picks a free port.
-		/// </summary>
+		/// <summary>Port to listen on (127.0.0.1 only); 0 picks a free port. Default 8420.</summary>
 		public int Port = 8420;
-		/// <summary>
-		/// What `version` answers.
-		/// </summary>
+		/// <summary>What `version` answers. Default 1.0.0.</summary>
 		public string Version = "1.0.0";
-		/// <summary>
-		/// File whose bytes `download` serves, or null.
-		/// </summary>
+		/// <summary>File whose bytes `download` serves; none by default.</summary>
 		public string Installer;
-		/// <summary>
-		/// Accounts that exist from the start: name and password.
-		/// </summary>
+		/// <summary>Accounts that exist from the start (name, password).</summary>
 		public List<KeyValuePair<string, string>> Users = new List<KeyValuePair<string, string>>();
-		/// <summary>
-		/// Most sessions one user may hold at once.
-		/// </summary>
+		/// <summary>Most sessions one user may hold at once. Default 3.</summary>
 		public int MaxSessions = 3;
-		/// <summary>
-		/// Most accounts that may be registered from one client address.
-		/// </summary>
+		/// <summary>Most accounts that may be registered from one client address. Default 5.</summary>
 		public int AccountsPerAddress = 5;
-		/// <summary>
-		/// Bytes each user may keep in briefcase files and photos.
-		/// </summary>
+		/// <summary>Bytes each user may keep in briefcase files and photos. Default 10 MB.</summary>
 		public long Quota = 10L * 1024 * 1024;
-		/// <summary>
-		/// Seconds the client waits between two `timer` calls.
-		/// </summary>
+		/// <summary>Seconds the client waits between two `timer` calls. Default 60.</summary>
 		public int TimerSeconds = 60;
 
-		/// <summary>
-		/// The option list printed on a bad command line.
-		/// </summary>
+		/// <summary>The option list printed on a bad command line.</summary>
 		public const string Usage = "Server.exe [--port N] [--version x.y.z] [--installer FILE] [--user NAME:PASSWORD]... " +
 			"[--max-sessions N] [--accounts-per-address N] [--quota BYTES|nKB|nMB|nGB] [--timer SECONDS]";
 
@@ -56,14 +38,11 @@ namespace ServerStandIn
 		public static ServerOptions Parse(string[] args)
 		{
 			ServerOptions o = new ServerOptions();
-			for (int i = 0; i < args.Length; i++)
+			for (int i = 0; i < args.Length; i += 2)
 			{
 				string name = args[i];
-				if (i + 1 >= args.Length)
-				{
-					throw new ArgumentException("Missing value after " + name);
-				}
-				string v = args[++i];
+				if (i + 1 >= args.Length) throw new ArgumentException("Missing value after " + name);
+				string v = args[i + 1];
 				switch (name)
 				{
 					case "--port": o.Port = Number(name, v); break;
@@ -75,10 +54,7 @@ namespace ServerStandIn
 					case "--timer": o.TimerSeconds = Number(name, v); break;
 					case "--user":
 						int colon = v.IndexOf(':');
-						if (colon <= 0)
-						{
-							throw new ArgumentException("--user wants NAME:PASSWORD");
-						}
+						if (colon <= 0) throw new ArgumentException("--user wants NAME:PASSWORD");
 						o.Users.Add(new KeyValuePair<string, string>(v.Substring(0, colon), v.Substring(colon + 1)));
 						break;
 					default: throw new ArgumentException("Unknown option " + name);
@@ -93,29 +69,19 @@ namespace ServerStandIn
 		public static long ParseSize(string s)
 		{
 			string t = s.Trim().ToUpperInvariant();
-			long unit = 1;
-			if (t.EndsWith("KB")) { unit = 1024; }
-			else if (t.EndsWith("MB")) { unit = 1024 * 1024; }
-			else if (t.EndsWith("GB")) { unit = 1024L * 1024 * 1024; }
-			if (unit > 1)
-			{
-				t = t.Substring(0, t.Length - 2).Trim();
-			}
+			int power = t.EndsWith("KB") ? 1 : t.EndsWith("MB") ? 2 : t.EndsWith("GB") ? 3 : 0;
 			double d;
-			if (!double.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out d) || d < 0)
+			if (!double.TryParse(power > 0 ? t.Substring(0, t.Length - 2) : t, NumberStyles.Float, CultureInfo.InvariantCulture, out d) || d < 0)
 			{
 				throw new ArgumentException("Bad size " + s);
 			}
-			return (long)(d * unit);
+			return (long)(d * Math.Pow(1024, power));
 		}
 
 		private static int Number(string name, string v)
 		{
 			int n;
-			if (!int.TryParse(v, out n) || n < 0)
-			{
-				throw new ArgumentException("Bad number for " + name + ": " + v);
-			}
+			if (!int.TryParse(v, out n) || n < 0) throw new ArgumentException("Bad number for " + name + ": " + v);
 			return n;
 		}
 	}
@@ -137,8 +103,7 @@ namespace ServerStandIn
 			}
 			catch (ArgumentException e)
 			{
-				Console.Error.WriteLine(e.Message);
-				Console.Error.WriteLine(ServerOptions.Usage);
+				Console.Error.WriteLine(e.Message + "\n" + ServerOptions.Usage);
 				return 2;
 			}
 			StandInServer server = new StandInServer(options);

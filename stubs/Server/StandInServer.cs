@@ -28,7 +28,8 @@ namespace ServerStandIn
 		private int nextId = 1;
 
 		/// <summary>
-		/// Makes a server from parsed options; nothing listens before Start.
+		/// Makes a server from parsed options (the --user accounts are made here); nothing
+		/// listens before Start.
 		/// </summary>
 		public StandInServer(ServerOptions options)
 		{
@@ -46,19 +47,13 @@ namespace ServerStandIn
 		{
 		}
 
-		/// <summary>
-		/// The options the server runs with.
-		/// </summary>
+		/// <summary>The options the server runs with.</summary>
 		public ServerOptions Options { get { return options; } }
 
-		/// <summary>
-		/// The port listened on (known after Start).
-		/// </summary>
+		/// <summary>The port listened on (known after Start).</summary>
 		public int Port { get; private set; }
 
-		/// <summary>
-		/// The server address, ending in `/`, e.g. http://127.0.0.1:8420/.
-		/// </summary>
+		/// <summary>The server address, ending in `/`, e.g. http://127.0.0.1:8420/.</summary>
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
 
 		/// <summary>
@@ -66,34 +61,25 @@ namespace ServerStandIn
 		/// </summary>
 		public void Start()
 		{
-			for (int attempt = 0; ; attempt++)
+			int port = options.Port;
+			if (port == 0)
 			{
-				int port = options.Port != 0 ? options.Port : FreePort();
-				HttpListener l = new HttpListener();
-				l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-				try
-				{
-					l.Start();
-				}
-				catch (HttpListenerException)
-				{
-					if (options.Port != 0 || attempt >= 5)
-					{
-						throw;
-					}
-					continue;
-				}
-				listener = l;
-				Port = port;
-				break;
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
 			}
+			listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			Port = port;
 			Thread loop = new Thread(Loop);
 			loop.IsBackground = true;
 			loop.Start(listener);
 		}
 
 		/// <summary>
-		/// Stops listening; the data stays in memory until the object is dropped.
+		/// Stops listening; the data stays in memory.
 		/// </summary>
 		public void Stop()
 		{
@@ -101,26 +87,14 @@ namespace ServerStandIn
 			listener = null;
 			if (l != null)
 			{
-				try { l.Stop(); l.Close(); }
-				catch (ObjectDisposedException) { }
+				l.Close();
 			}
 		}
 
-		/// <summary>
-		/// Same as Stop.
-		/// </summary>
+		/// <summary>Same as Stop.</summary>
 		public void Dispose()
 		{
 			Stop();
-		}
-
-		private static int FreePort()
-		{
-			TcpListener t = new TcpListener(IPAddress.Loopback, 0);
-			t.Start();
-			int port = ((IPEndPoint)t.LocalEndpoint).Port;
-			t.Stop();
-			return port;
 		}
 
 		private void Loop(object state)
@@ -128,16 +102,15 @@ namespace ServerStandIn
 			HttpListener l = (HttpListener)state;
 			while (l.IsListening)
 			{
-				HttpListenerContext ctx;
 				try
 				{
-					ctx = l.GetContext();
+					HttpListenerContext ctx = l.GetContext();
+					ThreadPool.QueueUserWorkItem(c => Handle((HttpListenerContext)c), ctx);
 				}
-				catch
+				catch (Exception)
 				{
 					break;
 				}
-				ThreadPool.QueueUserWorkItem(c => Handle((HttpListenerContext)c), ctx);
 			}
 		}
 
@@ -167,7 +140,7 @@ namespace ServerStandIn
 				resp.OutputStream.Write(reply.Body, 0, reply.Body.Length);
 				resp.OutputStream.Close();
 			}
-			catch
+			catch (Exception)
 			{
 				// the client went away
 			}
@@ -178,11 +151,13 @@ namespace ServerStandIn
 			switch (r.Path.ToLowerInvariant())
 			{
 				case "version": return Xml(0, "", new XElement("Version", options.Version));
-				case "download": return Download();
+				case "download":
+					if (string.IsNullOrEmpty(options.Installer) || !File.Exists(options.Installer)) return Xml(7, "No installer to download");
+					return new Reply(0, "application/octet-stream", File.ReadAllBytes(options.Installer));
 				case "register": return Register(r);
 				case "login": return Login(r);
 				case "otaimage": return OtaImage(r);
-				case "logout": return Logout(r);
+				case "logout": return sessions.Remove(r.Arg(0)) ? Xml(0, "") : Xml(4, "You are not signed in");
 				case "logoutall": return LogoutAll(r);
 				case "relogin": return Relogin(r);
 				case "prefs": return Prefs(r);
@@ -191,8 +166,11 @@ namespace ServerStandIn
 				case "foldersmailbox": return MailFolder(r);
 				case "bcase": return Briefcase(r);
 				case "album": return AlbumRequest(r);
-				default: return SitePage(r);
 			}
+			// Any other site page: a small page naming it.
+			string name = r.Path.Length == 0 ? "home" : r.Path;
+			return Html(0, name, "<p>Stand-in page <b>" + HttpUtility.HtmlEncode(name) + "</b>" +
+				(r.Query.Length > 0 ? " (" + HttpUtility.HtmlEncode(r.Query) + ")" : "") + ".</p>");
 		}
 
 		// ---------------------------------------------------------------- requests and answers
@@ -202,7 +180,7 @@ namespace ServerStandIn
 		/// </summary>
 		private class Req
 		{
-			public string Path, Address, Method, Query;
+			public string Path, Address, Query;
 			public string[] Args, RawArgs;
 			public NameValueCollection Form = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
 			public List<Part> Files = new List<Part>();
@@ -210,7 +188,6 @@ namespace ServerStandIn
 			public Req(HttpListenerContext ctx)
 			{
 				HttpListenerRequest q = ctx.Request;
-				Method = q.HttpMethod;
 				Address = q.RemoteEndPoint.Address.ToString();
 				string raw = q.RawUrl;
 				int mark = raw.IndexOf('?');
@@ -222,95 +199,71 @@ namespace ServerStandIn
 				MemoryStream ms = new MemoryStream();
 				q.InputStream.CopyTo(ms);
 				byte[] body = ms.ToArray();
-				string type = q.ContentType ?? "";
-				Match b = Regex.Match(type, "boundary=\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
-				if (type.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) && b.Success)
+				Match b = Regex.Match(q.ContentType ?? "", "^multipart/.*boundary=\"?([^\";]+)", RegexOptions.IgnoreCase);
+				if (b.Success)
 				{
 					ParseMultipart(body, b.Groups[1].Value.Trim());
 				}
-				else if (body.Length > 0)
+				else
 				{
 					AddFields(Encoding.UTF8.GetString(body).Split('&'));
 				}
 			}
 
-			/// <summary>
-			/// Gives the positional argument i, or "" when absent.
-			/// </summary>
+			/// <summary>The positional argument i, or "" when absent.</summary>
 			public string Arg(int i)
 			{
 				return i < Args.Length ? Args[i] : "";
 			}
 
-			/// <summary>
-			/// Adds `name=value` pairs (URL-encoded) to the form.
-			/// </summary>
+			/// <summary>Adds URL-encoded `name=value` pairs to the form.</summary>
 			public void AddFields(IEnumerable<string> pairs)
 			{
-				foreach (string pair in pairs)
+				foreach (string pair in pairs.Where(p => p.Length > 0))
 				{
-					if (pair.Length == 0)
-					{
-						continue;
-					}
 					int eq = pair.IndexOf('=');
-					string name = HttpUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
-					Form.Add(name, eq < 0 ? "" : HttpUtility.UrlDecode(pair.Substring(eq + 1)));
+					Form.Add(HttpUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : HttpUtility.UrlDecode(pair.Substring(eq + 1)));
 				}
 			}
 
-			/// <summary>
-			/// The ids of the `Sel.{id}=on` fields (any case).
-			/// </summary>
+			/// <summary>The ids of the `Sel.{id}=on` fields (any case).</summary>
 			public List<string> Selected()
 			{
-				return Form.AllKeys.Where(k => k != null && k.StartsWith("Sel.", StringComparison.OrdinalIgnoreCase)
-					&& string.Equals(Form[k], "on", StringComparison.OrdinalIgnoreCase)).Select(k => k.Substring(4)).ToList();
+				return Form.AllKeys.Where(k => k != null && k.StartsWith("Sel.", StringComparison.OrdinalIgnoreCase) &&
+					string.Equals(Form[k], "on", StringComparison.OrdinalIgnoreCase)).Select(k => k.Substring(4)).ToList();
 			}
 
-			private void ParseMultipart(byte[] body, string boundary)
+			private void ParseMultipart(byte[] raw, string boundary)
 			{
-				byte[] delim = Encoding.ASCII.GetBytes("--" + boundary);
-				byte[] next = Encoding.ASCII.GetBytes("\r\n--" + boundary);
-				byte[] blank = Encoding.ASCII.GetBytes("\r\n\r\n");
+				// A line break is put before the body so that every delimiter reads "\r\n--boundary".
+				byte[] body = new byte[raw.Length + 2];
+				body[0] = 13;
+				body[1] = 10;
+				Buffer.BlockCopy(raw, 0, body, 2, raw.Length);
+				byte[] delim = Encoding.ASCII.GetBytes("\r\n--" + boundary);
 				int pos = IndexOf(body, delim, 0);
-				while (pos >= 0)
+				while (pos >= 0 && pos + delim.Length + 2 <= body.Length)
 				{
 					int start = pos + delim.Length;
-					if (start + 1 < body.Length && body[start] == '-' && body[start + 1] == '-')
-					{
-						break;
-					}
-					int headEnd = IndexOf(body, blank, start);
-					if (headEnd < 0)
-					{
-						break;
-					}
+					if (body[start] == '-' && body[start + 1] == '-') break;
+					int headEnd = IndexOf(body, Encoding.ASCII.GetBytes("\r\n\r\n"), start);
+					if (headEnd < 0) break;
 					string head = Encoding.UTF8.GetString(body, start, headEnd - start);
-					int dataStart = headEnd + 4;
-					int end = IndexOf(body, next, dataStart);
-					if (end < 0)
-					{
-						end = body.Length;
-					}
-					byte[] data = new byte[end - dataStart];
-					Buffer.BlockCopy(body, dataStart, data, 0, data.Length);
-					Match name = Regex.Match(head, "\\bname=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+					int end = IndexOf(body, delim, headEnd + 4);
+					end = end < 0 ? body.Length : end;
+					byte[] data = new byte[end - headEnd - 4];
+					Buffer.BlockCopy(body, headEnd + 4, data, 0, data.Length);
+					string name = Regex.Match(head, "\\bname=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value;
 					Match file = Regex.Match(head, "\\bfilename=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-					Match ctype = Regex.Match(head, "Content-Type:\\s*(\\S+)", RegexOptions.IgnoreCase);
 					if (file.Success)
 					{
-						Files.Add(new Part { Name = name.Groups[1].Value, FileName = file.Groups[1].Value, ContentType = ctype.Groups[1].Value, Data = data });
+						Files.Add(new Part { Name = name, FileName = file.Groups[1].Value, Data = data });
 					}
-					else if (name.Success)
+					else
 					{
-						Form.Add(name.Groups[1].Value, Encoding.UTF8.GetString(data));
+						Form.Add(name, Encoding.UTF8.GetString(data));
 					}
-					pos = end + 2;
-					if (end >= body.Length)
-					{
-						break;
-					}
+					pos = end;
 				}
 			}
 
@@ -323,27 +276,20 @@ namespace ServerStandIn
 					{
 						j++;
 					}
-					if (j == needle.Length)
-					{
-						return i;
-					}
+					if (j == needle.Length) return i;
 				}
 				return -1;
 			}
 		}
 
-		/// <summary>
-		/// One uploaded file of a multipart form.
-		/// </summary>
+		/// <summary>One uploaded file of a multipart form.</summary>
 		private class Part
 		{
-			public string Name, FileName, ContentType;
+			public string Name, FileName;
 			public byte[] Data;
 		}
 
-		/// <summary>
-		/// An answer: the status for X-Status-Code and the body.
-		/// </summary>
+		/// <summary>An answer: the status for X-Status-Code and the body.</summary>
 		private class Reply
 		{
 			public int Code;
@@ -358,9 +304,7 @@ namespace ServerStandIn
 			}
 		}
 
-		/// <summary>
-		/// The XML envelope; Status is "OK" for code 0, else "Failed".
-		/// </summary>
+		/// <summary>The XML envelope; Status is "OK" for code 0, else "Failed".</summary>
 		private static Reply Xml(int code, string message, params object[] content)
 		{
 			return XmlStatus(code, code == 0 ? "OK" : "Failed", message, content);
@@ -374,28 +318,9 @@ namespace ServerStandIn
 
 		private static Reply Html(int code, string title, string bodyHtml)
 		{
-			string page = "<html><head><title>" + HttpUtility.HtmlEncode(title) + "</title></head><body><h1>" +
-				HttpUtility.HtmlEncode(title) + "</h1>" + bodyHtml + "</body></html>";
+			string t = HttpUtility.HtmlEncode(title);
+			string page = "<html><head><title>" + t + "</title></head><body><h1>" + t + "</h1>" + bodyHtml + "</body></html>";
 			return new Reply(code, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(page));
-		}
-
-		/// <summary>
-		/// Any path without its own handler: a small page naming it.
-		/// </summary>
-		private Reply SitePage(Req r)
-		{
-			string name = r.Path.Length == 0 ? "home" : r.Path;
-			return Html(0, name, "<p>Stand-in page <b>" + HttpUtility.HtmlEncode(name) + "</b>" +
-				(r.Query.Length > 0 ? " (" + HttpUtility.HtmlEncode(r.Query) + ")" : "") + ".</p>");
-		}
-
-		private Reply Download()
-		{
-			if (string.IsNullOrEmpty(options.Installer) || !File.Exists(options.Installer))
-			{
-				return Xml(7, "No installer to download");
-			}
-			return new Reply(0, "application/octet-stream", File.ReadAllBytes(options.Installer));
 		}
 
 		// ---------------------------------------------------------------- small helpers
@@ -407,12 +332,7 @@ namespace ServerStandIn
 
 		private string RandomText(string chars, int length)
 		{
-			char[] c = new char[length];
-			for (int i = 0; i < length; i++)
-			{
-				c[i] = chars[random.Next(chars.Length)];
-			}
-			return new string(c);
+			return new string(Enumerable.Range(0, length).Select(i => chars[random.Next(chars.Length)]).ToArray());
 		}
 
 		private static string Hex(long v)
@@ -425,18 +345,13 @@ namespace ServerStandIn
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
+		/// <summary>"n KB" below 1 MB, else "n.n MB" or "n.n GB", rounded down.</summary>
 		private static string SizeText(long bytes)
 		{
-			const double mb = 1024.0 * 1024;
-			if (bytes < 1024 * 1024)
-			{
-				return (bytes / 1024).ToString(CultureInfo.InvariantCulture) + " KB";
-			}
-			if (bytes < 1024L * 1024 * 1024)
-			{
-				return (Math.Floor(bytes / mb * 10) / 10).ToString("0.0", CultureInfo.InvariantCulture) + " MB";
-			}
-			return (Math.Floor(bytes / mb / 1024 * 10) / 10).ToString("0.0", CultureInfo.InvariantCulture) + " GB";
+			if (bytes < 1024 * 1024) return (bytes / 1024).ToString(CultureInfo.InvariantCulture) + " KB";
+			bool gb = bytes >= 1024L * 1024 * 1024;
+			double v = Math.Floor(bytes / Math.Pow(1024, gb ? 3 : 2) * 10) / 10;
+			return v.ToString("0.0", CultureInfo.InvariantCulture) + (gb ? " GB" : " MB");
 		}
 
 		/// <summary>
@@ -445,38 +360,34 @@ namespace ServerStandIn
 		/// </summary>
 		private long Used(Account a)
 		{
-			long bc = a.Root.AllNodes().Where(n => !n.IsFolder).Sum(n => (long)n.Data.Length);
-			return bc + a.Albums.SelectMany(al => al.Pages).SelectMany(p => p.Photos).Select(p => p.Pic).Distinct().Sum(p => (long)p.Data.Length);
-		}
-
-		/// <summary>
-		/// The QuotaInfo element of a user: folders/files count the briefcase, totalFolders and
-		/// totalFiles add the albums' pages and photos.
-		/// </summary>
-		private XElement Quota(Account a)
-		{
-			long used = Used(a);
-			long free = Math.Max(0, options.Quota - used);
-			int folders = a.Root.AllNodes().Count(n => n.IsFolder) - 1;
-			int files = a.Root.AllNodes().Count(n => !n.IsFolder);
-			int pages = a.Albums.Sum(al => al.Pages.Count);
-			int photos = a.Albums.Sum(al => al.Pages.Sum(p => p.Photos.Count));
-			long percent = options.Quota <= 0 ? 100 : Math.Min(100, used * 100 / options.Quota);
-			return new XElement("QuotaInfo",
-				new XElement("TimeStamp", Hex(Now())),
-				new XElement("totalQuota", SizeText(options.Quota)),
-				new XElement("freeQuota", SizeText(free)),
-				new XElement("usedQuota", SizeText(used)),
-				new XElement("totalFolders", folders + pages),
-				new XElement("totalFiles", files + photos),
-				new XElement("folders", folders),
-				new XElement("files", files),
-				new XElement("percentageUsedQuota", percent));
+			return a.Root.AllNodes().Where(n => !n.IsFolder).Sum(n => (long)n.Data.Length) + Pictures(a).Sum(p => (long)p.Data.Length);
 		}
 
 		private bool Fits(Account a, long extra)
 		{
 			return Used(a) + extra <= options.Quota;
+		}
+
+		/// <summary>
+		/// The QuotaInfo of a user: folders/files count the briefcase, totalFolders and totalFiles
+		/// add the albums' pages and photos.
+		/// </summary>
+		private XElement Quota(Account a)
+		{
+			long used = Used(a);
+			int folders = a.Root.AllNodes().Count(n => n.IsFolder) - 1;
+			int files = a.Root.AllNodes().Count(n => !n.IsFolder);
+			IEnumerable<Page> pages = a.Albums.SelectMany(al => al.Pages);
+			return new XElement("QuotaInfo",
+				new XElement("TimeStamp", Hex(Now())),
+				new XElement("totalQuota", SizeText(options.Quota)),
+				new XElement("freeQuota", SizeText(Math.Max(0, options.Quota - used))),
+				new XElement("usedQuota", SizeText(used)),
+				new XElement("totalFolders", folders + pages.Count()),
+				new XElement("totalFiles", files + pages.Sum(p => p.Photos.Count)),
+				new XElement("folders", folders),
+				new XElement("files", files),
+				new XElement("percentageUsedQuota", options.Quota <= 0 ? 100 : Math.Min(100, used * 100 / options.Quota)));
 		}
 	}
 }

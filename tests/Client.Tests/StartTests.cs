@@ -18,17 +18,13 @@ namespace Client.Tests
 		[Fact]
 		public void NewerVersionOnlyWhenTheServerHasOne()
 		{
-			using (StandInServer server = new StandInServer(new string[] { "--port", "0", "--version", "99.0.0" }))
+			using (StandInServer server = Serve.Start("--version", "99.0.0"))
 			{
-				server.Start();
-				SymphonyConnection.Website = server.BaseUrl;
 				Assert.True(SymphonyConnection.NewerVersionExists());
 				Assert.True(SymphonyConnection.ConnectionAlive);
 			}
-			using (StandInServer server = new StandInServer(new string[] { "--port", "0", "--version", SymphonyConnection.myVersion }))
+			using (StandInServer server = Serve.Start("--version", SymphonyConnection.myVersion))
 			{
-				server.Start();
-				SymphonyConnection.Website = server.BaseUrl;
 				Assert.False(SymphonyConnection.NewerVersionExists());
 				Assert.True(SymphonyConnection.ConnectionAlive);
 			}
