@@ -563,6 +563,7 @@ namespace elritor
 
 
 				mimeTypes = new elritor.MimeTypes();
+				Application.Idle += new EventHandler(EnableFormsAfterModal);
 				Application.Run(MainForm);
 			}
 			catch (Exception e)
@@ -570,6 +571,25 @@ namespace elritor
 				DebugWindow.AddDebug(e);
 				DebugWindow.SelectLast();
 				MessageBox.Show("Unknown error has occured. Please contact symphony@provider.example");
+			}
+		}
+
+		/// <summary>
+		/// Under Mono a modal dialog that ends by hiding itself leaves the other windows disabled;
+		/// they are enabled again once no modal dialog is showing.
+		/// </summary>
+		private static void EnableFormsAfterModal(object sender, EventArgs e)
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form.Modal && form.Visible)
+				{
+					return;
+				}
+			}
+			foreach (Form form in Application.OpenForms)
+			{
+				form.Enabled = true;
 			}
 		}
 
