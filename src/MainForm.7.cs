@@ -202,8 +202,8 @@ namespace elritor
             try
             {
                 // NotifyIcon.Text throws when it is longer than 63 characters. The fallback text
-                // leaves out the connection part to fit.
-                notifyIcon.Text = string.Format("Symphony ({0}) - {1} new mail message(s)", this.con, mon.TotalNewMessages);
+                // leaves out the user name to fit.
+                notifyIcon.Text = string.Format("Symphony ({0}) - {1} new mail message(s)", con.username, mon.TotalNewMessages);
             }
             catch
             {
