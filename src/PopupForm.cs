@@ -37,8 +37,6 @@ namespace elritor
 		// redundant booleans so that there is no race conditions with Visible property
 		private SyncBoolean formVisible = new SyncBoolean();
 
-		private Thread animationThread = null;
-
 
 		#region construction
 		public PopupForm()
@@ -199,16 +197,15 @@ namespace elritor
 			Location = new Point( xLocation, scr.Height );
 			formVisible.SetValue( true );
 			Visible = true;
-			lock( this )
+			// Slides in on this thread: under Mono a form moved by another thread while this one
+			// waits never moves.
+			while( Location.Y > yLocation )
 			{
-				// Appear and the animation thread share this object's monitor: Appear waits here
-				// until the thread pulses at the target position.
-				animationThread = new System.Threading.Thread( new ThreadStart( startFormAnimation ));
-				animationThread.IsBackground = true;
-				// show form animated
-				animationThread.Start();
-				// wait for animation to stop at target position
-				Monitor.Wait(this);
+				// Moves 3 pixels per step with a 10 ms pause, about 300 pixels per second.
+				Location = new Point( xLocation, Location.Y - 3 );
+				this.Refresh();
+				if( Location.Y > yLocation )
+					Thread.Sleep( 10 );
 			}
 	
 			// Started only after the slide-in completes, so the lifetime is counted from full
@@ -226,17 +223,18 @@ namespace elritor
 			lifeTimer.Stop();
 
 			// only disappear if we're already showing...
-			lock( this )
+			if( !formVisible.GetValue() )
+				return;	// already being disappeared
+
+			// animate moving out of screen
+			scr = SystemInformation.PrimaryMonitorMaximizedWindowSize;
+			while( Location.Y < scr.Height )
 			{
-				if( !formVisible.GetValue() )
-					return;	// already being disappeared
-
-				// stop currently running animation
-				Monitor.Pulse(this);
-				Monitor.Wait(this);
+				Location = new Point( xLocation, Location.Y + 3 );
+				if( Location.Y < scr.Height )
+					Thread.Sleep( 10 );
 			}
-
-			// Visible is set here on the UI thread after the animation has finished.
+			formVisible.SetValue(false);
 			Visible = false;
 
 		}
@@ -266,47 +264,6 @@ namespace elritor
 					lifeTimer.Start();
 			}
 
-		}
-		#endregion
-
-
-		#region animation thread run function
-		// slides the form in, waits, then slides it out again
-		private void startFormAnimation()
-		{
-			lock( this )
-			{
-				// animate first
-				while( Location.Y > yLocation )
-				{
-					// Moves 3 pixels per step with a 10 ms pause, about 300 pixels per second.
-					Location = new Point( xLocation, Location.Y - 3 );
-					this.Refresh();
-					if( Location.Y > yLocation )
-						Thread.Sleep( 10 );
-				}
-
-				// signal that form is now at it's destination
-				Monitor.Pulse(this);
-
-				// then stay here untill signaled to disappear
-				Monitor.Wait(this);
-		
-				// after signaling animate moving out of screen
-				scr = SystemInformation.PrimaryMonitorMaximizedWindowSize;
-				while( Location.Y < scr.Height )
-				{
-					Location = new Point( xLocation, Location.Y + 3 );
-					if( Location.Y < scr.Height )
-						Thread.Sleep( 10 );
-				}
-
-				// signal that the form is off the screen again and disappeared
-				Monitor.Pulse(this);
-				// Cleared only after the form is off screen, so Appear cannot start a new slide
-				// during the exit.
-				formVisible.SetValue(false);
-			}
 		}
 		#endregion
 
