@@ -799,7 +799,9 @@ namespace elritor
 				photoViewer.PrepareDispose();
 			}
 			DebugWindow.AddDebug("exiting");
-			Application.Exit();
+			// Not Application.Exit: it gives up at the first form that cancels its closing, as the
+			// reused windows (popup, preferences, EULA...) do.
+			Application.ExitThread();
 		}
 
 		/// <summary>
