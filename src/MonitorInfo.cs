@@ -71,8 +71,8 @@ namespace elritor
 			{
             lock(this)
             {
-				// Clearing also copies NewJunk into OldNewJunk, so the last junk count becomes the
-				// baseline for HasNewMail.
+				// Clearing also moves NewJunk into OldNewJunk, so the last junk count becomes the
+				// baseline for HasNewMail; with no junk record there is no new junk.
 				ClearLinks();
 				string tag = null;
 				string val = null;
@@ -162,6 +162,7 @@ namespace elritor
 		{
 			MailLinks.Clear();
 			OldNewJunk = NewJunk;
+			NewJunk = 0;
 		}
 
 		public void LinkClicked(NewMailLink link)
