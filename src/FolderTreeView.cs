@@ -50,17 +50,10 @@ namespace elritor
 		/// </summary>
 		public void rereadNode(TreeNode node)
 		{
-			if (node == null)
+			if (node != null)
 			{
-				return;
+				ShellOperations.rereadNode(this, node, _folderImages);
 			}
-			if (node.Parent == null)
-			{
-				// ShellOperations.rereadNode would clear the image list, base images included.
-				InitFolderTreeView();
-				return;
-			}
-			ShellOperations.rereadNode(this, node, _folderImages);
 		}
 
 		/// <summary>

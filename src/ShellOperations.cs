@@ -129,11 +129,10 @@ namespace elritor
 			tn.Nodes.Clear();
 			int nImage = imageList.Images.Count -1;
 
-			// The root has no parent; rereading it rebuilds the whole tree.
+			// The root has no parent; rereading it rebuilds the whole tree. Its icons are appended
+			// like any others, after the images already in the list.
 			if (tn.Parent == null) // first node
 			{
-				imageList.Images.Clear();
-				nImage = 0;
 				AddRootNode(tv,ref nImage,imageList,
 					ShellOperations.ShellFolder.Desktop, true);
 				return;
