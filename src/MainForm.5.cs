@@ -27,7 +27,7 @@ namespace elritor
 				return;
 
 			LocalItem selItem = (LocalItem)localListView.SelectedItems[0];
-			if(selItem._itemType == LocalItemType.LocalFolderType)
+			if(selItem._itemType == LocalItemType.LocalFolderType || selItem._itemType == LocalItemType.LocalVolumeType)
 			{
 				// The path of the selected folder.
 				string fName = selItem._dirInfo.FullName;
@@ -976,6 +976,8 @@ namespace elritor
 				if (folderInfo == null)
 				{
 					this.localListView.Items.Clear();
+					symphonyStatusBar.StopAction();
+					this.Cursor = Cursors.Default;
 					return;
 				}
 
