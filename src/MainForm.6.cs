@@ -621,10 +621,11 @@ namespace elritor
 		private void LocalListViewAfterLabelEdit(object sender, System.Windows.Forms.LabelEditEventArgs e)
 		{
 			TimerTimeoutRestart();
+			// Label editing is on only while a new folder is named (MnuNewFolder2Click).
+			localListView.LabelEdit=false;
 			string labelToTry;
 			LocalItem item=(LocalItem)(localListView.Items[e.Item]);
-			// A null label means the edit was cancelled, so the item's current text is used as the
-			// folder name.
+			// A null label means the edit was cancelled, so the folder keeps its current name.
 			if (e.Label!=null)
 			{
 				labelToTry=e.Label;
@@ -637,12 +638,21 @@ namespace elritor
 			
 			string dir_str=((DirectoryNode)localTreeView.SelectedNode).GetRealPath();
 
-			// The edited label becomes a new folder under the selected tree node. CreateDirectory
-			// also succeeds when the folder already exists.
-			DirectoryInfo dir=Directory.CreateDirectory(dir_str+"\\"+labelToTry);
+			// The edited label renames the new folder under the selected tree node.
+			if (labelToTry!=item.Text)
+			{
+				try
+				{
+					item._dirInfo.MoveTo(dir_str+"\\"+labelToTry);
+				}
+				catch(Exception eee)
+				{
+					e.CancelEdit=true;
+					MessageBox.Show("An error has occured: " + eee.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
 			// just in case...
 			localTreeView.rereadNode(localTreeView.SelectedNode);
-			item._dirInfo=dir;
 			item._itemType=LocalItemType.LocalFolderType;
 			item._size=0;
 						
