@@ -871,9 +871,9 @@ namespace elritor
 							string folderName = folderInfo.Parent.FullName + "\\" + frmDesc.description;
 							folderInfo.MoveTo(folderName);
 							this.localListView.SelectedItems[0].Text = frmDesc.description;
-							// A local folder item's Tag holds its tree node. Collapsing and
-							// re-reading the parent makes the tree show the new name.
-							TreeNode fNode = ((TreeNode)curItem.Tag).Parent;
+							// The list shows the selected tree node's folder. Collapsing and
+							// re-reading that node makes the tree show the new name.
+							TreeNode fNode = this.localTreeView.SelectedNode;
 							fNode.Collapse();
 							this.localTreeView.rereadNode(fNode);
 						}
@@ -920,14 +920,14 @@ namespace elritor
 
 						// collapse and expand the parent node
 						DirectoryNode parent = (DirectoryNode)nnode.Parent;
-						// The list is reloaded only when it is showing the parent folder. The
-						// parent is then collapsed, re-read and expanded so the renamed child
-						// appears.
-						if( parent.IsSelected)
-							this.ReadLocalDirectoryItems(parent);
+						// The parent is collapsed, re-read and expanded so the renamed child
+						// appears. The list is then reloaded only when it is showing the parent
+						// folder.
 						parent.Collapse();
 						this.localTreeView.rereadNode(parent);
 						parent.Expand();
+						if( parent.IsSelected)
+							this.ReadLocalDirectoryItems(parent);
 					}
 						// On error tell the user.
 					catch(Exception eee)
