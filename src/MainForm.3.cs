@@ -1112,17 +1112,16 @@ namespace elritor
 				if (result ==	DialogResult.Yes) 
 				{
 					// Each pass takes the first selected item, and deleting it removes it from the
-					// selection. The "up" entry is deselected instead of deleted, so the loop
-					// still ends.
+					// selection. The "up" entry, and an item Delete refuses such as a file-system
+					// root, are deselected instead of removed, so the loop still ends.
 					while (localListView.SelectedItems.Count > 0)
 					{
 						LocalItem	item	=	(LocalItem)(localListView.SelectedItems[0]);
-						if (item._itemType == LocalItemType.LocalParentFolderType)
+						if (item._itemType == LocalItemType.LocalParentFolderType || !item.Delete())
 						{
 							item.Selected = false;
 							continue;
 						}
-						item.Delete();
 						item.Remove();
 						// A deleted folder also has its node removed from the local tree.
 						if ((item._itemType == LocalItemType.LocalFolderType) && (item.Tag != null))
@@ -1177,12 +1176,13 @@ namespace elritor
 						
 						LocalItem			item;
 						item	=	new LocalItem(info, localTreeView.SelectedNode.ImageIndex);
-						item.Delete();
 
 						TreeNode	node	=	localTreeView.SelectedNode;
 						try
 						{
-							node.Remove();
+							// A file-system root, which Delete refuses, keeps its node.
+							if (item.Delete())
+								node.Remove();
 						}
 						catch
 						{	// it may fail if it tries to remove the root node
@@ -1192,8 +1192,9 @@ namespace elritor
 					{
 						LocalItem		item;
 						item	=	(LocalItem)(localListView.SelectedItems[0]);
-						item.Delete();
-						item.Remove();
+						// A file-system root, which Delete refuses, keeps its row.
+						if (item.Delete())
+							item.Remove();
 						if ((item._itemType == LocalItemType.LocalFolderType) && (item.Tag != null))
 						{
 							((TreeNode)item.Tag).Remove();

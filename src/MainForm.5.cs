@@ -943,6 +943,11 @@ namespace elritor
 		private void MnuDeleteItem2Click(object sender, System.EventArgs e)
 		{
 			TimerTimeoutRestart();
+			// In the tree the folder deleted is the one right-clicked, as for rename.
+			if (lastFocused == MainForm.FocusControls.LocalTree)
+			{
+				this.localTreeView.SelectedNode = this.localTreeView.GetNodeAt(this.pointX, this.pointY);
+			}
 			this.LocalDelete();
 		}
 
