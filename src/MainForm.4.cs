@@ -468,8 +468,9 @@ namespace elritor
 				if (!lastSelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(targetNode);
 				// Rereading nodes can change the selection, so the path selected before the drop
-				// is selected again.
+				// is selected again, and its list reloaded as the moved items may have left it.
 				localTreeView.selectPath(prevPath);
+				ReadLocalDirectoryItems((DirectoryNode)localTreeView.SelectedNode);
 				
 				this.Cursor = Cursors.Default;
 				return;
@@ -494,6 +495,7 @@ namespace elritor
 				if (!localTreeView.SelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(localTreeView.SelectedNode);
 				localTreeView.selectPath(prevPath);
+				ReadLocalDirectoryItems((DirectoryNode)localTreeView.SelectedNode);
 			}
 			
 			this.Cursor = Cursors.Default;
