@@ -27,7 +27,7 @@ namespace elritor
 				return;
 
 			LocalItem selItem = (LocalItem)localListView.SelectedItems[0];
-			if(selItem._itemType == LocalItemType.LocalFolderType)
+			if(selItem._itemType == LocalItemType.LocalFolderType || selItem._itemType == LocalItemType.LocalVolumeType)
 			{
 				// The path of the selected folder.
 				string fName = selItem._dirInfo.FullName;
@@ -356,13 +356,14 @@ namespace elritor
 				for (int i = 0; i < lItems.Length; i++)
 				{
 					// These moves have no try/catch. An exception leaves the remaining items
-					// unmoved and skips both the refresh and the cursor reset.
-					if (lItems[i]._itemType == LocalItemType.LocalFolderType)
+					// unmoved and skips both the refresh and the cursor reset. Items dropped onto
+					// the folder they are in stay where they are.
+					if (lItems[i]._itemType == LocalItemType.LocalFolderType && lItems[i]._dirInfo.Parent.FullName != destPath)
 					{
 						lItems[i]._dirInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._dirInfo.Name));
 						needPaneRefresh = true;
 					}
-					else if (lItems[i]._itemType == LocalItemType.LocalFileType)
+					else if (lItems[i]._itemType == LocalItemType.LocalFileType && lItems[i]._fileInfo.DirectoryName != destPath)
 					{
 						lItems[i]._fileInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._fileInfo.Name));
 						needPaneRefresh = true;
@@ -871,9 +872,9 @@ namespace elritor
 							string folderName = folderInfo.Parent.FullName + "\\" + frmDesc.description;
 							folderInfo.MoveTo(folderName);
 							this.localListView.SelectedItems[0].Text = frmDesc.description;
-							// A local folder item's Tag holds its tree node. Collapsing and
-							// re-reading the parent makes the tree show the new name.
-							TreeNode fNode = ((TreeNode)curItem.Tag).Parent;
+							// The list shows the selected tree node's folder. Collapsing and
+							// re-reading that node makes the tree show the new name.
+							TreeNode fNode = this.localTreeView.SelectedNode;
 							fNode.Collapse();
 							this.localTreeView.rereadNode(fNode);
 						}
@@ -920,14 +921,14 @@ namespace elritor
 
 						// collapse and expand the parent node
 						DirectoryNode parent = (DirectoryNode)nnode.Parent;
-						// The list is reloaded only when it is showing the parent folder. The
-						// parent is then collapsed, re-read and expanded so the renamed child
-						// appears.
-						if( parent.IsSelected)
-							this.ReadLocalDirectoryItems(parent);
+						// The parent is collapsed, re-read and expanded so the renamed child
+						// appears. The list is then reloaded only when it is showing the parent
+						// folder.
 						parent.Collapse();
 						this.localTreeView.rereadNode(parent);
 						parent.Expand();
+						if( parent.IsSelected)
+							this.ReadLocalDirectoryItems(parent);
 					}
 						// On error tell the user.
 					catch(Exception eee)
@@ -943,6 +944,11 @@ namespace elritor
 		private void MnuDeleteItem2Click(object sender, System.EventArgs e)
 		{
 			TimerTimeoutRestart();
+			// In the tree the folder deleted is the one right-clicked, as for rename.
+			if (lastFocused == MainForm.FocusControls.LocalTree)
+			{
+				this.localTreeView.SelectedNode = this.localTreeView.GetNodeAt(this.pointX, this.pointY);
+			}
 			this.LocalDelete();
 		}
 
@@ -976,6 +982,8 @@ namespace elritor
 				if (folderInfo == null)
 				{
 					this.localListView.Items.Clear();
+					symphonyStatusBar.StopAction();
+					this.Cursor = Cursors.Default;
 					return;
 				}
 
