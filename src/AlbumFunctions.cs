@@ -72,6 +72,7 @@ namespace elritor
 				ConnectionStatusTypes s = con.CheckErrorHeader(cmdResponse1);
 				if (s != ConnectionStatusTypes.StatusOK)
 				{
+					cmdResponse1.Close();
 					return new ConnectionStatus(s, "");
 				}
 				// read it (hope it's not too big)
@@ -486,6 +487,7 @@ namespace elritor
                         {
                             XmlDocument doc = new XmlDocument();
                             doc.Load(webResponse.GetResponseStream());
+                            webResponse.Close();
                             SymphonyMain.DebugWindow.AddDebug(name + " - response", doc.OuterXml);
 
                             XmlNode root = SF_utils.getSon(doc, con.RootXmlTag);
@@ -518,6 +520,7 @@ namespace elritor
                         }
                     default:
                         SymphonyMain.DebugWindow.AddDebug(name + " - response", webResponse.GetResponseStream());
+                        webResponse.Close();
                         return new ConnectionStatus(s, "");
                 }
             }
@@ -938,11 +941,13 @@ namespace elritor
                 ConnectionStatusTypes s = con.CheckErrorHeader(webResponse);
                 if (s != ConnectionStatusTypes.StatusOK)
                 {
+                    webResponse.Close();
                     return new ConnectionStatus(s, "");
                 }
 
 				XmlDocument doc = new XmlDocument();
                 doc.Load(webResponse.GetResponseStream());
+                webResponse.Close();
 				SymphonyMain.DebugWindow.AddDebug("album get permissions response", doc.OuterXml);
 
 				XmlNode root = SF_utils.getSon(doc, con.RootXmlTag);
@@ -976,12 +981,14 @@ namespace elritor
 				ConnectionStatusTypes s = con.CheckErrorHeader(webResponse);
 				if (s != ConnectionStatusTypes.StatusOK)
 				{
+					webResponse.Close();
 					return new ConnectionStatus(s, "");
 				}
 				// clear out each page.photos
 				page.Photos.Clear();
 				XmlDocument doc = new XmlDocument();
 				doc.Load(webResponse.GetResponseStream());
+				webResponse.Close();
 				XmlNode root = SF_utils.getSon(doc, con.RootXmlTag);
 				string status = SF_utils.getSonInnerText(root, "Status");
 
@@ -1025,6 +1032,7 @@ namespace elritor
 				ConnectionStatusTypes s = con.CheckErrorHeader(response);
 				if (s != ConnectionStatusTypes.StatusOK)
 				{
+					response.Close();
 					return new ConnectionStatus(s, "");
 				}
 
@@ -1136,6 +1144,7 @@ namespace elritor
 				
 				XmlDocument doc = new XmlDocument();
 				doc.Load(webResponse.GetResponseStream());
+				webResponse.Close();
 				SymphonyMain.DebugWindow.AddDebug("rotate - response", doc.OuterXml);
 
 				XmlNode root = SF_utils.getSon(doc, con.RootXmlTag);
@@ -1340,6 +1349,8 @@ namespace elritor
                         {
                             XmlDocument doc = new XmlDocument();
                             doc.Load(resp.GetResponseStream());
+                            // Closed once read, so that its connection serves the next request.
+                            resp.Close();
                             SymphonyMain.DebugWindow.AddDebug(name + " - response", doc.OuterXml);
 
                             XmlNode root = SF_utils.getSon(doc, con.RootXmlTag);
@@ -1370,6 +1381,7 @@ namespace elritor
                     default:
                         {
                             SymphonyMain.DebugWindow.AddDebug(name + " - response", resp.GetResponseStream());
+                            resp.Close();
                             return new ConnectionStatus(s, "");
                         }
                 }

@@ -141,7 +141,12 @@ namespace elritor
 				item.PhotoFailed();
 				return;
 			}
-			item.Image = System.Drawing.Image.FromStream(stream);
+			// A copy lets the answer be closed, which frees its connection.
+			using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(stream))
+			{
+				item.Image = new System.Drawing.Bitmap(streamImage);
+			}
+			stream.Close();
 			item.PhotoLoaded();
 			}
 			catch(System.Exception)

@@ -84,6 +84,7 @@ namespace elritor
 						trans.type == TransferType.Album))
 					{
 						SymphonyMain.DebugWindow.AddDebug("upload error", response.GetResponseStream());
+						response.Close();
 						// Status is set only on failure. Success is reported through Closed
 						// instead.
 						Status = new ConnectionStatus(uploadStatus, "");
@@ -93,6 +94,7 @@ namespace elritor
 
 				XmlDocument doc = new XmlDocument();
 				doc.Load(response.GetResponseStream());
+				response.Close();
 
 				XmlNode uploadDoc = SF_utils.getSon(doc, con.RootXmlTag);
 				ConnectionEventArgs e = new ConnectionEventArgs(uploadDoc, trans);

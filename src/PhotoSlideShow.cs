@@ -408,7 +408,13 @@ namespace elritor
 				ShowError("Can't get image");
 				return;
 			}
-			this.slideShowBox.Image = Image.FromStream(s);
+			// A 32-bit copy: Mono draws a JPEG blank at its own size. The copy lets the answer be
+			// closed, which frees its connection.
+			using (Image streamImage = Image.FromStream(s))
+			{
+				this.slideShowBox.Image = new Bitmap(streamImage);
+			}
+			s.Close();
 		}
 
 		/// <summary>
