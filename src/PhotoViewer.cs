@@ -261,8 +261,7 @@ namespace elritor
 		}
 		public void SetPhoto( AlbumPhoto photo )
 		{ 
-			// The previous image must be released first, because Image.FromFile keeps its file
-			// locked and the file could not be deleted otherwise.
+			// The previous image and its temp file are released first.
 			DelTempFile();
 		
 			curPhoto = photo;
@@ -343,12 +342,12 @@ namespace elritor
 				}
 				
 				
-				String tmpFilePath = workDir + "\\" + LocalItem.GetRandomName();
+				String tmpFilePath = Path.Combine(workDir, LocalItem.GetRandomName());
 				// Draws random names until one is not taken, so an existing file is never
 				// overwritten.
 				while(File.Exists(tmpFilePath))
 				{
-					tmpFilePath = workDir + "\\" + LocalItem.GetRandomName();
+					tmpFilePath = Path.Combine(workDir, LocalItem.GetRandomName());
 				}
 		
 				fileStream = File.Create(tmpFilePath);
@@ -410,7 +409,12 @@ namespace elritor
 				// early break is left for DelTempFile.
 				if(Visible && file2del != null)
 				{
-					pictureBox.Image = Image.FromFile(tmpFilePath);
+					// A 32-bit copy, which also frees the file: Mono draws a JPEG blank at its own
+					// size.
+					using (Image fileImage = Image.FromFile(tmpFilePath))
+					{
+						pictureBox.Image = new Bitmap(fileImage);
+					}
 					btSave.Enabled = true;
 				}
 			}
