@@ -1228,6 +1228,10 @@ namespace elritor
 				HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
                 ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "rearrange photos", out root);
+                if (s.Status != ConnectionStatusTypes.StatusOK)
+                {
+                    return s;
+                }
 
                 // now update page          
                 XmlNode pageNode = SF_utils.getSon(root, "Page");

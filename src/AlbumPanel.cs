@@ -894,7 +894,6 @@ namespace elritor {
             this.pictureListView.Name = "pictureListView";
             this.pictureListView.Size = new System.Drawing.Size(608, 174);
             this.pictureListView.TabIndex = 2;
-            this.pictureListView.DoubleClick += new System.EventHandler(this.PictureListViewDoubleClick);
             this.pictureListView.DragOver += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragOver);
             this.pictureListView.DragDrop += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragDrop);
             this.pictureListView.ItemActivate += new System.EventHandler(this.PictureListViewDoubleClick);
@@ -2202,7 +2201,7 @@ namespace elritor {
         }
 
         private void MnuPhotoDelClick(object sender, System.EventArgs e) {
-            DeleteClick();
+            DelSelectedPhotos();
         }
 
         private void MnuPhotoViewClick(object sender, System.EventArgs e) {
@@ -2349,8 +2348,8 @@ namespace elritor {
             int idx = 0;
             while (found) {
                 found = false;
-                foreach (AlbumData album in SymphonyMain.AlbumsList) {
-                    if (album.title.Equals(curName)) {
+                foreach (AlbumPage page in curAlbum.Pages) {
+                    if (curName.Equals(page.title)) {
                         idx++;
                         // Names count up until one is free: "New Page", then "New Page (1)", "New
                         // Page (2)" and so on.

@@ -591,11 +591,13 @@ namespace elritor
 				this.Text="Symphony";
 				this.Menu=null;
 
-				// Cached remote folder ids and images belong to the old session and are cleared
-				// before anyone signs in again.
+				// Cached remote folder ids, images and albums belong to the old session and are
+				// cleared before anyone signs in again.
 				remoteFoldersIds.Clear();
 
 				SymphonyMain.RemoteImages.Clear();
+				albumPanel1.Clear();
+				SymphonyMain.UserAlbums.Clear();
 				
 
 				symphonyStatusBar.StopAction();
