@@ -962,8 +962,8 @@ namespace elritor {
             ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_BuildTree();
             if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't read album data")) return;
 
-            // With no albums, the method returns before the refresh timer is restarted, so queued
-            // photo updates stay unserved until a later reload.
+            // The timer serves the queued photo updates, also while there are no albums yet.
+            refreshTimer.Start();
             if (SymphonyMain.AlbumsList.Count == 0) return;
 
             try {
@@ -979,7 +979,6 @@ namespace elritor {
 
             // select the first album
             albumList.Items[0].Selected = true;
-            refreshTimer.Start();
         }
 
         private void SetReadOnly(bool readOnly) {
