@@ -930,6 +930,7 @@ namespace elritor {
             curAlbum = null;
             keptPage = null;
             pageList.Items.Clear();
+            grpPages.Text = "Pages:";
             thumbnailViewer1.Clear();
             pictureListView.Items.Clear();
             SymphonyMain.AlbumThumbnailsThread.ClearList();
