@@ -894,7 +894,6 @@ namespace elritor {
             this.pictureListView.Name = "pictureListView";
             this.pictureListView.Size = new System.Drawing.Size(608, 174);
             this.pictureListView.TabIndex = 2;
-            this.pictureListView.DoubleClick += new System.EventHandler(this.PictureListViewDoubleClick);
             this.pictureListView.DragOver += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragOver);
             this.pictureListView.DragDrop += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragDrop);
             this.pictureListView.ItemActivate += new System.EventHandler(this.PictureListViewDoubleClick);
@@ -931,6 +930,7 @@ namespace elritor {
             curAlbum = null;
             keptPage = null;
             pageList.Items.Clear();
+            grpPages.Text = "Pages:";
             thumbnailViewer1.Clear();
             pictureListView.Items.Clear();
             SymphonyMain.AlbumThumbnailsThread.ClearList();
@@ -963,8 +963,8 @@ namespace elritor {
             ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_BuildTree();
             if (! SymphonyMain.MainForm.ContinueFunc(status, "Can't read album data")) return;
 
-            // With no albums, the method returns before the refresh timer is restarted, so queued
-            // photo updates stay unserved until a later reload.
+            // The timer serves the queued photo updates, also while there are no albums yet.
+            refreshTimer.Start();
             if (SymphonyMain.AlbumsList.Count == 0) return;
 
             try {
@@ -980,7 +980,6 @@ namespace elritor {
 
             // select the first album
             albumList.Items[0].Selected = true;
-            refreshTimer.Start();
         }
 
         private void SetReadOnly(bool readOnly) {
@@ -2202,7 +2201,7 @@ namespace elritor {
         }
 
         private void MnuPhotoDelClick(object sender, System.EventArgs e) {
-            DeleteClick();
+            DelSelectedPhotos();
         }
 
         private void MnuPhotoViewClick(object sender, System.EventArgs e) {
@@ -2349,8 +2348,8 @@ namespace elritor {
             int idx = 0;
             while (found) {
                 found = false;
-                foreach (AlbumData album in SymphonyMain.AlbumsList) {
-                    if (album.title.Equals(curName)) {
+                foreach (AlbumPage page in curAlbum.Pages) {
+                    if (curName.Equals(page.title)) {
                         idx++;
                         // Names count up until one is free: "New Page", then "New Page (1)", "New
                         // Page (2)" and so on.
