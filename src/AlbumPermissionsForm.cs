@@ -513,9 +513,16 @@ namespace elritor {
 			this.MinimizeBox = false;
 			this.Name = "AlbumPermissionsForm";
 			this.Text = "Edit album permissions";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.AlbumPermissionsFormClosing);
 			this.ResumeLayout(false);
 		}
 
+		private void AlbumPermissionsFormClosing(object sender, System.ComponentModel.CancelEventArgs e) {
+			// Cancelling the close and hiding instead keeps the same instance and its panel state
+			// reusable across ShowDialog calls.
+			e.Cancel = true; //the form shoudn't be really closed because we use it as an object, not as a stand-alone form.
+			Hide();
+		}
 		#region read/write functions
 		public void UpdateFromPerms(SymphonyPermissions perms) {
 			permissionsPanel1.UpdateFromPerms(perms);
@@ -564,10 +571,9 @@ namespace elritor {
 			SymphonyPermissions perms = new SymphonyPermissions();
 			permissionsPanel1.UpdateToPerms(perms);
 			// With true, the defaults are saved and also applied to all albums. The dialog then
-			// closes without a DialogResult being set by this button. Closing a modal form keeps
-			// it for the next ShowDialog; hiding it instead leaves the main form disabled (Mono).
+			// hides without a DialogResult being set by this button.
 			SymphonyMain.AlbumFunctions.Album_UpdateDefaultPermissions(perms, true);
-			Close();
+			Hide();
 		}
 		#endregion
 	}
