@@ -29,20 +29,6 @@ namespace elritor
 			Refresh();
 		}
 
-		private void UpdateSubItem(string val, ref int subIndex)
-		{
-			if (val == null) val = "";
-			if (this.SubItems.Count <= subIndex)
-			{
-				this.SubItems.Add(val);
-			}
-			else
-			{
-				this.SubItems[subIndex].Text = val;
-			}
-			subIndex++;
-		}
-
 		/// <summary>
 		/// Rewrites the row from the album; from another thread it is done on the list's thread
 		/// </summary>
@@ -56,12 +42,8 @@ namespace elritor
 				return;
 			}
 			this.Text = Album.Title == null ? "" : Album.Title;
-			int col = 1;
-			UpdateSubItem(Album.Owner, ref col);
-			UpdateSubItem(Album.Pages.Count.ToString(), ref col);
-			UpdateSubItem(Album.numPics.ToString(), ref col);
-			UpdateSubItem(SF_utils.FileSizeToString(Album.size), ref col);
-			UpdateSubItem(Album.desc, ref col);
+			SF_utils.SetSubItems(this, Album.Owner, Album.Pages.Count.ToString(), Album.numPics.ToString(),
+				SF_utils.FileSizeToString(Album.size), Album.desc);
 		}
 	}
 }

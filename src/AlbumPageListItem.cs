@@ -26,20 +26,6 @@ namespace elritor
 			Refresh();
 		}
 
-		private void UpdateSubItem(string val, ref int subIndex)
-		{
-			if (val == null) val = "";
-			if (this.SubItems.Count <= subIndex)
-			{
-				this.SubItems.Add(val);
-			}
-			else
-			{
-				this.SubItems[subIndex].Text = val;
-			}
-			subIndex++;
-		}
-
 		/// <summary>
 		/// Rewrites the row from the page; from another thread it is done on the list's thread
 		/// </summary>
@@ -53,10 +39,7 @@ namespace elritor
 				return;
 			}
 			this.Text = Page.Title;
-			int col = 1;
-			UpdateSubItem(Page.numPics.ToString(), ref col);
-			UpdateSubItem(SF_utils.FileSizeToString(Page.size), ref col);
-			UpdateSubItem(Page.desc, ref col);
+			SF_utils.SetSubItems(this, Page.numPics.ToString(), SF_utils.FileSizeToString(Page.size), Page.desc);
 		}
 	}
 }

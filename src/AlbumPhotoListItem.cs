@@ -26,20 +26,6 @@ namespace elritor
 			Refresh();
 		}
 
-		private void UpdateSubItem(string val, ref int subIndex)
-		{
-			if (val == null) val = "";
-			if (this.SubItems.Count <= subIndex)
-			{
-				this.SubItems.Add(val);
-			}
-			else
-			{
-				this.SubItems[subIndex].Text = val;
-			}
-			subIndex++;
-		}
-
 		/// <summary>
 		/// Rewrites the row from the photo; from another thread it is done on the list's thread
 		/// </summary>
@@ -53,12 +39,9 @@ namespace elritor
 				return;
 			}
 			this.Text = Photo.Title == null ? "" : Photo.Title;
-			int col = 1;
-			UpdateSubItem(SF_utils.FileSizeToString(Photo.fileSize), ref col);
-			UpdateSubItem(Photo.desc, ref col);
-			UpdateSubItem(Photo.uploadDate == 0 ? "" : SF_utils.TimeStamp2String(Photo.uploadDate), ref col);
-			UpdateSubItem(String.Format("{0}x{1}", Photo.width, Photo.height), ref col);
-			UpdateSubItem(Photo.fileName, ref col);
+			SF_utils.SetSubItems(this, SF_utils.FileSizeToString(Photo.fileSize), Photo.desc,
+				Photo.uploadDate == 0 ? "" : SF_utils.TimeStamp2String(Photo.uploadDate),
+				String.Format("{0}x{1}", Photo.width, Photo.height), Photo.fileName);
 		}
 
 		/// <summary>

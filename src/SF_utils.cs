@@ -172,6 +172,25 @@ namespace elritor
 			return dx > size.Width || dy > size.Height;
 		}
 		
+		/// <summary>
+		/// Writes a list row's columns from the second one on; null is written as ""
+		/// </summary>
+		public static void SetSubItems(ListViewItem item, params string[] values)
+		{
+			for (int i = 0; i < values.Length; i++)
+			{
+				string val = values[i] == null ? "" : values[i];
+				if (item.SubItems.Count <= i + 1)
+				{
+					item.SubItems.Add(val);
+				}
+				else
+				{
+					item.SubItems[i + 1].Text = val;
+				}
+			}
+		}
+
 		// get the index of the selected item in the list view
 		public static int ListViewSelectedIndex(ListView list)
 		{
