@@ -21,11 +21,8 @@ namespace elritor
 		}
 		public int Compare(object x, object y) 
 		{
-			BCaseListItem lvix = (BCaseListItem)x;
-			BCaseListItem lviy = (BCaseListItem)y;
-
-			BCaseItem itemx = lvix.Item;
-			BCaseItem itemy = lviy.Item;
+			BCItem itemx = (BCItem)x;
+			BCItem itemy = (BCItem)y;
 			
 			// ret is 1 or -1, so one multiply turns every result around for descending order.
 			int ret = 1;
@@ -34,19 +31,19 @@ namespace elritor
 
 			// Non-file items always group before files when ascending and after them when
 			// descending, whatever the column.
-			if( (itemx.type == BCItemType.BCFileType) && (itemy.type != BCItemType.BCFileType) )
+			if( (itemx._itemType == BCItemType.BCFileType) && (itemy._itemType != BCItemType.BCFileType) )
 				return ret;
-			if( (itemx.type != BCItemType.BCFileType) && (itemy.type == BCItemType.BCFileType) )
+			if( (itemx._itemType != BCItemType.BCFileType) && (itemy._itemType == BCItemType.BCFileType) )
 				return -1*ret;
 			
 			if(col == 0)
 			{
-				return (ret*String.Compare(lvix.SubItems[col].Text, lviy.SubItems[col].Text));
+				return (ret*String.Compare(itemx._name, itemy._name));
 			}
 			else if(col == 1)
 			{
-				long x_l = SF_utils.LocalSizeStringToBytes(lvix.SubItems[col].Text);
-				long y_l = SF_utils.LocalSizeStringToBytes(lviy.SubItems[col].Text);
+				long x_l = itemx._size;
+				long y_l = itemy._size;
 				if(x_l > y_l)
 					return ret;
 				else if(y_l > x_l)
@@ -56,11 +53,11 @@ namespace elritor
 			{
 				// Two non-file items compare equal on the date column, so their order is left to
 				// the sort.
-				if( (itemx.type != BCItemType.BCFileType) && (itemy.type != BCItemType.BCFileType) )
+				if( (itemx._itemType != BCItemType.BCFileType) && (itemy._itemType != BCItemType.BCFileType) )
 					return 0;
 
-				long x_l = SF_utils.HexToLong(itemx.modDate);
-				long y_l = SF_utils.HexToLong(itemy.modDate);
+				long x_l = SF_utils.HexToLong(itemx._modDate);
+				long y_l = SF_utils.HexToLong(itemy._modDate);
 				if(x_l > y_l)
 					return ret;
 				else if(x_l < y_l)
