@@ -166,7 +166,7 @@ namespace elritor
 			if (o == null) {return false;}
 			if (!o.GetType().Equals(typeof(BCItem))) {return false;}
 			BCItem bci = (BCItem)o;
-			return _id.Equals(bci._id);
+			return String.Equals(_id, bci._id);
 		}
 
 		/// <summary>

@@ -82,6 +82,7 @@ namespace elritor
 			this.Name = "InputForm";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Enter Description";
+			this.VisibleChanged += new System.EventHandler(this.InputFormVisibleChanged);
 			this.ResumeLayout(false);
 		}
 		/// <summary>
@@ -110,6 +111,14 @@ namespace elritor
 			DialogResult = DialogResult.Cancel;
 			description = null;
 			Visible = false;
+		}
+		void InputFormVisibleChanged(object sender, EventArgs e)
+		{
+			// Each showing starts with no answer, so closing by the title-bar X counts as Cancel.
+			if (Visible)
+			{
+				description = null;
+			}
 		}
 		#endregion event handlers...
 	}

@@ -934,6 +934,7 @@ namespace elritor
 									rem = FindFolderNode(currentBCItem._id, currentFolder);
 								}
 								currentFolder.Nodes.Remove(rem);
+								this.remoteFoldersIds.Remove(currentBCItem._id);
 							}
 						}
 						
@@ -1018,16 +1019,18 @@ namespace elritor
 							this.Cursor				=	Cursors.Default;
 							return;
 						}
-						if (isFolderType)
-						{
-							// The deleted folder may have been the one on display, so the view
-							// moves to its container.
-							currentFolder	=	FindFolderNodeInTree(containerId);
-						}
 						if (toBeDeletedFolder != null)
 						{
 							container.Nodes.Remove(toBeDeletedFolder);
 							this.remoteFoldersIds.Remove(toBeDeletedId);
+						}
+						if (isFolderType)
+						{
+							// The deleted folder may have been the one on display, so the view
+							// moves to its container (after the removal, which can clear the
+							// tree's selection and with it currentFolder).
+							currentFolder	=	FindFolderNodeInTree(containerId);
+							remoteTreeView.SelectedNode	=	currentFolder;
 						}
 						
 						if (itemToDel != null)

@@ -617,9 +617,17 @@ namespace elritor
                         return;
                     }
 
-                    // Update the new name in the tree.
+                    // Update the new name in the tree and in the parent's list.
                     tFolder._name = frmDesc.description;
                     tFolder.Text = frmDesc.description;
+                    foreach (BCItem item in ((TreeFolder)tFolder.Parent)._BCItems)
+                    {
+                        if (item._id.Equals(tFolder._id))
+                        {
+                            item._name = frmDesc.description;
+                            item.Text = frmDesc.description;
+                        }
+                    }
                 }
 
                 this.symphonyStatusBar.StopAction();
@@ -747,15 +755,22 @@ namespace elritor
 
                 if (frmDesc.description != null)
                 {
-                    ConnectionStatus status = this.con.BC_RenameDescription(tFolder._id, currentFolder._id, frmDesc.description);
+                    ConnectionStatus status = this.con.BC_RenameDescription(tFolder._id, ((TreeFolder)tFolder.Parent)._id, frmDesc.description);
                     if (!this.ContinueFunc(status, "Can't change description"))
                     {
                         this.symphonyStatusBar.StopAction();
                         return;
                     }
 
-                    // Change the description in memory.
+                    // Change the description of the folder and of its row in the parent's list.
                     tFolder._description = frmDesc.description;
+                    foreach (BCItem item in ((TreeFolder)tFolder.Parent)._BCItems)
+                    {
+                        if (item._id.Equals(tFolder._id))
+                        {
+                            item._description = frmDesc.description;
+                        }
+                    }
                 }
 
                 this.symphonyStatusBar.StopAction();

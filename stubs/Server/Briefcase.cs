@@ -117,7 +117,7 @@ namespace ServerStandIn
 					}
 					foreach (BcNode n in r.Selected().Select(id => a.Root.Find(id)).ToList())
 					{
-						if (n == null || n.Parent == null)
+						if (n == null || n.Parent == null || n.Parent != parent)
 						{
 							fail = "No such item";
 						}
@@ -138,7 +138,7 @@ namespace ServerStandIn
 					break;
 				case "Rename":
 					BcNode same = item == null || item.Parent == null ? null : item.Parent.Child(name);
-					fail = item == null || item.Parent == null ? "No such item" : BadName(name) ? "Bad name"
+					fail = item == null || item.Parent == null || item.Parent != parent ? "No such item" : BadName(name) ? "Bad name"
 						: same != null && same != item ? "An item named " + name + " already exists here" : null;
 					if (fail == null)
 					{
@@ -146,8 +146,8 @@ namespace ServerStandIn
 					}
 					break;
 				case "SetDesc":
-					fail = item == null ? "No such item" : null;
-					if (item != null)
+					fail = item == null || item.Parent != parent ? "No such item" : null;
+					if (fail == null)
 					{
 						item.Desc = r.Form["Desc"] ?? "";
 					}
