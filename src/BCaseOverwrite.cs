@@ -184,19 +184,27 @@ namespace elritor
 		}
 
 		void BtYesClick(object sender, System.EventArgs e)
-		{				
+		{
+			this.result = BCaseOverwriteResponse.Overwrite;
+			this.Close();
 		}
 
 		void BtYesAllClick(object sender, System.EventArgs e)
 		{
+			this.result = BCaseOverwriteResponse.OverwriteAll;
+			this.Close();
 		}
 
 		void BtNoClick(object sender, System.EventArgs e)
 		{
+			this.result = BCaseOverwriteResponse.Rename;
+			this.Close();
 		}
 
 		void BtCancelClick(object sender, System.EventArgs e)
 		{
+			this.result = BCaseOverwriteResponse.Cancel;
+			this.Close();
 		}
 	}
 }

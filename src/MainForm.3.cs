@@ -194,6 +194,42 @@ namespace elritor
 		}
 
 		/// <summary>
+		/// Asks the overwrite question when the upload's destination folder already holds a file
+		/// of its name, unless Yes to All was answered earlier in this batch. False when the file
+		/// is to be skipped.
+		/// </summary>
+		public bool AskBCOverwrite(TransferDetails trans, bool multiFile)
+		{
+			foreach (BCItem item in FindFolderNodeInTree(trans.dest)._BCItems)
+			{
+				if ((item._itemType == BCItemType.BCFileType) && (String.Compare(item._name, trans.displayName, true) == 0))
+				{
+					BCaseOverwriteResponse answer = BCaseOverwriteResponse.OverwriteAll;
+					if (!autoBCOverwrite)
+					{
+						answer = bcOverwriteFrm.Display(item, new FileInfo(trans.uniqueId), multiFile);
+					}
+					return BCOverwriteAnswer(answer, trans);
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Applies an answer to the overwrite question: Yes replaces the file, Yes to All also the
+		/// rest of the batch, No uploads it under a free name and Cancel skips it (false).
+		/// </summary>
+		public bool BCOverwriteAnswer(BCaseOverwriteResponse answer, TransferDetails trans)
+		{
+			if (answer == BCaseOverwriteResponse.OverwriteAll)
+			{
+				autoBCOverwrite = true;
+			}
+			trans.overwrite = (answer == BCaseOverwriteResponse.Overwrite) || (answer == BCaseOverwriteResponse.OverwriteAll);
+			return (answer != BCaseOverwriteResponse.Cancel);
+		}
+
+		/// <summary>
 		/// Adds a placeholder item and opens its label for editing.
 		/// </summary>
 		private void BtNewFolderClick(object sender, System.EventArgs e) 
@@ -371,7 +407,7 @@ namespace elritor
 								transferFrm.Text	=	"Uploading...";
 								transferFrm.Show();
 							}
-							SymphonyMain.TransferThreads.QueueUpload(item, dest, destName);
+							SymphonyMain.TransferThreads.QueueUpload(item, dest, destName, filenames.Length > 1);
 						}	//	will throw an exception if the object is no longer there
 						catch
 						{
@@ -390,7 +426,7 @@ namespace elritor
 					}
 					for (int i = 0; i < srcLocalItemArray.Length; i++)
 					{
-						SymphonyMain.TransferThreads.QueueUpload(srcLocalItemArray[i], dest, destName);
+						SymphonyMain.TransferThreads.QueueUpload(srcLocalItemArray[i], dest, destName, srcLocalItemArray.Length > 1);
 					}
 				}
 
@@ -409,7 +445,7 @@ namespace elritor
 							transferFrm.Text	=	"Uploading...";
 							transferFrm.Show();
 						}
-						SymphonyMain.TransferThreads.QueueUpload(item, dest, destName);
+						SymphonyMain.TransferThreads.QueueUpload(item, dest, destName, false);
 					}
 				}
 

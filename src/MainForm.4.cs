@@ -92,7 +92,7 @@ namespace elritor
 				for (int i = 0; i < localItemList.Length; i++) 
 				{
 				    string parentFolderName = ((TreeFolder)remoteTreeView.SelectedNode)._name;
-				    SymphonyMain.TransferThreads.QueueUpload(localItemList[i], uploadFolderId, parentFolderName);
+				    SymphonyMain.TransferThreads.QueueUpload(localItemList[i], uploadFolderId, parentFolderName, localItemList.Length > 1);
 				}
 			}
 			this.Cursor = Cursors.Default;
@@ -724,7 +724,7 @@ namespace elritor
 						        transferFrm.Show();
 						    }
 
-						    SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName);
+						    SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName, fileList.Length > 1);
 						}
 						catch 
 						{
@@ -791,7 +791,7 @@ namespace elritor
 				    }
 					for (int i = 0; i < localItemList.Length; i++) 
 					{
-						SymphonyMain.TransferThreads.QueueUpload(localItemList[i], targetFolderId, targetFolderName);
+						SymphonyMain.TransferThreads.QueueUpload(localItemList[i], targetFolderId, targetFolderName, localItemList.Length > 1);
 					}
 				}
 
@@ -846,7 +846,7 @@ namespace elritor
 				            transferFrm.Text = "Uploading...";
 				            transferFrm.Show();
 				        }
-				        SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName);
+				        SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName, false);
 				    }
 				}
 			} 

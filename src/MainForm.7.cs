@@ -57,18 +57,16 @@ namespace elritor
                     {
                         // add the item to the tree
                         TreeFolder parent = FindFolderNodeInTree(update.parentID);
-                        // The same item can arrive more than once, so it is added only when the
-                        // parent does not already hold it.
-                        if (parent._BCItems.IndexOf(update.update) < 0)
+                        // A replaced file arrives with the id it had, so it takes the place of
+                        // the item the parent holds.
+                        parent._BCItems.Remove(update.update);
+                        parent._BCItems.Add(update.update);
+                        // The list is refetched only when the new item belongs to the folder
+                        // on screen.
+                        if (currentFolder._id.Equals(update.parentID))
                         {
-                            parent._BCItems.Add(update.update);
-                            // The list is refetched only when the new item belongs to the folder
-                            // on screen.
-                            if (currentFolder._id.Equals(update.parentID))
-                            {
-                                // select the parent folder to get the new items..
-                                getRemoteDirectoryItems();
-                            }
+                            // select the parent folder to get the new items..
+                            getRemoteDirectoryItems();
                         }
 
                     }

@@ -66,6 +66,7 @@ namespace elritor {
 			// btOK
 			// 
 			btOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			btOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			btOK.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			btOK.Location = new System.Drawing.Point(48, 232);
 			btOK.Name = "btOK";
@@ -146,7 +147,8 @@ namespace elritor {
 		}
 
 		private void RemoteTreeFormClosed(object sender, System.EventArgs e) {
-			Cancelled = true;
+			// Closing by OK (its DialogResult ends the dialog) keeps the choice; any other close cancels.
+			Cancelled = (DialogResult != DialogResult.OK);
 			// Tells the owning PrefForm that this instance is gone and must not be shown again.
 			myPrefs.remoteTreeClosed = true;
 		}

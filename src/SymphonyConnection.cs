@@ -553,12 +553,12 @@ namespace elritor
 					"--{0}\r\n" +
 					"Content-Disposition: form-data; name=\"Overwrite\"\r\n" +
 					"\r\n" +
-					"0\r\n" +
+					"{4}\r\n" +
 					"--{0}\r\n" +
 					"Content-Disposition: form-data; name=\"File\"; filename=\"{2}\"\r\n" +
 					"Content-Type: {3}\r\n" +
 					"\r\n",
-					boundary, trans.zip ? 1 : 0, trans.displayName, trans.ContentType);
+					boundary, trans.zip ? 1 : 0, trans.displayName, trans.ContentType, trans.overwrite ? 1 : 0);
 				string postSuffix = String.Format("\r\n--{0}--\r\n", boundary);
 
 				Encoding encoding = Encoding.UTF8;

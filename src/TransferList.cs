@@ -24,6 +24,7 @@ namespace elritor
 		public TransferItem item;
 		public TimeSpan timeElapsed;
 		public bool zip;
+		public bool overwrite=false;
 		public TransferType type=TransferType.Briefcase;
 		public string ContentType="application/force-download";
 

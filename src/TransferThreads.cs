@@ -550,7 +550,7 @@ namespace elritor
         }
 
         public bool QueueUpload(LocalItem item,
-                                string destFolderId, string destFolderName)
+                                string destFolderId, string destFolderName, bool multiFile)
         {
                 string path = null;
                 string name = null;
@@ -572,6 +572,8 @@ namespace elritor
                     
                     TransferDetails trans = new TransferDetails(path, name, destFolderId,
                         LocalItem.GetLocalItemsTotalSize(new LocalItem[] { item }), folder, TransferType.Briefcase);
+                    if (!folder && !SymphonyMain.MainForm.AskBCOverwrite(trans, multiFile))
+                        return false;
                     if (UploadsList.AddTransfer(trans) == false)
                     {
                         string type = folder ? "directory" : "file";

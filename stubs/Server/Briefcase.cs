@@ -169,14 +169,14 @@ namespace ServerStandIn
 			string name = file == null ? "" : BaseName(file.FileName);
 			if (dest == null || !dest.IsFolder || file == null || BadName(name))
 			{
-				return Xml(7, dest == null || !dest.IsFolder ? "No such folder" : file == null ? "No file was sent" : "Bad file name", Quota(a));
+				return Refused(dest == null || !dest.IsFolder ? "No such folder" : file == null ? "No file was sent" : "Bad file name", a);
 			}
 			bool overwrite = r.Form["Overwrite"] == "1";
 			BcNode old = dest.Child(name);
 			if (r.Form["Zip"] != "1")
 			{
 				bool replace = overwrite && old != null && !old.IsFolder;
-				if (!Fits(a, file.Data.Length - (replace ? old.Data.Length : 0))) return Xml(7, "Not enough free space", Quota(a));
+				if (!Fits(a, file.Data.Length - (replace ? old.Data.Length : 0))) return Refused("Not enough free space", a);
 				if (!replace)
 				{
 					old = dest.Add(new BcNode { Id = NewId("b"), Name = dest.FreeName(name, false) });
@@ -210,10 +210,10 @@ namespace ServerStandIn
 			}
 			catch (Exception e)
 			{
-				return Xml(7, "The folder could not be unpacked: " + e.Message, Quota(a));
+				return Refused("The folder could not be unpacked: " + e.Message, a);
 			}
 			bool replaceFolder = overwrite && old != null && old.IsFolder;
-			if (!Fits(a, folder.Size - (replaceFolder ? old.Size : 0))) return Xml(7, "Not enough free space", Quota(a));
+			if (!Fits(a, folder.Size - (replaceFolder ? old.Size : 0))) return Refused("Not enough free space", a);
 			if (replaceFolder)
 			{
 				dest.Children.Remove(old);
@@ -221,6 +221,15 @@ namespace ServerStandIn
 			folder.Name = dest.FreeName(name, true);
 			dest.Add(folder);
 			return Xml(0, "", NodeXml(a.Root, a.Name), Quota(a));
+		}
+
+		/// <summary>
+		/// An upload refused: status Failed in the answer (the header stays OK, since the client
+		/// reads an upload's answer only then) with the message and the quota.
+		/// </summary>
+		private Reply Refused(string message, Account a)
+		{
+			return XmlStatus(0, "Failed", message, Quota(a));
 		}
 
 		/// <summary>
