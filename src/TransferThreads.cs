@@ -485,7 +485,7 @@ namespace elritor
             
             if (trans.status == TransferStatus.Cancelled || DownloadsList.WasStopRequested())
             {
-                DirectoryInfo dirInfo = new DirectoryInfo(top);
+                DirectoryInfo dirInfo = new DirectoryInfo(top + '\\' + trans.displayName);
                 LocalItem item = new LocalItem(dirInfo, -1);
                 item.Delete();
                 if (DownloadsList.ThreadMessage != null)
