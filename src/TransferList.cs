@@ -58,9 +58,9 @@ namespace elritor
 			timeElapsed+=tempTimeStamp-lastTimeStamp;
 			lastTimeStamp=tempTimeStamp;
 			bytesSent+=bytes;
-			// fix if more bytes were sent than needed
+			// fix if more bytes were sent than needed; a cancel stands
 			if (totalSize>0)
-				if (bytesSent>=totalSize)
+				if (bytesSent>=totalSize && status!=TransferStatus.Cancelled)
 					status=TransferStatus.Ending;
 			// refresh the appropriate transfer item, if such exists
 			if (item!=null)
@@ -95,7 +95,9 @@ namespace elritor
 
 		public void StartSend()
 		{
-			status=TransferStatus.Progressing;
+			// A cancel that came while the transfer was starting stands.
+			if (status!=TransferStatus.Cancelled)
+				status=TransferStatus.Progressing;
 			lastTimeStamp=DateTime.Now;
 			// refresh the appropriate transfer item, if such exists
 			if (item!=null)
@@ -104,7 +106,9 @@ namespace elritor
 
 		public void EndSend()
 		{
-			status=TransferStatus.Ending;
+			// A cancel that came while the data was still being sent stands.
+			if (status!=TransferStatus.Cancelled)
+				status=TransferStatus.Ending;
 			// refresh the appropriate transfer item, if such exists
 			if (item!=null)
 				item.Refresh();

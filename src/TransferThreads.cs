@@ -317,15 +317,15 @@ namespace elritor
                         break;
                 }
                 fileBuffer.Close();
+            }
 
-                if (trans.status == TransferStatus.Cancelled || UploadsList.WasStopRequested())
-                {
-                    try { outputStream.Cancel(); }
-                    catch { }
-                    if (UploadsList.ThreadMessage != null)
-                        trans.Fail(UploadsList.ThreadMessage);
-                    return;
-                }
+            if (trans.status == TransferStatus.Cancelled || UploadsList.WasStopRequested())
+            {
+                try { outputStream.Cancel(); }
+                catch { }
+                if (UploadsList.ThreadMessage != null)
+                    trans.Fail(UploadsList.ThreadMessage);
+                return;
             }
 
             outputStream.Close();

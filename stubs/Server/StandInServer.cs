@@ -249,8 +249,9 @@ namespace ServerStandIn
 					int headEnd = IndexOf(body, Encoding.ASCII.GetBytes("\r\n\r\n"), start);
 					if (headEnd < 0) break;
 					string head = Encoding.UTF8.GetString(body, start, headEnd - start);
+					// a part cut short (no delimiter after it, as when an upload is cancelled) is dropped
 					int end = IndexOf(body, delim, headEnd + 4);
-					end = end < 0 ? body.Length : end;
+					if (end < 0) break;
 					byte[] data = new byte[end - headEnd - 4];
 					Buffer.BlockCopy(body, headEnd + 4, data, 0, data.Length);
 					string name = Regex.Match(head, "\\bname=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value;
