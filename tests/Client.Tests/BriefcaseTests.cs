@@ -1,0 +1,594 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using elritor;
+using ServerStandIn;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// Briefcase jobs against the server stand-in: browse, change, upload, download, transfers,
+	/// send as attachment, folder preferences; then the rules they rest on
+	/// </summary>
+	public class BriefcaseTests
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+		static T Find<T>(Control root, string name) where T : Control
+		{
+			foreach (Control c in root.Controls)
+			{
+				if (c is T && (name == null || c.Name == name))
+					return (T)c;
+				T found = Find<T>(c, name);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		static MenuItem FindMenu(Menu menu, params string[] path)
+		{
+			foreach (MenuItem item in menu.MenuItems)
+			{
+				if (item.Text == path[0])
+					return path.Length == 1 ? item : FindMenu(item, path.Skip(1).ToArray());
+				MenuItem found = FindMenu(item, path);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>Raises a protected On... event method of a control, as the framework does.</summary>
+		static void Raise(Control c, string method, EventArgs e)
+		{
+			c.GetType().GetMethod(method, Any, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e });
+		}
+
+		static void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 1500 && !done(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+			Assert.True(done());
+		}
+
+		static string TempDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "bc" + LocalItem.GetRandomName());
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		static string Write(string dir, string name, string text)
+		{
+			string path = Path.Combine(dir, name);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
+			return path;
+		}
+
+		static SymphonyConnection Other()
+		{
+			SymphonyConnection con = new SymphonyConnection();
+			con.SignIn("ann", "secret", null, null);
+			return con;
+		}
+
+		static ConnectionOutputStream Upload(SymphonyConnection con, string path, string dest, bool overwrite)
+		{
+			byte[] data = File.ReadAllBytes(path);
+			TransferDetails t = new TransferDetails(path, Path.GetFileName(path), dest, data.Length, false, TransferType.Briefcase);
+			t.overwrite = overwrite;
+			ConnectionOutputStream os = null;
+			con.BC_Upload(t, ref os);
+			os.Write(data, 0, data.Length);
+			os.Close();
+			return os;
+		}
+
+		/// <summary>The briefcase as the server holds it: folder ids by path, file items by path.</summary>
+		static Hashtable Tree(SymphonyConnection con, Hashtable files)
+		{
+			TreeFolder root = new TreeFolder();
+			Assert.Equal(ConnectionStatusTypes.StatusOK, con.BC_BuildTree(root, new Hashtable()).Status);
+			Hashtable folders = new Hashtable();
+			Walk(root, "", folders, files);
+			return folders;
+		}
+
+		static void Walk(TreeFolder folder, string path, Hashtable folders, Hashtable files)
+		{
+			folders[path] = folder;
+			foreach (BCItem item in folder._BCItems)
+			{
+				if (item._itemType == BCItemType.BCFolderType)
+					Walk(item.ThisFolder, path + "/" + item._name, folders, files);
+				else if (files != null)
+					files[path + "/" + item._name] = item;
+			}
+		}
+
+		static MainForm SignIn()
+		{
+			MainForm form = SymphonyMain.MainForm;
+			form.Show();
+			SymphonyMain.SignIn("ann", "secret");
+			Assert.True(form.mainTabControl.Visible);
+			form.mainTabControl.SelectedIndex = 1;
+			return form;
+		}
+
+		static void SignOut(MainForm form)
+		{
+			Until(() => form.UploadsList.CountActiveAndWaiting() == 0 && form.DownloadsList.CountActiveAndWaiting() == 0);
+			FindMenu(form.Menu, "Sign out").PerformClick();
+		}
+
+		static void ProcessUpdates(MainForm form)
+		{
+			typeof(MainForm).GetMethod("TimerRefreshTick", Any).Invoke(form, new object[] { null, EventArgs.Empty });
+		}
+
+		static string[] Names(ListView list)
+		{
+			return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+		}
+
+		[Fact]
+		public void BrowseShowsTreeAndListAndSortsDetailsByColumn()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string docs = other.BC_CreateNewFolder("Docs", "0").Message;
+				other.BC_CreateNewFolder("Sub", docs);
+				string dir = TempDir();
+				Upload(other, Write(dir, "big.txt", "twenty bytes of text"), docs, false);
+				Upload(other, Write(dir, "small.txt", "five!"), docs, false);
+				MainForm form = SignIn();
+				try
+				{
+					ListView list = Find<ListView>(form, "remoteListView");
+					Assert.Equal("0", form.currentFolder._id);
+					Assert.Equal(new[] { "Docs" }, Names(list));
+					form.remoteTreeView.SelectedNode = form.remoteTreeView.Nodes[0].Nodes[0];
+					Assert.Equal(new[] { "Sub", "big.txt", "small.txt" }, Names(list));
+
+					FindMenu(form.Menu, "Remote Briefcase", "Details").PerformClick();
+					Assert.Equal(View.Details, list.View);
+					Raise(list, "OnColumnClick", new ColumnClickEventArgs(1));
+					Assert.Equal(new[] { "Sub", "small.txt", "big.txt" }, Names(list));
+					Raise(list, "OnColumnClick", new ColumnClickEventArgs(1));
+					Assert.Equal(new[] { "big.txt", "small.txt", "Sub" }, Names(list));
+					Assert.Equal("5 Bytes", list.Items[1].SubItems[1].Text);
+
+					other.BC_CreateNewFolder("Later", "0");
+					FindMenu(list.ContextMenu, "Up").PerformClick();
+					Assert.Equal("0", form.currentFolder._id);
+					FindMenu(list.ContextMenu, "Refresh").PerformClick();
+					Assert.Contains("Later", Names(list));
+					Assert.Equal("9.9 MB", SymphonyMain.Quota.FreeQuota);
+				}
+				finally
+				{
+					Find<ListView>(form, "remoteListView").ListViewItemSorter = null;
+					FindMenu(form.Menu, "Remote Briefcase", "Icons").PerformClick();
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void ChangeMovesItemsAndFoldersByDragging()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string docs = other.BC_CreateNewFolder("Docs", "0").Message;
+				other.BC_CreateNewFolder("Dest", docs);
+				other.BC_CreateNewFolder("Moving", docs);
+				Upload(other, Write(TempDir(), "f.txt", "file"), docs, false);
+				MainForm form = SignIn();
+				try
+				{
+					ListView list = Find<ListView>(form, "remoteListView");
+					TreeNode docsNode = form.remoteTreeView.Nodes[0].Nodes[0];
+					form.remoteTreeView.SelectedNode = docsNode;
+					BCItem file = list.Items.Cast<BCItem>().Single(i => i._name == "f.txt");
+					BCItem dest = list.Items.Cast<BCItem>().Single(i => i._name == "Dest");
+					Rectangle at = dest.Bounds;
+					Point drop = list.PointToScreen(new Point(at.X + at.Width / 2, at.Y + at.Height / 2));
+					Raise(list, "OnDragDrop", new DragEventArgs(new DataObject(typeof(BCItem[]).ToString(), new BCItem[] { file }),
+						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Move));
+					Assert.DoesNotContain("f.txt", Names(list));
+
+					TreeFolder moving = (TreeFolder)docsNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "Moving");
+					Rectangle target = docsNode.Parent.Bounds;
+					drop = form.remoteTreeView.PointToScreen(new Point(target.X + 2, target.Y + target.Height / 2));
+					Raise(form.remoteTreeView, "OnDragDrop", new DragEventArgs(new DataObject(typeof(TreeFolder).ToString(), moving),
+						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Move));
+					Assert.Same(docsNode.Parent, moving.Parent);
+
+					Hashtable files = new Hashtable();
+					Hashtable folders = Tree(other, files);
+					Assert.True(files.ContainsKey("/Docs/Dest/f.txt"));
+					Assert.True(folders.ContainsKey("/Moving"));
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void UploadOfFilesAndFolderDroppedFromTheDesktop()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				string file = Write(dir, "up.txt", "uploaded");
+				Write(dir, "fold/in.txt", "inside");
+				Write(dir, "fold/deep/d.txt", "deeper");
+				MainForm form = SignIn();
+				try
+				{
+					ListView list = Find<ListView>(form, "remoteListView");
+					Point drop = list.PointToScreen(new Point(list.Width - 2, list.Height - 2));
+					Raise(list, "OnDragDrop", new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { file, Path.Combine(dir, "fold") }),
+						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Copy));
+					Assert.Equal(2, form.UploadsList.Items.Count);
+					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Assert.All(form.UploadsList.Items.Cast<TransferItem>(), i => Assert.Equal(TransferStatus.Completed, i.GetTransfer().status));
+					ProcessUpdates(form);
+
+					Assert.Equal(new[] { "fold", "up.txt" }, Names(list).OrderBy(n => n).ToArray());
+					TreeNode fold = form.remoteTreeView.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "fold");
+					Assert.Equal("deep", fold.Nodes[0].Text);
+					Hashtable files = new Hashtable();
+					Tree(Other(), files);
+					Assert.Equal(new[] { "/fold/deep/d.txt", "/fold/in.txt", "/up.txt" }, files.Keys.Cast<string>().OrderBy(k => k).ToArray());
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void DownloadOfFileAndFolderArrivesUnpacked()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string src = TempDir();
+				string fold = other.BC_CreateNewFolder("Fold", "0").Message;
+				string sub = other.BC_CreateNewFolder("Sub", fold).Message;
+				Upload(other, Write(src, "top.txt", "top"), "0", false);
+				Upload(other, Write(src, "x.txt", "ex"), fold, false);
+				Upload(other, Write(src, "y.txt", "why"), sub, false);
+				MainForm form = SignIn();
+				string dest = TempDir();
+				try
+				{
+					foreach (BCItem item in form.currentFolder._BCItems)
+						SymphonyMain.TransferThreads.QueueDownload(item, "0", dest);
+					Until(() => form.DownloadsList.CountActiveAndWaiting() == 0);
+					Assert.Equal("top", File.ReadAllText(Path.Combine(dest, "top.txt")));
+					Assert.Equal("ex", File.ReadAllText(Path.Combine(dest, "Fold", "x.txt")));
+					Assert.Equal("why", File.ReadAllText(Path.Combine(dest, "Fold", "Sub", "y.txt")));
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void TransfersCancelCancelAllAndClear()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				MainForm form = SignIn();
+				form.mainTabControl.SelectedTab = form.tabTransfers;
+				try
+				{
+					lock (form.UploadsList)
+					{
+						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, "one.txt", "1")), -1), "0", "ann", true);
+						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new DirectoryInfo(Path.GetDirectoryName(Write(dir, "two/2.txt", "2"))), -1), "0", "ann", true);
+						Find<Button>(form.tabTransfers, "btUploadsCancelAll").PerformClick();
+					}
+					lock (form.DownloadsList)
+					{
+						SymphonyMain.TransferThreads.QueueDownload(new BCItem("b9", "x.txt", BCItemType.BCFileType, "0", "1", ""), "0", dir);
+						form.DownloadsList.Items[0].Selected = true;
+						Find<Button>(form.tabTransfers, "btDownloadCancel").PerformClick();
+					}
+					Assert.All(form.UploadsList.Items.Cast<TransferItem>().Concat(form.DownloadsList.Items.Cast<TransferItem>()),
+						i => Assert.Equal(TransferStatus.Cancelled, i.GetTransfer().status));
+					Find<Button>(form.tabTransfers, "btUploadsClear").PerformClick();
+					Find<Button>(form.tabTransfers, "btDownloadsClear").PerformClick();
+					Assert.Empty(form.UploadsList.Items);
+					Assert.Empty(form.DownloadsList.Items);
+
+					Hashtable files = new Hashtable();
+					Assert.Single(Tree(Other(), files));
+					Assert.Empty(files);
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void SendAsAttachmentPostsTheFileIds()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string dir = TempDir();
+				string a = ((UploadStatus)Upload(other, Write(dir, "a.txt", "a"), "0", false).Status).ItemID;
+				string b = ((UploadStatus)Upload(other, Write(dir, "b.txt", "b"), "0", false).Status).ItemID;
+				other.BC_CreateNewFolder("Folder", "0");
+				MainForm form = SignIn();
+				try
+				{
+					ListView list = Find<ListView>(form, "remoteListView");
+					foreach (ListViewItem item in list.Items)
+						item.Selected = true;
+					FindMenu(list.ContextMenu, "Send as attachment").PerformClick();
+					AxSHDocVw.AxWebBrowser browser = Find<AxSHDocVw.AxWebBrowser>(form, null);
+					Assert.Equal(SymphonyConnection.Website + "sendmail?" + SymphonyMain.Connection.sid, browser.LocationURL);
+					Assert.Contains("Attach.Folder=0&Attach.0=" + a + "&Attach.1=" + b, Find<Label>(browser, null).Text);
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void FolderPreferencesShowTheSettingsAndCancel()
+		{
+			BCFolderPrefFrm prefs = SymphonyMain.BCFolderPref;
+			prefs.Show();
+			try
+			{
+				BCFolderPref panel = Find<BCFolderPref>(prefs, null);
+				Assert.True(panel.Visible);
+				Assert.Equal("Permissions", panel.grPermissions.Text);
+				Button cancel = prefs.Controls.OfType<Button>().Single(b => b.Text == "Cancel");
+				Assert.Same(cancel, prefs.CancelButton);
+				Assert.Equal(DialogResult.Cancel, cancel.DialogResult);
+				cancel.PerformClick();
+				Assert.Equal(DialogResult.Cancel, prefs.DialogResult);
+			}
+			finally
+			{
+				prefs.Hide();
+			}
+		}
+
+		[Fact]
+		public void TreeXmlGivesNodesItemsAndFolderIds()
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Folder><ID>0</ID>" +
+				"<File><ID>f1</ID><Name>a.txt</Name><Desc>notes<BR/>more</Desc><Size>1F</Size><ModTime>5F5E1000</ModTime><Owner>ann</Owner><Perms>ReadOnly</Perms></File>" +
+				"<Folder><ID>d1</ID><Name>Docs</Name><Desc>mine</Desc><Size>20</Size><Owner>ann</Owner><Perms>ReadWrite</Perms>" +
+				"<Folder><ID>d2</ID><Name>Deep</Name><Desc></Desc><Size>0</Size></Folder></Folder></Folder>");
+			TreeFolder root = new TreeFolder();
+			root._id = "0";
+			Hashtable ids = new Hashtable();
+			SymphonyConnection.XmlAnalyze_BCtree(doc.DocumentElement, root, ids, true);
+
+			Assert.Equal(new[] { "0", "d1", "d2" }, ids.Keys.Cast<string>().OrderBy(k => k).ToArray());
+			BCItem file = (BCItem)root._BCItems[0];
+			Assert.Equal(BCItemType.BCFileType, file._itemType);
+			Assert.Equal(31, file._size);
+			Assert.Equal("5F5E1000", file._modDate);
+			Assert.Equal("notes\r\nmore", file._description);
+			Assert.True(file.ReadOnly);
+			BCItem folder = (BCItem)root._BCItems[1];
+			Assert.Same(ids["d1"], folder.ThisFolder);
+			Assert.Equal("mine", folder._description);
+			Assert.Same(ids["d2"], root.Nodes[0].Nodes[0]);
+			Assert.Equal("Deep", ((TreeFolder)ids["d2"]).Text);
+		}
+
+		[Fact]
+		public void UploadCloseHandlerGivesTheItemOrTheRefusal()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret", "--quota", "10KB"))
+			{
+				SymphonyConnection con = Other();
+				string dir = TempDir();
+				ConnectionOutputStream ok = Upload(con, Write(dir, "fits.txt", "small"), "0", false);
+				UploadStatus status = (UploadStatus)ok.Status;
+				Assert.Equal(ConnectionStatusTypes.StatusOK, status.Status);
+				Assert.Equal(status.ItemID, ok.bcitem._id);
+				Assert.Equal("fits.txt", ok.bcitem._name);
+				Assert.Equal(5, ok.bcitem._size);
+				Assert.Equal("ann", ok.bcitem.Owner);
+
+				ConnectionOutputStream refused = Upload(con, Write(dir, "big.txt", new string('x', 20000)), "0", false);
+				Assert.Equal(ConnectionStatusTypes.StatusFailure, refused.Status.Status);
+				Assert.Equal("Not enough free space", refused.Status.Message);
+				Assert.Null(refused.bcitem);
+				Assert.Equal("9 KB", SymphonyMain.Quota.FreeQuota);
+			}
+		}
+
+		[Fact]
+		public void FolderZipRoundTripAndCancelledUnpackRemovesOnlyThatFolder()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection con = Other();
+				string src = TempDir();
+				Write(src, "Pics/p.txt", "picture");
+				Write(src, "Pics/in/q.txt", "inner");
+				TransferDetails up = new TransferDetails(Path.Combine(src, "Pics"), "Pics", "0", 12, true, TransferType.Briefcase);
+				ConnectionOutputStream os = null;
+				con.BC_Upload(up, ref os);
+				Assert.True(SymphonyMain.TransferThreads.ZipUpload(up, os));
+				os.Close();
+				Hashtable ids = new Hashtable();
+				TreeFolder tree = os.BuildTree(ids);
+				TreeFolder pics = (TreeFolder)tree.Nodes[0];
+				Assert.Equal("Pics", pics.Text);
+				Assert.Equal("in", pics.Nodes[0].Text);
+
+				string dest = TempDir();
+				Write(dest, "keep.txt", "mine");
+				TransferDetails down = new TransferDetails("0:" + pics._id, "Pics", dest, pics._size, true, TransferType.Briefcase);
+				Stream zip = null;
+				con.BC_Download(down, ref zip);
+				Assert.True(SymphonyMain.TransferThreads.UnZipDownload(zip, down));
+				Assert.Equal("picture", File.ReadAllText(Path.Combine(dest, "Pics", "p.txt")));
+				Assert.Equal("inner", File.ReadAllText(Path.Combine(dest, "Pics", "in", "q.txt")));
+
+				zip = null;
+				con.BC_Download(down, ref zip);
+				down.Cancel();
+				Assert.False(SymphonyMain.TransferThreads.UnZipDownload(zip, down));
+				Assert.False(Directory.Exists(Path.Combine(dest, "Pics")));
+				Assert.Equal("mine", File.ReadAllText(Path.Combine(dest, "keep.txt")));
+			}
+		}
+
+		[Fact]
+		public void UploadBeyondTheFreeSpaceIsRefusedBeforeSending()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret", "--quota", "1KB"))
+			{
+				MainForm form = SignIn();
+				try
+				{
+					Assert.True(SymphonyMain.CheckEnoughQuota(null, 100, false, false));
+					Assert.False(SymphonyMain.CheckEnoughQuota(null, 4096, false, false));
+					string file = Write(TempDir(), "four.txt", new string('x', 4096));
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(file), -1), "0", "ann", false);
+					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					TransferDetails t = ((TransferItem)form.UploadsList.Items[0]).GetTransfer();
+					Assert.Equal(TransferStatus.Failed, t.status);
+					Assert.Equal("Not enough quota for upload", t.message);
+					Assert.Equal(0, t.bytesSent);
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void OverwriteAnswersReplaceRenameOrSkip()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string dir = TempDir();
+				string first = Write(dir, "a.txt", "old");
+				string id = ((UploadStatus)Upload(other, first, "0", false).Status).ItemID;
+				Upload(other, Write(dir, "b.txt", "old"), "0", false);
+				MainForm form = SignIn();
+				try
+				{
+					TransferDetails t = new TransferDetails(first, "a.txt", "0", 3, false, TransferType.Briefcase);
+					Assert.False(form.BCOverwriteAnswer(BCaseOverwriteResponse.Cancel, t));
+					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.Rename, t));
+					Assert.False(t.overwrite);
+					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.Overwrite, t));
+					Assert.True(t.overwrite);
+
+					File.WriteAllText(first, "new!");
+					Assert.Equal("a (2).txt", Upload(other, first, "0", false).bcitem._name);
+					ConnectionOutputStream replaced = Upload(other, first, "0", true);
+					Assert.Equal(id, replaced.bcitem._id);
+
+					// Yes to All: the rest of the batch is replaced without the question
+					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.OverwriteAll, new TransferDetails(first, "a.txt", "0", 4, false, TransferType.Briefcase)));
+					string second = Write(dir, "B.TXT", "newer");
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(second), -1), "0", "ann", true);
+					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Assert.True(((TransferItem)form.UploadsList.Items[0]).GetTransfer().overwrite);
+					ProcessUpdates(form);
+					Assert.Equal(5, Find<ListView>(form, "remoteListView").Items.Cast<BCItem>().Single(i => i._name == "b.txt")._size);
+					Hashtable files = new Hashtable();
+					Tree(other, files);
+					Assert.Equal(new[] { "/a (2).txt", "/a.txt", "/b.txt" }, files.Keys.Cast<string>().OrderBy(k => k).ToArray());
+					Assert.Equal(5, ((BCItem)files["/b.txt"])._size);
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
+		public void InputClosedWithoutOkCountsAsCancel()
+		{
+			InputForm input = new InputForm();
+			input.Show();
+			input.txtDescription.Text = "typed";
+			input.btOK.PerformClick();
+			Assert.Equal("typed", input.description);
+			input.Show();
+			input.Close();
+			Assert.Null(input.description);
+		}
+
+		[Fact]
+		public void CancelledFolderUploadStoresNothing()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				Write(dir, "slow/a.txt", "a");
+				string fifo = Path.Combine(dir, "slow", "pipe");
+				Process.Start("mkfifo", fifo).WaitForExit();
+				MainForm form = SignIn();
+				form.mainTabControl.SelectedTab = form.tabTransfers;
+				try
+				{
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new DirectoryInfo(Path.Combine(dir, "slow")), -1), "0", "ann", false);
+					TransferItem item = (TransferItem)form.UploadsList.Items[0];
+					// the zip waits on the pipe: the upload is under way when it is cancelled
+					Until(() => item.GetTransfer().status == TransferStatus.Progressing);
+					item.Selected = true;
+					Find<Button>(form.tabTransfers, "btUploadsCancel").PerformClick();
+					Process.Start("sh", "-c 'echo pipe data > \"$0\"' " + fifo).WaitForExit();
+					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Assert.Equal(TransferStatus.Cancelled, item.GetTransfer().status);
+					Thread.Sleep(500);
+					Assert.Single(Tree(Other(), null));
+				}
+				finally
+				{
+					SignOut(form);
+				}
+			}
+		}
+	}
+}
