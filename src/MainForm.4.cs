@@ -92,7 +92,7 @@ namespace elritor
 				for (int i = 0; i < localItemList.Length; i++) 
 				{
 				    string parentFolderName = ((TreeFolder)remoteTreeView.SelectedNode)._name;
-				    SymphonyMain.TransferThreads.QueueUpload(localItemList[i], uploadFolderId, parentFolderName);
+				    SymphonyMain.TransferThreads.QueueUpload(localItemList[i], uploadFolderId, parentFolderName, localItemList.Length > 1);
 				}
 			}
 			this.Cursor = Cursors.Default;
@@ -726,7 +726,7 @@ namespace elritor
 						        transferFrm.Show();
 						    }
 
-						    SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName);
+						    SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName, fileList.Length > 1);
 						}
 						catch 
 						{
@@ -793,7 +793,7 @@ namespace elritor
 				    }
 					for (int i = 0; i < localItemList.Length; i++) 
 					{
-						SymphonyMain.TransferThreads.QueueUpload(localItemList[i], targetFolderId, targetFolderName);
+						SymphonyMain.TransferThreads.QueueUpload(localItemList[i], targetFolderId, targetFolderName, localItemList.Length > 1);
 					}
 				}
 
@@ -848,7 +848,7 @@ namespace elritor
 				            transferFrm.Text = "Uploading...";
 				            transferFrm.Show();
 				        }
-				        SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName);
+				        SymphonyMain.TransferThreads.QueueUpload(localItem, targetFolderId, targetFolderName, false);
 				    }
 				}
 			} 

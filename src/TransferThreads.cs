@@ -317,15 +317,15 @@ namespace elritor
                         break;
                 }
                 fileBuffer.Close();
+            }
 
-                if (trans.status == TransferStatus.Cancelled || UploadsList.WasStopRequested())
-                {
-                    try { outputStream.Cancel(); }
-                    catch { }
-                    if (UploadsList.ThreadMessage != null)
-                        trans.Fail(UploadsList.ThreadMessage);
-                    return;
-                }
+            if (trans.status == TransferStatus.Cancelled || UploadsList.WasStopRequested())
+            {
+                try { outputStream.Cancel(); }
+                catch { }
+                if (UploadsList.ThreadMessage != null)
+                    trans.Fail(UploadsList.ThreadMessage);
+                return;
             }
 
             outputStream.Close();
@@ -485,7 +485,7 @@ namespace elritor
             
             if (trans.status == TransferStatus.Cancelled || DownloadsList.WasStopRequested())
             {
-                DirectoryInfo dirInfo = new DirectoryInfo(top);
+                DirectoryInfo dirInfo = new DirectoryInfo(top + '\\' + trans.displayName);
                 LocalItem item = new LocalItem(dirInfo, -1);
                 item.Delete();
                 if (DownloadsList.ThreadMessage != null)
@@ -550,7 +550,7 @@ namespace elritor
         }
 
         public bool QueueUpload(LocalItem item,
-                                string destFolderId, string destFolderName)
+                                string destFolderId, string destFolderName, bool multiFile)
         {
                 string path = null;
                 string name = null;
@@ -572,6 +572,8 @@ namespace elritor
                     
                     TransferDetails trans = new TransferDetails(path, name, destFolderId,
                         LocalItem.GetLocalItemsTotalSize(new LocalItem[] { item }), folder, TransferType.Briefcase);
+                    if (!folder && !SymphonyMain.MainForm.AskBCOverwrite(trans, multiFile))
+                        return false;
                     if (UploadsList.AddTransfer(trans) == false)
                     {
                         string type = folder ? "directory" : "file";
