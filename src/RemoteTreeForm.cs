@@ -66,7 +66,6 @@ namespace elritor {
 			// btOK
 			// 
 			btOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			btOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			btOK.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			btOK.Location = new System.Drawing.Point(48, 232);
 			btOK.Name = "btOK";
@@ -147,8 +146,7 @@ namespace elritor {
 		}
 
 		private void RemoteTreeFormClosed(object sender, System.EventArgs e) {
-			// Closing by OK (its DialogResult ends the dialog) keeps the choice; any other close cancels.
-			Cancelled = (DialogResult != DialogResult.OK);
+			Cancelled = true;
 			// Tells the owning PrefForm that this instance is gone and must not be shown again.
 			myPrefs.remoteTreeClosed = true;
 		}

@@ -575,17 +575,27 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Under Mono a modal dialog that ends by hiding itself leaves the other windows disabled;
-		/// they are enabled again once no modal dialog is showing.
+		/// Under Mono a modal dialog that ends by hiding itself leaves the windows under it
+		/// disabled: the dialog it was opened from, or else all windows, are enabled again.
 		/// </summary>
 		private static void EnableFormsAfterModal(object sender, EventArgs e)
 		{
+			Form dialog = null;
 			foreach (Form form in Application.OpenForms)
 			{
 				if (form.Modal && form.Visible)
 				{
-					return;
+					if (form.Enabled)
+					{
+						return;
+					}
+					dialog = form;
 				}
+			}
+			if (dialog != null)
+			{
+				dialog.Enabled = true;
+				return;
 			}
 			foreach (Form form in Application.OpenForms)
 			{
