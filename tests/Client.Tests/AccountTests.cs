@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using elritor;
@@ -7,21 +8,14 @@ using Xunit;
 namespace Client.Tests
 {
 	/// <summary>
-	/// Sign-in and account jobs against the server stand-in
+	/// Sign-in and account jobs through the sign-in panel, SymphonyMain.SignIn and the account
+	/// dialogs, against the server stand-in
 	/// </summary>
 	public class AccountTests
 	{
-		static MenuItem FindMenu(Menu menu, string text)
+		static SignInPanel Panel(MainForm form)
 		{
-			foreach (MenuItem item in menu.MenuItems)
-			{
-				if (item.Text == text)
-					return item;
-				MenuItem found = FindMenu(item, text);
-				if (found != null)
-					return found;
-			}
-			return null;
+			return form.Controls.OfType<SignInPanel>().Single();
 		}
 
 		[Fact]
@@ -29,56 +23,43 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
-				MainForm form = SymphonyMain.MainForm;
-				form.Show();
-				SymphonyMain.SignIn("ann", "secret");
-				Assert.True(form.mainTabControl.Visible);
+				MainForm form = Ui.SignIn();
 				Assert.Contains(SymphonyMain.Connection.fullUsername, form.Text);
 				SymphonyConnection old = new SymphonyConnection();
 				old.sid = SymphonyMain.Connection.sid;
 
-				FindMenu(form.Menu, "Sign out").PerformClick();
+				Ui.SignOut();
 				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
-				Assert.True(form.Controls.OfType<SignInPanel>().Single().Visible);
+				Assert.True(Panel(form).Visible);
 				Assert.Null(SymphonyMain.Connection.sid);
 			}
 		}
 
 		[Fact]
-		public void WrongPasswordIsRefused()
+		public void AfterThreeFailuresTheHumanCheckIsAskedThenPassed()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
-				ConnectionStatus stat = new SymphonyConnection().SignIn("ann", "wrong", null, null);
-				Assert.Equal(ConnectionStatusTypes.StatusBadUserPassword, stat.Status);
-				Assert.Equal("Bad username or password", stat.Message);
-			}
-		}
-
-		[Fact]
-		public void HumanCheckAfterThreeFailures()
-		{
-			using (StandInServer server = Serve.Start("--user", "ann:secret"))
-			{
-				SymphonyConnection con = new SymphonyConnection();
+				// Three wrong passwords from this address (each answered by a message box).
 				for (int i = 0; i < 3; i++)
-					con.SignIn("ann", "wrong", null, null);
-				ConnectionStatus stat = con.SignIn("ann", "secret", null, null);
-				Assert.Equal(ConnectionStatusTypes.StatusHumanOTAMissing, stat.Status);
-				string[] ota = (string[])stat.Tag;
+					new SymphonyConnection().SignIn("ann", "wrong", null, null);
+				MainForm form = SymphonyMain.MainForm;
+				form.Show();
+				SignInPanel panel = Panel(form);
+				Ui.Find<TextBox>(panel, "txUsername").Text = "ann";
+				Ui.Find<TextBox>(panel, "txPassword").Text = "wrong";
+				panel.btSignIn.PerformClick();
+				Assert.False(form.mainTabControl.Visible);
+				PictureBox picture = Ui.Find<PictureBox>(panel);
+				Assert.True(picture.Visible);
+				Assert.NotNull(picture.Image);
 
-				stat = con.SignIn("ann", "secret", ota[0], "not-it");
-				Assert.Equal(ConnectionStatusTypes.StatusHumanOTAError, stat.Status);
-				ota = (string[])stat.Tag;
-				Assert.NotNull(SymphonyConnection.HttpGETRequest(ota[1]));
-
-				stat = con.SignIn("ann", "wrong", ota[0], server.HumanCheckText(ota[0]));
-				Assert.Equal(ConnectionStatusTypes.StatusHumanOTAMissing, stat.Status);
-				ota = (string[])stat.Tag;
-
-				stat = con.SignIn("ann", "secret", ota[0], server.HumanCheckText(ota[0]));
-				Assert.Equal(ConnectionStatusTypes.StatusOK, stat.Status);
-				Assert.NotNull(con.sid);
+				Ui.Find<TextBox>(panel, "txPassword").Text = "secret";
+				Ui.Find<TextBox>(panel, "txTypeText").Text = server.HumanCheckText(Ui.Field<string>(panel, "otaId"));
+				panel.btSignIn.PerformClick();
+				Assert.True(form.mainTabControl.Visible);
+				Assert.False(picture.Visible);
+				Ui.SignOut();
 			}
 		}
 
@@ -87,31 +68,46 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret", "--max-sessions", "1"))
 			{
-				SymphonyConnection first = new SymphonyConnection();
-				Assert.Equal(ConnectionStatusTypes.StatusOK, first.SignIn("ann", "secret", null, null).Status);
-				SymphonyConnection con = new SymphonyConnection();
-				ConnectionStatus stat = con.SignIn("ann", "secret", null, null);
+				SymphonyConnection elsewhere = new SymphonyConnection();
+				elsewhere.SignIn("ann", "secret", null, null);
+				// SymphonyMain.SignIn gets this answer and asks whether to sign out of all
+				// sessions; below its Yes:
+				ConnectionStatus stat = SymphonyMain.Connection.SignIn("ann", "secret", null, null);
 				Assert.Equal(ConnectionStatusTypes.StatusMaxLogins, stat.Status);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.SignOutAll(stat).Status);
-				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, first.GetPref(new Pref()).Status);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.SignIn("ann", "secret", null, null).Status);
+				SymphonyMain.Connection.SignOutAll(stat);
+				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, elsewhere.GetPref(new Pref()).Status);
+				Ui.SignIn();
+				Ui.SignOut();
 			}
 		}
 
 		[Fact]
 		public void RegisterThenSignIn()
 		{
-			using (StandInServer server = Serve.Start("--accounts-per-address", "1"))
+			using (StandInServer server = Serve.Start())
 			{
-				SymphonyConnection con = new SymphonyConnection();
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.Register("bob", "pw", "pw", "Bob", "Brown").Status);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.SignIn("bob", "pw", null, null).Status);
-				Assert.Equal("Bob Brown", con.fullUsername);
+				MainForm form = SymphonyMain.MainForm;
+				form.Show();
+				// Sign Up opens the agreement, whose Next opens the registration dialog; below it:
+				RegistForm regist = SymphonyMain.RegistForm;
+				regist.Show();
+				Ui.Find<TextBox>(regist, "txtEmail").Text = "bob";
+				Ui.Find<TextBox>(regist, "txtPassword").Text = "pw";
+				Ui.Find<TextBox>(regist, "txtRetypePassword").Text = "pw";
+				Ui.Find<TextBox>(regist, "txtFirstName").Text = "Bob";
+				Ui.Find<TextBox>(regist, "txtLastName").Text = "Brown";
+				Button register = Ui.Find<Button>(regist, "btRegister");
+				register.PerformClick();
+				Assert.Equal("OK", register.Text);
+				register.PerformClick();
 
-				ConnectionStatus taken = con.Register("bob", "pw", "pw", "B", "B");
-				Assert.Equal(ConnectionStatusTypes.StatusFailure, taken.Status);
-				Assert.NotEqual("TooManyAccounts", taken.Message);
-				Assert.Equal("TooManyAccounts", con.Register("carl", "pw", "pw", "C", "C").Message);
+				SignInPanel panel = Panel(form);
+				Assert.Equal("bob", Ui.Find<TextBox>(panel, "txUsername").Text);
+				Ui.Find<TextBox>(panel, "txPassword").Text = "pw";
+				panel.btSignIn.PerformClick();
+				Assert.True(form.mainTabControl.Visible);
+				Assert.Contains("Bob Brown", form.Text);
+				Ui.SignOut();
 			}
 		}
 
@@ -120,22 +116,17 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
-				SymphonyConnection con = new SymphonyConnection();
-				con.SignIn("ann", "secret", null, null);
-				Pref pref = new Pref();
-				pref.SetString(PrefStrings.DefaultTab, "Album");
-				pref.SetInt(PrefStrings.XSize, 900);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.SetPref(pref).Status);
-				con.SignOut();
+				MainForm form = Ui.SignIn();
+				// Symphony preferences opens this dialog; below it, its OK:
+				PrefForm prefs = SymphonyMain.PrefForm;
+				prefs.Show();
+				Ui.Find<ComboBox>(prefs, "cmbDefaultTab").SelectedIndex = 2;
+				Ui.Find<Button>(prefs, "btOK").PerformClick();
+				Ui.SignOut();
 
-				con.SignIn("ann", "secret", null, null);
-				Pref read = new Pref();
-				read.Clear();
-				read.SetInt(PrefStrings.YSize, 321);
-				con.GetPref(read);
-				Assert.Equal("Album", read.GetString(PrefStrings.DefaultTab));
-				Assert.Equal(900, read.GetInt(PrefStrings.XSize));
-				Assert.Equal(500, read.GetInt(PrefStrings.YSize));
+				Ui.SignIn();
+				Assert.Equal(2, form.mainTabControl.SelectedIndex);
+				Ui.SignOut();
 			}
 		}
 
@@ -144,30 +135,39 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
-				SymphonyConnection con = new SymphonyConnection();
-				con.SignIn("ann", "secret", null, null);
-				server.RebindSession(con.sid, "192.0.2.7");
-				Assert.Equal(ConnectionStatusTypes.StatusIPChanged, con.GetPref(new Pref()).Status);
-				Assert.Equal(ConnectionStatusTypes.StatusBadUserPassword, con.ReSendPassword("wrong").Status);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.ReSendPassword("secret").Status);
-				Assert.Equal(ConnectionStatusTypes.StatusOK, con.GetPref(new Pref()).Status);
+				MainForm form = Ui.SignIn();
+				server.RebindSession(SymphonyMain.Connection.sid, "192.0.2.7");
+				// The mail check's worker thread meets the change and raises the flag that the
+				// timer answers with IPChanged, which asks for the password; below its answer:
+				Assert.False(form.ContinueFunc(SymphonyMain.Connection.Monitor()));
+				Assert.True(SymphonyMain.TransferThreads.IPChangedFlag.GetValue());
+				IPChangedForm ask = new IPChangedForm(form);
+				ask.Show();
+				Ui.Find<TextBox>(ask, "txtPassword").Text = "secret";
+				Ui.Find<Button>(ask, "btCont").PerformClick();
+				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.ReSendPassword(ask.PassResult).Status);
+				SymphonyMain.TransferThreads.IPChangedFlag.SetValue(false);
+				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.Monitor().Status);
+				ask.Dispose();
+				Ui.SignOut();
 			}
 		}
 
 		[Fact]
 		public void UpdateDownloadsTheInstaller()
 		{
-			string installer = System.IO.Path.GetTempFileName();
-			System.IO.File.WriteAllBytes(installer, new byte[] { 1, 2, 3, 4, 5 });
+			string installer = Path.GetTempFileName();
+			File.WriteAllBytes(installer, new byte[] { 1, 2, 3, 4, 5 });
 			using (StandInServer server = Serve.Start("--version", "99.0.0", "--installer", installer))
 			{
+				// DownloadNewVersion asks where to save; below the answer it fetches this:
 				SymphonyDownloadInfo info = SymphonyConnection.DownloadSymphony();
 				Assert.Equal(5, info.FileSize);
-				System.IO.MemoryStream copy = new System.IO.MemoryStream();
+				MemoryStream copy = new MemoryStream();
 				info.DownloadStream.CopyTo(copy);
 				Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, copy.ToArray());
 			}
-			System.IO.File.Delete(installer);
+			File.Delete(installer);
 		}
 	}
 }

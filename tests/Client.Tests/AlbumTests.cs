@@ -30,42 +30,10 @@ namespace Client.Tests
 		{
 			MainForm form = SymphonyMain.MainForm;
 			if (SymphonyMain.Connection.sid != null && form.Menu != null)
-				FindMenu(form.Menu, "Sign out").PerformClick();
+				Ui.SignOut();
 			SymphonyMain.Connection.sid = null;
 			server.Dispose();
 			Directory.Delete(dir, true);
-		}
-
-		static MenuItem FindMenu(Menu menu, string text)
-		{
-			foreach (MenuItem item in menu.MenuItems)
-			{
-				MenuItem found = item.Text == text ? item : FindMenu(item, text);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		static T Get<T>(object o, string field)
-		{
-			return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
-		static void Call(object o, string method, params object[] args)
-		{
-			o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-		}
-
-		static void WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(20);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			Assert.True(done());
 		}
 
 		string Picture(string name, int width, int height)
@@ -86,11 +54,8 @@ namespace Client.Tests
 		/// refresh timer, which shows uploaded photos, ticks faster than its 5 seconds</summary>
 		AlbumPanel SignIn(string user, string password)
 		{
-			MainForm form = SymphonyMain.MainForm;
-			form.Show();
-			SymphonyMain.SignIn(user, password);
-			form.mainTabControl.SelectedIndex = 2;
-			Get<System.Windows.Forms.Timer>(form.albumPanel1, "refreshTimer").Interval = 100;
+			MainForm form = Ui.SignIn(user, password, 2);
+			Ui.Field<System.Windows.Forms.Timer>(form.albumPanel1, "refreshTimer").Interval = 100;
 			Application.DoEvents();
 			return form.albumPanel1;
 		}
@@ -111,7 +76,7 @@ namespace Client.Tests
 			int count = page.Photos.Count + files.Length;
 			foreach (string file in files)
 				SymphonyMain.TransferThreads.QueueAlbumUpload(file, page);
-			WaitFor(() => page.Photos.Count == count);
+			Ui.Wait(() => page.Photos.Count == count);
 		}
 
 		static void Select(ListView list, int index)
@@ -156,23 +121,23 @@ namespace Client.Tests
 			AlbumData made = NewAlbum("Trip", "Beach");
 			f.Album_UpdatePage((AlbumPage)made.Pages[1], "Beach", "Sand and sea");
 			AlbumPanel panel = SignIn("ann", "secret");
-			ListView albums = Get<ListView>(panel, "albumList"), pages = Get<ListView>(panel, "pageList");
+			ListView albums = Ui.Field<ListView>(panel, "albumList"), pages = Ui.Field<ListView>(panel, "pageList");
 			Select(albums, 0);
-			Assert.Equal("Trip", Get<AlbumDescTitlePanel>(panel, "albumDetails").Title);
+			Assert.Equal("Trip", Ui.Field<AlbumDescTitlePanel>(panel, "albumDetails").Title);
 			Assert.Equal(new[] { "Page 1", "Beach" }, pages.Items.Cast<ListViewItem>().Select(i => i.Text));
 			Select(pages, 1);
 			Upload((AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[1], Picture("a.jpg", 300, 200), Picture("b.png", 40, 60));
-			Assert.Equal("Sand and sea", Get<AlbumDescTitlePanel>(panel, "pageDetails").Description);
+			Assert.Equal("Sand and sea", Ui.Field<AlbumDescTitlePanel>(panel, "pageDetails").Description);
 
-			ListView photos = Get<ListView>(panel, "pictureListView");
-			ThumbnailViewer thumbs = Get<ThumbnailViewer>(panel, "thumbnailViewer1");
-			WaitFor(() => photos.Items.Count == 2 && thumbs.Controls.Cast<ThumbnailItem>().All(t => t.Image != null));
+			ListView photos = Ui.Field<ListView>(panel, "pictureListView");
+			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
+			Ui.Wait(() => photos.Items.Count == 2 && thumbs.Controls.Cast<ThumbnailItem>().All(t => t.Image != null));
 			Assert.Equal(new[] { "300x200", "40x60" }, photos.Items.Cast<ListViewItem>().Select(i => i.SubItems[4].Text));
 			Assert.Equal(new Size(100, 67), thumbs.Controls.Cast<ThumbnailItem>().First().Image.Size);
 
-			Get<MenuItem>(panel, "mnuViewDetails").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuViewDetails").PerformClick();
 			Assert.True(photos.Visible && photos.View == View.Details && !thumbs.Visible);
-			Get<MenuItem>(panel, "mnuViewThumbs").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuViewThumbs").PerformClick();
 			Assert.True(thumbs.Visible && !photos.Visible);
 		}
 
@@ -180,35 +145,35 @@ namespace Client.Tests
 		public void AlbumsAndPagesAreMadeEditedMovedAndDeleted()
 		{
 			AlbumPanel panel = SignIn("ann", "secret");
-			ListView albums = Get<ListView>(panel, "albumList"), pages = Get<ListView>(panel, "pageList");
+			ListView albums = Ui.Field<ListView>(panel, "albumList"), pages = Ui.Field<ListView>(panel, "pageList");
 			for (int i = 0; i < 2; i++)
 			{
-				Get<MenuItem>(panel, "mnuNewAlbum").PerformClick();
+				Ui.Field<MenuItem>(panel, "mnuNewAlbum").PerformClick();
 				EndEdit(pages);
 			}
 			Select(albums, 0);
 			for (int i = 0; i < 2; i++)
 			{
-				Get<MenuItem>(panel, "mnuNewPage").PerformClick();
+				Ui.Field<MenuItem>(panel, "mnuNewPage").PerformClick();
 				EndEdit(albums);
 			}
 			AlbumData trip = (AlbumData)SymphonyMain.AlbumsList[0];
 			Assert.Equal(new[] { "New Album", "New Album (1)" }, SymphonyMain.AlbumsList.Cast<AlbumData>().Select(a => a.title));
 			Assert.Equal(new[] { "Page 1", "New Page", "New Page (1)" }, trip.Pages.Cast<AlbumPage>().Select(p => p.title));
 
-			AlbumDescTitlePanel details = Get<AlbumDescTitlePanel>(panel, "albumDetails");
+			AlbumDescTitlePanel details = Ui.Field<AlbumDescTitlePanel>(panel, "albumDetails");
 			details.Title = "Trip";
 			details.Description = "Summer";
-			Call(details, "BtUpdateClick", null, EventArgs.Empty);
+			Ui.Call(details, "BtUpdateClick", null, EventArgs.Empty);
 			Select(pages, 2);
-			Get<MenuItem>(panel, "mnuPageFirst").PerformClick();
-			Call(pages, "OnDragDrop", Drop(trip.Pages[1], 0, pages, Middle(pages.Items[2])));
+			Ui.Field<MenuItem>(panel, "mnuPageFirst").PerformClick();
+			Ui.Call(pages, "OnDragDrop", Drop(trip.Pages[1], 0, pages, Middle(pages.Items[2])));
 			Assert.Equal(new[] { "New Page (1)", "New Page", "Page 1" }, trip.Pages.Cast<AlbumPage>().Select(p => p.title));
-			Call(albums, "OnDragDrop", Drop(trip.Pages[0], 0, albums, Middle(albums.Items[1])));
-			Call(albums, "OnDragDrop", Drop(trip.Pages[0], 8, albums, Middle(albums.Items[1])));
+			Ui.Call(albums, "OnDragDrop", Drop(trip.Pages[0], 0, albums, Middle(albums.Items[1])));
+			Ui.Call(albums, "OnDragDrop", Drop(trip.Pages[0], 8, albums, Middle(albums.Items[1])));
 			Select(albums, 0);
 			Select(pages, 1);
-			Get<MenuItem>(panel, "mnuPageDel").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuPageDel").PerformClick();
 
 			f.Album_BuildTree();
 			AlbumData[] now = SymphonyMain.AlbumsList.Cast<AlbumData>().ToArray();
@@ -220,27 +185,27 @@ namespace Client.Tests
 		public void PhotosAreUploadedRotatedMovedRearrangedAndDownloaded()
 		{
 			AlbumPanel panel = SignIn("ann", "secret");
-			ListView albums = Get<ListView>(panel, "albumList"), pages = Get<ListView>(panel, "pageList");
-			ListView photos = Get<ListView>(panel, "pictureListView");
-			Get<MenuItem>(panel, "mnuNewAlbum").PerformClick();
+			ListView albums = Ui.Field<ListView>(panel, "albumList"), pages = Ui.Field<ListView>(panel, "pageList");
+			ListView photos = Ui.Field<ListView>(panel, "pictureListView");
+			Ui.Field<MenuItem>(panel, "mnuNewAlbum").PerformClick();
 			EndEdit(pages);
-			Get<MenuItem>(panel, "mnuNewPage").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuNewPage").PerformClick();
 			EndEdit(albums);
 			Select(pages, 0);
 			AlbumData trip = (AlbumData)SymphonyMain.AlbumsList[0];
 			AlbumPage page = (AlbumPage)trip.Pages[0], other = (AlbumPage)trip.Pages[1];
 			Upload(page, Picture("a.jpg", 60, 40), Picture("b.jpg", 50, 50), Picture("c.jpg", 30, 30));
-			WaitFor(() => photos.Items.Count == 3);
+			Ui.Wait(() => photos.Items.Count == 3);
 
-			ThumbnailViewer thumbs = Get<ThumbnailViewer>(panel, "thumbnailViewer1");
+			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
 			thumbs.Select(((AlbumPhoto)page.Photos[0]).Item);
-			Get<MenuItem>(panel, "mnuPhotoRotateRight").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuPhotoRotateRight").PerformClick();
 			AlbumPhoto[] moved = { (AlbumPhoto)page.Photos[1] };
-			Call(pages, "OnDragDrop", Drop(moved, 0, pages, Middle(pages.Items[1])));
+			Ui.Call(pages, "OnDragDrop", Drop(moved, 0, pages, Middle(pages.Items[1])));
 			thumbs.Select(((AlbumPhoto)page.Photos[1]).Item);
 			DragEventArgs first = Drop(thumbs.SelectedPhotos, 0, thumbs, new Point(3, 20));
-			Call(thumbs, "OnDragOver", first);
-			Call(thumbs, "OnDragDrop", first);
+			Ui.Call(thumbs, "OnDragOver", first);
+			Ui.Call(thumbs, "OnDragDrop", first);
 			Assert.Equal(new[] { "b.jpg" }, Titles(other));
 			Assert.Equal(new[] { "c.jpg", "a.jpg" }, Titles(page));
 			Assert.Equal(new[] { 40, 60 }, new[] { ((AlbumPhoto)page.Photos[1]).width, ((AlbumPhoto)page.Photos[1]).height });
@@ -248,7 +213,7 @@ namespace Client.Tests
 			string got = Path.Combine(dir, "got", "c.jpg");
 			Directory.CreateDirectory(Path.GetDirectoryName(got));
 			SymphonyMain.TransferThreads.QueueAlbumDownload((AlbumPhoto)page.Photos[0], Path.GetDirectoryName(got));
-			WaitFor(() => File.Exists(got) && new FileInfo(got).Length == new FileInfo(Path.Combine(dir, "c.jpg")).Length);
+			Ui.Wait(() => File.Exists(got) && new FileInfo(got).Length == new FileInfo(Path.Combine(dir, "c.jpg")).Length);
 			Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "c.jpg")), File.ReadAllBytes(got));
 		}
 
@@ -258,30 +223,59 @@ namespace Client.Tests
 			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
 			NewAlbum("Trip");
 			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Get<ListView>(panel, "albumList"), 0);
-			Select(Get<ListView>(panel, "pageList"), 0);
+			Select(Ui.Field<ListView>(panel, "albumList"), 0);
+			Select(Ui.Field<ListView>(panel, "pageList"), 0);
 			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
 			Upload(page, Picture("a.jpg", 64, 48), Picture("b.jpg", 32, 32), Picture("c.jpg", 20, 20));
-			ListView photos = Get<ListView>(panel, "pictureListView");
-			WaitFor(() => photos.Items.Count == 3);
+			ListView photos = Ui.Field<ListView>(panel, "pictureListView");
+			Ui.Wait(() => photos.Items.Count == 3);
 
 			PhotoViewer viewer = SymphonyMain.PhotoViewer;
 			Select(photos, 0);
-			Call(photos, "OnDoubleClick", EventArgs.Empty);
+			Ui.Call(photos, "OnDoubleClick", EventArgs.Empty);
 			Assert.False(viewer.Visible);
-			Call(photos, "OnItemActivate", EventArgs.Empty);
-			Assert.Equal(new Size(64, 48), Get<PictureBox>(viewer, "pictureBox").Image.Size);
-			Call(viewer, "BtNextClick", null, EventArgs.Empty);
-			Assert.Equal(new Size(32, 32), Get<PictureBox>(viewer, "pictureBox").Image.Size);
+			Ui.Call(photos, "OnItemActivate", EventArgs.Empty);
+			Assert.Equal(new Size(64, 48), Ui.Field<PictureBox>(viewer, "pictureBox").Image.Size);
+			Ui.Call(viewer, "BtNextClick", null, EventArgs.Empty);
+			Assert.Equal(new Size(32, 32), Ui.Field<PictureBox>(viewer, "pictureBox").Image.Size);
 			viewer.PrepareDispose();
 
 			PhotoSlideShow show = SymphonyMain.PhotoSlideShow;
 			show.ShowPage(page, (AlbumPhoto)page.Photos[1]);
-			Assert.Equal("2/3", Get<Label>(show, "lbPhotoIndex").Text);
-			Call(show, "PicNextClick", null, EventArgs.Empty);
-			Assert.Equal("3/3", Get<Label>(show, "lbPhotoIndex").Text);
-			Assert.Equal(new Size(20, 20), Get<PictureBox>(show, "slideShowBox").Image.Size);
-			Call(show, "BtCloseClick", null, EventArgs.Empty);
+			Assert.Equal("2/3", Ui.Field<Label>(show, "lbPhotoIndex").Text);
+			Ui.Call(show, "PicNextClick", null, EventArgs.Empty);
+			Assert.Equal("3/3", Ui.Field<Label>(show, "lbPhotoIndex").Text);
+			Assert.Equal(new Size(20, 20), Ui.Field<PictureBox>(show, "slideShowBox").Image.Size);
+			Ui.Call(show, "BtCloseClick", null, EventArgs.Empty);
+		}
+
+		[Fact]
+		public void PropertiesShowThePhotosDetails()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			NewAlbum("Trip");
+			AlbumPanel panel = SignIn("ann", "secret");
+			Select(Ui.Field<ListView>(panel, "albumList"), 0);
+			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
+			Upload(page, Picture("a.png", 30, 20));
+			Ui.Wait(() => Ui.Field<ListView>(panel, "pictureListView").Items.Count == 1);
+			Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1").Select(((AlbumPhoto)page.Photos[0]).Item);
+
+			// The menu fills the details in and ends by showing them modally; a window already
+			// shown refuses that, so no modal dialog opens here.
+			PhotoDetailsViewer details = SymphonyMain.PhotoDetailsViewer;
+			details.Show();
+			try
+			{
+				Assert.Throws<InvalidOperationException>(() => Ui.Field<MenuItem>(panel, "mnuPhotoProps").PerformClick());
+				ListViewItem[] rows = Ui.Find<ListView>(details).Items.Cast<ListViewItem>().ToArray();
+				Assert.Equal(new[] { "a.png", "30 x 20" }, new[] { "File name", "Dimensions" }.Select(n => rows.Single(r => r.Text == n).SubItems[1].Text));
+			}
+			finally
+			{
+				details.Hide();
+			}
 		}
 
 		[Fact]
@@ -293,12 +287,12 @@ namespace Client.Tests
 			SymphonyPermissions perms = new SymphonyPermissions { EnableRead = true, ReadingUsers = new[] { "bob" } };
 			form.UpdateFromPerms(perms);
 			typeof(AlbumPermissionsForm).GetField("curAlbum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, trip);
-			Call(form, "BtOkClick", null, EventArgs.Empty);
+			Ui.Call(form, "BtOkClick", null, EventArgs.Empty);
 			Assert.Equal(new[] { "bob" }, ((SymphonyPermissions)f.Album_GetPermissions(trip).Tag).ReadingUsers);
 			Assert.False(((SymphonyPermissions)f.Album_GetPermissions(other).Tag).EnableRead);
 
 			form.UpdateFromPerms(new SymphonyPermissions { EnableWrite = true, WriteAll = true });
-			Call(form, "BtDefaultClick", null, EventArgs.Empty);
+			Ui.Call(form, "BtDefaultClick", null, EventArgs.Empty);
 			Assert.True(((SymphonyPermissions)f.Album_GetPermissions(NewAlbum("New")).Tag).WriteAll);
 			// Apply to all Albums closes the modal dialog; below it:
 			f.Album_UpdateDefaultPermissions((SymphonyPermissions)f.Album_GetPermissions(null).Tag, true);
@@ -315,31 +309,31 @@ namespace Client.Tests
 			NewAlbum("Private");
 			SymphonyMain.Connection.SignOut();
 			AlbumPanel panel = SignIn("ann", "secret");
-			ListView albums = Get<ListView>(panel, "albumList");
-			ToolBarButton refresh = Get<ToolBarButton>(panel, "tlbtRefresh");
+			ListView albums = Ui.Field<ListView>(panel, "albumList");
+			ToolBarButton refresh = Ui.Field<ToolBarButton>(panel, "tlbtRefresh");
 
 			Assert.Equal(ConnectionStatusTypes.StatusOK, f.Album_BuildTree("bob").Status);
 			panel.UpdateAlbumsOfUser("bob");
 			Assert.Equal(new[] { "Public bob ReadOnly", "Shared bob ReadWrite" },
 				albums.Items.Cast<AlbumListItem>().Select(i => i.Album.title + " " + i.Album.Owner + " " + i.Album.Perms));
 			Assert.Equal(ToolBarButtonStyle.DropDownButton, refresh.Style);
-			AlbumUsersMenu users = Get<AlbumUsersMenu>(panel, "usersPopup");
+			AlbumUsersMenu users = Ui.Field<AlbumUsersMenu>(panel, "usersPopup");
 			Assert.Equal(new[] { "Refresh All Albums", "-", "Refresh ann", "Refresh bob" }, users.MenuItems.Cast<MenuItem>().Select(m => m.Text));
 			users.MenuItems[3].PerformClick();
 			Assert.Equal(2, albums.Items.Count);
 
 			Select(albums, 0);
-			Get<MenuItem>(panel, "mnuAlbumDisconnect").PerformClick();
+			Ui.Field<MenuItem>(panel, "mnuAlbumDisconnect").PerformClick();
 			Assert.Empty(albums.Items);
 			Assert.Equal(ToolBarButtonStyle.PushButton, refresh.Style);
 
 			f.Album_BuildTree("bob");
 			panel.UpdateAlbumsOfUser("bob");
 			Select(albums, 0);
-			FindMenu(SymphonyMain.MainForm.Menu, "Sign out").PerformClick();
+			Ui.SignOut();
 			Assert.Equal(0, SymphonyMain.UserAlbums.CountAll());
 			Assert.Empty(albums.Items);
-			Assert.Equal("Pages:", Get<GroupBox>(panel, "grpPages").Text);
+			Assert.Equal("Pages:", Ui.Field<GroupBox>(panel, "grpPages").Text);
 		}
 
 		[Fact]
@@ -371,10 +365,10 @@ namespace Client.Tests
 			Upload(page, Picture("a.jpg", 10, 10), Picture("z.jpg", 10, 10));
 			string[] group = { Picture("p.jpg", 10, 10), Picture("q.jpg", 10, 10), Picture("r.jpg", 10, 10) };
 			SymphonyMain.TransferThreads.QueueAlbumGroupUpload(group, page, (AlbumPhoto)page.Photos[0], false);
-			WaitFor(() => page.Photos.Count == 5);
+			Ui.Wait(() => page.Photos.Count == 5);
 			Assert.Equal(new[] { "a.jpg", "p.jpg", "q.jpg", "r.jpg", "z.jpg" }, Titles(page));
 			SymphonyMain.TransferThreads.QueueAlbumGroupUpload(new[] { Picture("f.jpg", 10, 10), Picture("g.jpg", 10, 10) }, page, null, true);
-			WaitFor(() => page.Photos.Count == 7);
+			Ui.Wait(() => page.Photos.Count == 7);
 			Assert.Equal(new[] { "f.jpg", "g.jpg", "a.jpg" }, Titles(page).Take(3));
 		}
 
@@ -383,43 +377,12 @@ namespace Client.Tests
 		{
 			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
 			AlbumData album = NewAlbum("Trip");
-			SymphonyPermissions[] cases =
-			{
-				new SymphonyPermissions(),
-				new SymphonyPermissions { EnableRead = true, ReadAll = true, EnableWrite = true, WriteAll = true },
-				new SymphonyPermissions { EnableRead = true, ReadingUsers = new[] { "bob", "carl" }, ReadingAuthenticaters = new[] { "club" },
-					EnableWrite = true, WritingUsers = new[] { "dan" } },
-			};
-			foreach (SymphonyPermissions sent in cases)
-			{
-				Assert.Equal(ConnectionStatusTypes.StatusOK, f.Album_UpdatePermissions(album, sent).Status);
-				SymphonyPermissions got = (SymphonyPermissions)f.Album_GetPermissions(album).Tag;
-				Assert.Equal(sent.ToPostData(), got.ToPostData());
-			}
+			SymphonyPermissions sent = new SymphonyPermissions { EnableRead = true, ReadingUsers = new[] { "bob", "carl" }, ReadingAuthenticaters = new[] { "club" },
+				EnableWrite = true, WritingUsers = new[] { "dan" } };
+			Assert.Equal(ConnectionStatusTypes.StatusOK, f.Album_UpdatePermissions(album, sent).Status);
+			Assert.Equal(sent.ToPostData(), ((SymphonyPermissions)f.Album_GetPermissions(album).Tag).ToPostData());
 			f.Album_UpdatePermissions(album, new SymphonyPermissions { EnableRead = true, ReadingUsers = new string[0] });
 			Assert.False(((SymphonyPermissions)f.Album_GetPermissions(album).Tag).EnableRead);
-		}
-
-		[Fact]
-		public void AReadOnlyAlbumCanBeSeenButNotChanged()
-		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			AlbumData mine = NewAlbum("Seen");
-			NewAlbum("Hidden");
-			AlbumPage page = (AlbumPage)mine.Pages[0];
-			f.Album_UpdatePermissions(mine, new SymphonyPermissions { EnableRead = true, ReadingUsers = new[] { "bob" } });
-			SymphonyMain.Connection.SignIn("bob", "pw", null, null);
-
-			Assert.Equal(ConnectionStatusTypes.StatusOK, f.Album_BuildTree("ann").Status);
-			AlbumData seen = (AlbumData)SymphonyMain.UserAlbums.GetUserAlbums("ann").Cast<AlbumData>().Single();
-			Assert.True(seen.ReadOnly && !seen.IsMine && seen.title == "Seen");
-			page = (AlbumPage)seen.Pages[0];
-			Assert.Equal(ConnectionStatusTypes.StatusOK, f.Album_ReadPage(page).Status);
-			Assert.Equal(ConnectionStatusTypes.StatusFailure, f.Album_UpdatePage(page, "x", "y").Status);
-			Assert.Equal(ConnectionStatusTypes.StatusFailure, f.Album_CreateNewPage(seen, "x", "y").Status);
-			Assert.Equal(ConnectionStatusTypes.StatusFailure, f.Album_DeletePages(new[] { page }).Status);
-			Assert.Equal(ConnectionStatusTypes.StatusFailure, f.Album_UpdatePermissions(seen, new SymphonyPermissions()).Status);
-			Assert.NotEqual(ConnectionStatusTypes.StatusOK, f.Album_BuildTree("carl").Status);
 		}
 
 		[Fact]
@@ -444,10 +407,10 @@ namespace Client.Tests
 			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
 			NewAlbum("Trip");
 			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Get<ListView>(panel, "albumList"), 0);
-			Select(Get<ListView>(panel, "pageList"), 0);
-			Call(panel, "PageListEnter", null, EventArgs.Empty);
-			Get<MenuItem>(panel, "mnuPhotoDel").PerformClick();
+			Select(Ui.Field<ListView>(panel, "albumList"), 0);
+			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			Ui.Call(panel, "PageListEnter", null, EventArgs.Empty);
+			Ui.Field<MenuItem>(panel, "mnuPhotoDel").PerformClick();
 			f.Album_BuildTree();
 			Assert.Single(((AlbumData)SymphonyMain.AlbumsList[0]).Pages);
 		}

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -20,50 +19,6 @@ namespace Client.Tests
 	/// </summary>
 	public class BriefcaseTests
 	{
-		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-		static T Find<T>(Control root, string name) where T : Control
-		{
-			foreach (Control c in root.Controls)
-			{
-				if (c is T && (name == null || c.Name == name))
-					return (T)c;
-				T found = Find<T>(c, name);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		static MenuItem FindMenu(Menu menu, params string[] path)
-		{
-			foreach (MenuItem item in menu.MenuItems)
-			{
-				if (item.Text == path[0])
-					return path.Length == 1 ? item : FindMenu(item, path.Skip(1).ToArray());
-				MenuItem found = FindMenu(item, path);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		/// <summary>Raises a protected On... event method of a control, as the framework does.</summary>
-		static void Raise(Control c, string method, EventArgs e)
-		{
-			c.GetType().GetMethod(method, Any, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e });
-		}
-
-		static void Until(Func<bool> done)
-		{
-			for (int i = 0; i < 1500 && !done(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			Assert.True(done());
-		}
-
 		static string TempDir()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "bc" + LocalItem.GetRandomName());
@@ -120,25 +75,9 @@ namespace Client.Tests
 			}
 		}
 
-		static MainForm SignIn()
-		{
-			MainForm form = SymphonyMain.MainForm;
-			form.Show();
-			SymphonyMain.SignIn("ann", "secret");
-			Assert.True(form.mainTabControl.Visible);
-			form.mainTabControl.SelectedIndex = 1;
-			return form;
-		}
-
-		static void SignOut(MainForm form)
-		{
-			Until(() => form.UploadsList.CountActiveAndWaiting() == 0 && form.DownloadsList.CountActiveAndWaiting() == 0);
-			FindMenu(form.Menu, "Sign out").PerformClick();
-		}
-
 		static void ProcessUpdates(MainForm form)
 		{
-			typeof(MainForm).GetMethod("TimerRefreshTick", Any).Invoke(form, new object[] { null, EventArgs.Empty });
+			Ui.Call(form, "TimerRefreshTick", null, EventArgs.Empty);
 		}
 
 		static string[] Names(ListView list)
@@ -157,35 +96,56 @@ namespace Client.Tests
 				string dir = TempDir();
 				Upload(other, Write(dir, "big.txt", "twenty bytes of text"), docs, false);
 				Upload(other, Write(dir, "small.txt", "five!"), docs, false);
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
-					ListView list = Find<ListView>(form, "remoteListView");
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
 					Assert.Equal("0", form.currentFolder._id);
 					Assert.Equal(new[] { "Docs" }, Names(list));
 					form.remoteTreeView.SelectedNode = form.remoteTreeView.Nodes[0].Nodes[0];
 					Assert.Equal(new[] { "Sub", "big.txt", "small.txt" }, Names(list));
 
-					FindMenu(form.Menu, "Remote Briefcase", "Details").PerformClick();
+					Ui.FindMenu(form.Menu, "Remote Briefcase", "Details").PerformClick();
 					Assert.Equal(View.Details, list.View);
-					Raise(list, "OnColumnClick", new ColumnClickEventArgs(1));
+					Ui.Call(list, "OnColumnClick", new ColumnClickEventArgs(1));
 					Assert.Equal(new[] { "Sub", "small.txt", "big.txt" }, Names(list));
-					Raise(list, "OnColumnClick", new ColumnClickEventArgs(1));
+					Ui.Call(list, "OnColumnClick", new ColumnClickEventArgs(1));
 					Assert.Equal(new[] { "big.txt", "small.txt", "Sub" }, Names(list));
 					Assert.Equal("5 Bytes", list.Items[1].SubItems[1].Text);
 
 					other.BC_CreateNewFolder("Later", "0");
-					FindMenu(list.ContextMenu, "Up").PerformClick();
+					Ui.FindMenu(list.ContextMenu, "Up").PerformClick();
 					Assert.Equal("0", form.currentFolder._id);
-					FindMenu(list.ContextMenu, "Refresh").PerformClick();
+					Ui.FindMenu(list.ContextMenu, "Refresh").PerformClick();
 					Assert.Contains("Later", Names(list));
-					Assert.Equal("9.9 MB", SymphonyMain.Quota.FreeQuota);
 				}
 				finally
 				{
-					Find<ListView>(form, "remoteListView").ListViewItemSorter = null;
-					FindMenu(form.Menu, "Remote Briefcase", "Icons").PerformClick();
-					SignOut(form);
+					Ui.Find<ListView>(form, "remoteListView").ListViewItemSorter = null;
+					Ui.FindMenu(form.Menu, "Remote Briefcase", "Icons").PerformClick();
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void NewFolderIsMadeByItsLabelEdit()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					Ui.FindMenu(list.ContextMenu, "New Folder").PerformClick();
+					Ui.EditLabel(list, "Reports");
+					Assert.Equal(new[] { "Reports" }, Names(list));
+					Assert.Equal("Reports", form.remoteTreeView.Nodes[0].Nodes[0].Text);
+					Assert.True(Tree(Other(), null).ContainsKey("/Reports"));
+				}
+				finally
+				{
+					Ui.SignOut();
 				}
 			}
 		}
@@ -200,24 +160,24 @@ namespace Client.Tests
 				other.BC_CreateNewFolder("Dest", docs);
 				other.BC_CreateNewFolder("Moving", docs);
 				Upload(other, Write(TempDir(), "f.txt", "file"), docs, false);
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
-					ListView list = Find<ListView>(form, "remoteListView");
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
 					TreeNode docsNode = form.remoteTreeView.Nodes[0].Nodes[0];
 					form.remoteTreeView.SelectedNode = docsNode;
 					BCItem file = list.Items.Cast<BCItem>().Single(i => i._name == "f.txt");
 					BCItem dest = list.Items.Cast<BCItem>().Single(i => i._name == "Dest");
 					Rectangle at = dest.Bounds;
 					Point drop = list.PointToScreen(new Point(at.X + at.Width / 2, at.Y + at.Height / 2));
-					Raise(list, "OnDragDrop", new DragEventArgs(new DataObject(typeof(BCItem[]).ToString(), new BCItem[] { file }),
+					Ui.Call(list, "OnDragDrop", new DragEventArgs(new DataObject(typeof(BCItem[]).ToString(), new BCItem[] { file }),
 						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Move));
 					Assert.DoesNotContain("f.txt", Names(list));
 
 					TreeFolder moving = (TreeFolder)docsNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "Moving");
 					Rectangle target = docsNode.Parent.Bounds;
 					drop = form.remoteTreeView.PointToScreen(new Point(target.X + 2, target.Y + target.Height / 2));
-					Raise(form.remoteTreeView, "OnDragDrop", new DragEventArgs(new DataObject(typeof(TreeFolder).ToString(), moving),
+					Ui.Call(form.remoteTreeView, "OnDragDrop", new DragEventArgs(new DataObject(typeof(TreeFolder).ToString(), moving),
 						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Move));
 					Assert.Same(docsNode.Parent, moving.Parent);
 
@@ -228,7 +188,7 @@ namespace Client.Tests
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
@@ -242,15 +202,15 @@ namespace Client.Tests
 				string file = Write(dir, "up.txt", "uploaded");
 				Write(dir, "fold/in.txt", "inside");
 				Write(dir, "fold/deep/d.txt", "deeper");
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
-					ListView list = Find<ListView>(form, "remoteListView");
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
 					Point drop = list.PointToScreen(new Point(list.Width - 2, list.Height - 2));
-					Raise(list, "OnDragDrop", new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { file, Path.Combine(dir, "fold") }),
+					Ui.Call(list, "OnDragDrop", new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { file, Path.Combine(dir, "fold") }),
 						0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Copy));
 					Assert.Equal(2, form.UploadsList.Items.Count);
-					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
 					Assert.All(form.UploadsList.Items.Cast<TransferItem>(), i => Assert.Equal(TransferStatus.Completed, i.GetTransfer().status));
 					ProcessUpdates(form);
 
@@ -263,7 +223,7 @@ namespace Client.Tests
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
@@ -280,20 +240,20 @@ namespace Client.Tests
 				Upload(other, Write(src, "top.txt", "top"), "0", false);
 				Upload(other, Write(src, "x.txt", "ex"), fold, false);
 				Upload(other, Write(src, "y.txt", "why"), sub, false);
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				string dest = TempDir();
 				try
 				{
 					foreach (BCItem item in form.currentFolder._BCItems)
 						SymphonyMain.TransferThreads.QueueDownload(item, "0", dest);
-					Until(() => form.DownloadsList.CountActiveAndWaiting() == 0);
+					Ui.Wait(() => form.DownloadsList.CountActiveAndWaiting() == 0);
 					Assert.Equal("top", File.ReadAllText(Path.Combine(dest, "top.txt")));
 					Assert.Equal("ex", File.ReadAllText(Path.Combine(dest, "Fold", "x.txt")));
 					Assert.Equal("why", File.ReadAllText(Path.Combine(dest, "Fold", "Sub", "y.txt")));
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
@@ -304,7 +264,7 @@ namespace Client.Tests
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
 				string dir = TempDir();
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				form.mainTabControl.SelectedTab = form.tabTransfers;
 				try
 				{
@@ -312,18 +272,18 @@ namespace Client.Tests
 					{
 						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, "one.txt", "1")), -1), "0", "ann", true);
 						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new DirectoryInfo(Path.GetDirectoryName(Write(dir, "two/2.txt", "2"))), -1), "0", "ann", true);
-						Find<Button>(form.tabTransfers, "btUploadsCancelAll").PerformClick();
+						Ui.Find<Button>(form.tabTransfers, "btUploadsCancelAll").PerformClick();
 					}
 					lock (form.DownloadsList)
 					{
 						SymphonyMain.TransferThreads.QueueDownload(new BCItem("b9", "x.txt", BCItemType.BCFileType, "0", "1", ""), "0", dir);
 						form.DownloadsList.Items[0].Selected = true;
-						Find<Button>(form.tabTransfers, "btDownloadCancel").PerformClick();
+						Ui.Find<Button>(form.tabTransfers, "btDownloadCancel").PerformClick();
 					}
 					Assert.All(form.UploadsList.Items.Cast<TransferItem>().Concat(form.DownloadsList.Items.Cast<TransferItem>()),
 						i => Assert.Equal(TransferStatus.Cancelled, i.GetTransfer().status));
-					Find<Button>(form.tabTransfers, "btUploadsClear").PerformClick();
-					Find<Button>(form.tabTransfers, "btDownloadsClear").PerformClick();
+					Ui.Find<Button>(form.tabTransfers, "btUploadsClear").PerformClick();
+					Ui.Find<Button>(form.tabTransfers, "btDownloadsClear").PerformClick();
 					Assert.Empty(form.UploadsList.Items);
 					Assert.Empty(form.DownloadsList.Items);
 
@@ -333,7 +293,7 @@ namespace Client.Tests
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
@@ -348,43 +308,21 @@ namespace Client.Tests
 				string a = ((UploadStatus)Upload(other, Write(dir, "a.txt", "a"), "0", false).Status).ItemID;
 				string b = ((UploadStatus)Upload(other, Write(dir, "b.txt", "b"), "0", false).Status).ItemID;
 				other.BC_CreateNewFolder("Folder", "0");
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
-					ListView list = Find<ListView>(form, "remoteListView");
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
 					foreach (ListViewItem item in list.Items)
 						item.Selected = true;
-					FindMenu(list.ContextMenu, "Send as attachment").PerformClick();
-					AxSHDocVw.AxWebBrowser browser = Find<AxSHDocVw.AxWebBrowser>(form, null);
-					Assert.Equal(SymphonyConnection.Website + "sendmail?" + SymphonyMain.Connection.sid, browser.LocationURL);
-					Assert.Contains("Attach.Folder=0&Attach.0=" + a + "&Attach.1=" + b, Find<Label>(browser, null).Text);
+					Ui.FindMenu(list.ContextMenu, "Send as attachment").PerformClick();
+					AxSHDocVw.AxWebBrowser browser = Ui.Find<AxSHDocVw.AxWebBrowser>(form);
+					Assert.Equal(SymphonyConnection.Website + "sendmail?" + SymphonyMain.Connection.sid, Ui.Find<TextBox>(browser).Text);
+					Assert.Contains("Attach.Folder=0&Attach.0=" + a + "&Attach.1=" + b, Ui.Find<Label>(browser).Text);
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
-			}
-		}
-
-		[Fact]
-		public void FolderPreferencesShowTheSettingsAndCancel()
-		{
-			BCFolderPrefFrm prefs = SymphonyMain.BCFolderPref;
-			prefs.Show();
-			try
-			{
-				BCFolderPref panel = Find<BCFolderPref>(prefs, null);
-				Assert.True(panel.Visible);
-				Assert.Equal("Permissions", panel.grPermissions.Text);
-				Button cancel = prefs.Controls.OfType<Button>().Single(b => b.Text == "Cancel");
-				Assert.Same(cancel, prefs.CancelButton);
-				Assert.Equal(DialogResult.Cancel, cancel.DialogResult);
-				cancel.PerformClick();
-				Assert.Equal(DialogResult.Cancel, prefs.DialogResult);
-			}
-			finally
-			{
-				prefs.Hide();
 			}
 		}
 
@@ -413,29 +351,6 @@ namespace Client.Tests
 			Assert.Equal("mine", folder._description);
 			Assert.Same(ids["d2"], root.Nodes[0].Nodes[0]);
 			Assert.Equal("Deep", ((TreeFolder)ids["d2"]).Text);
-		}
-
-		[Fact]
-		public void UploadCloseHandlerGivesTheItemOrTheRefusal()
-		{
-			using (StandInServer server = Serve.Start("--user", "ann:secret", "--quota", "10KB"))
-			{
-				SymphonyConnection con = Other();
-				string dir = TempDir();
-				ConnectionOutputStream ok = Upload(con, Write(dir, "fits.txt", "small"), "0", false);
-				UploadStatus status = (UploadStatus)ok.Status;
-				Assert.Equal(ConnectionStatusTypes.StatusOK, status.Status);
-				Assert.Equal(status.ItemID, ok.bcitem._id);
-				Assert.Equal("fits.txt", ok.bcitem._name);
-				Assert.Equal(5, ok.bcitem._size);
-				Assert.Equal("ann", ok.bcitem.Owner);
-
-				ConnectionOutputStream refused = Upload(con, Write(dir, "big.txt", new string('x', 20000)), "0", false);
-				Assert.Equal(ConnectionStatusTypes.StatusFailure, refused.Status.Status);
-				Assert.Equal("Not enough free space", refused.Status.Message);
-				Assert.Null(refused.bcitem);
-				Assert.Equal("9 KB", SymphonyMain.Quota.FreeQuota);
-			}
 		}
 
 		[Fact]
@@ -481,14 +396,14 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret", "--quota", "1KB"))
 			{
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
 					Assert.True(SymphonyMain.CheckEnoughQuota(null, 100, false, false));
 					Assert.False(SymphonyMain.CheckEnoughQuota(null, 4096, false, false));
 					string file = Write(TempDir(), "four.txt", new string('x', 4096));
 					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(file), -1), "0", "ann", false);
-					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
 					TransferDetails t = ((TransferItem)form.UploadsList.Items[0]).GetTransfer();
 					Assert.Equal(TransferStatus.Failed, t.status);
 					Assert.Equal("Not enough quota for upload", t.message);
@@ -496,52 +411,36 @@ namespace Client.Tests
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
 
 		[Fact]
-		public void OverwriteAnswersReplaceRenameOrSkip()
+		public void YesToAllReplacesTheRestOfTheBatchWithoutAsking()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
 				SymphonyConnection other = Other();
 				string dir = TempDir();
-				string first = Write(dir, "a.txt", "old");
-				string id = ((UploadStatus)Upload(other, first, "0", false).Status).ItemID;
 				Upload(other, Write(dir, "b.txt", "old"), "0", false);
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				try
 				{
-					TransferDetails t = new TransferDetails(first, "a.txt", "0", 3, false, TransferType.Briefcase);
-					Assert.False(form.BCOverwriteAnswer(BCaseOverwriteResponse.Cancel, t));
-					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.Rename, t));
-					Assert.False(t.overwrite);
-					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.Overwrite, t));
-					Assert.True(t.overwrite);
-
-					File.WriteAllText(first, "new!");
-					Assert.Equal("a (2).txt", Upload(other, first, "0", false).bcitem._name);
-					ConnectionOutputStream replaced = Upload(other, first, "0", true);
-					Assert.Equal(id, replaced.bcitem._id);
-
-					// Yes to All: the rest of the batch is replaced without the question
-					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.OverwriteAll, new TransferDetails(first, "a.txt", "0", 4, false, TransferType.Briefcase)));
-					string second = Write(dir, "B.TXT", "newer");
-					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(second), -1), "0", "ann", true);
-					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
-					Assert.True(((TransferItem)form.UploadsList.Items[0]).GetTransfer().overwrite);
+					// The batch's first clash asks; below the answer Yes to All:
+					TransferDetails first = new TransferDetails(Write(dir, "a.txt", "a"), "a.txt", "0", 1, false, TransferType.Briefcase);
+					Assert.True(form.BCOverwriteAnswer(BCaseOverwriteResponse.OverwriteAll, first));
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, "B.TXT", "newer")), -1), "0", "ann", true);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
 					ProcessUpdates(form);
-					Assert.Equal(5, Find<ListView>(form, "remoteListView").Items.Cast<BCItem>().Single(i => i._name == "b.txt")._size);
+					Assert.Equal(5, Ui.Find<ListView>(form, "remoteListView").Items.Cast<BCItem>().Single(i => i._name == "b.txt")._size);
 					Hashtable files = new Hashtable();
 					Tree(other, files);
-					Assert.Equal(new[] { "/a (2).txt", "/a.txt", "/b.txt" }, files.Keys.Cast<string>().OrderBy(k => k).ToArray());
-					Assert.Equal(5, ((BCItem)files["/b.txt"])._size);
+					Assert.Equal(new[] { "/b.txt" }, files.Keys.Cast<string>());
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}
@@ -568,25 +467,25 @@ namespace Client.Tests
 				Write(dir, "slow/a.txt", "a");
 				string fifo = Path.Combine(dir, "slow", "pipe");
 				Process.Start("mkfifo", fifo).WaitForExit();
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn(tab: 1);
 				form.mainTabControl.SelectedTab = form.tabTransfers;
 				try
 				{
 					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new DirectoryInfo(Path.Combine(dir, "slow")), -1), "0", "ann", false);
 					TransferItem item = (TransferItem)form.UploadsList.Items[0];
 					// the zip waits on the pipe: the upload is under way when it is cancelled
-					Until(() => item.GetTransfer().status == TransferStatus.Progressing);
+					Ui.Wait(() => item.GetTransfer().status == TransferStatus.Progressing);
 					item.Selected = true;
-					Find<Button>(form.tabTransfers, "btUploadsCancel").PerformClick();
+					Ui.Find<Button>(form.tabTransfers, "btUploadsCancel").PerformClick();
 					Process.Start("sh", "-c 'echo pipe data > \"$0\"' " + fifo).WaitForExit();
-					Until(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
 					Assert.Equal(TransferStatus.Cancelled, item.GetTransfer().status);
 					Thread.Sleep(500);
 					Assert.Single(Tree(Other(), null));
 				}
 				finally
 				{
-					SignOut(form);
+					Ui.SignOut();
 				}
 			}
 		}

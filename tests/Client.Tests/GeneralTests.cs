@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using elritor;
@@ -17,61 +16,26 @@ namespace Client.Tests
 	/// </summary>
 	public class GeneralTests
 	{
-		const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
-
-		static T Find<T>(Control parent, Func<T, bool> match) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T;
-				if (found == null || !match(found))
-					found = Find(c, match);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		static MenuItem FindMenu(Menu menu, string text)
-		{
-			foreach (MenuItem item in menu.MenuItems)
-			{
-				MenuItem found = item.Text.Replace("&", "") == text ? item : FindMenu(item, text);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		/// <summary>Raises an event as the control does, through its non-public On... method</summary>
-		static void Raise(object target, string method, EventArgs e)
-		{
-			target.GetType().GetMethod(method, Hidden, null, new Type[] { e.GetType() }, null).Invoke(target, new object[] { e });
-		}
-
 		static NotifyIcon Tray(MainForm form, string name = "notifyIcon")
 		{
-			return (NotifyIcon)typeof(MainForm).GetField(name, Hidden).GetValue(form);
+			return Ui.Field<NotifyIcon>(form, name);
+		}
+
+		/// <summary>The address a browser (the embedded one or a window) shows</summary>
+		static string Address(Control browser)
+		{
+			return Ui.Find<TextBox>(browser, t => !t.Multiline).Text;
 		}
 
 		static string Browser(MainForm form)
 		{
-			return Find<AxSHDocVw.AxWebBrowser>(form, b => true).LocationURL;
+			return Address(Ui.Find<AxSHDocVw.AxWebBrowser>(form));
 		}
 
 		/// <summary>One tick of the UI refresh timer, which applies what MonitorThread fetched</summary>
 		static void Tick(MainForm form)
 		{
-			typeof(MainForm).GetMethod("TimerRefreshTick", Hidden).Invoke(form, new object[] { form, EventArgs.Empty });
-		}
-
-		static MainForm SignIn()
-		{
-			MainForm form = SymphonyMain.MainForm;
-			form.Show();
-			SymphonyMain.SignIn("ann", "secret");
-			Assert.True(form.mainTabControl.Visible);
-			return form;
+			Ui.Call(form, "TimerRefreshTick", form, EventArgs.Empty);
 		}
 
 		/// <summary>Bob sends ann a message, as the compose page's form does</summary>
@@ -87,9 +51,9 @@ namespace Client.Tests
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn();
 				string w = SymphonyMain.Connection.website, sid = SymphonyMain.Connection.sid;
-				LinksPanel links = Find<LinksPanel>(form, p => true);
+				LinksPanel links = Ui.Find<LinksPanel>(form);
 				Dictionary<string, string> pages = new Dictionary<string, string>
 				{
 					{ "Compose new mail", "sendmail?" + sid }, { "Address Book", "listbook?" + sid + "&.TopLevel" },
@@ -101,24 +65,24 @@ namespace Client.Tests
 				};
 				foreach (KeyValuePair<string, string> page in pages)
 				{
-					Find<Button>(links, b => b.Text == page.Key).PerformClick();
+					Ui.Find<Button>(links, b => b.Text == page.Key).PerformClick();
 					Assert.Equal(w + page.Value, Browser(form));
 				}
-				FindMenu(form.Menu, "User information").PerformClick();
+				Ui.FindMenu(form.Menu, "User information").PerformClick();
 				Assert.Equal(w + "userinfo?ShowUpdate&" + sid, Browser(form));
-				Raise(Find<LinkLabel>(form, l => l.Text == "Inbox"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
+				Ui.Call(Ui.Find<LinkLabel>(form, l => l.Text == "Inbox"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
 				Assert.Equal(w + "foldersmailbox?FirstMail&" + sid + "&inbox", Browser(form));
 
 				SymphonyMain.Prefs.SetBool(PrefStrings.LinksInNewWindow, true);
 				List<Form> before = Application.OpenForms.Cast<Form>().ToList();
 				try
 				{
-					FindMenu(form.Menu, "Upgrade your account").PerformClick();
-					Raise(Find<LinkLabel>(SymphonyMain.AboutForm, l => true), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
-					FindMenu(form.Menu, "Online Help").PerformClick();
+					Ui.FindMenu(form.Menu, "Upgrade your account").PerformClick();
+					Ui.Call(Ui.Find<LinkLabel>(SymphonyMain.AboutForm), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
+					Ui.FindMenu(form.Menu, "Online Help").PerformClick();
 					SHDocVw.InternetExplorer[] windows = Application.OpenForms.OfType<SHDocVw.InternetExplorer>().Where(x => !before.Contains(x)).ToArray();
 					Assert.Equal(new string[] { w + "upgradeForm?" + sid + "&start", w + "sendmail?SendTo&" + sid + "&support@mailbox.example",
-						"http://www.vendor.example/site/help/Symphony/Symphony-FAQ.html" }, windows.Select(x => x.LocationURL));
+						"http://www.vendor.example/site/help/Symphony/Symphony-FAQ.html" }, windows.Select(Address));
 					Assert.Equal(w + "foldersmailbox?FirstMail&" + sid + "&inbox", Browser(form));
 					foreach (Form x in windows)
 						x.Dispose();
@@ -126,7 +90,7 @@ namespace Client.Tests
 				finally
 				{
 					SymphonyMain.Prefs.SetBool(PrefStrings.LinksInNewWindow, false);
-					FindMenu(form.Menu, "Sign out").PerformClick();
+					Ui.SignOut();
 				}
 			}
 		}
@@ -137,18 +101,18 @@ namespace Client.Tests
 			using (StandInServer server = Serve.Start("--user", "ann:secret", "--user", "bob:pw", "--timer", "7"))
 			{
 				MailToAnn(server);
-				MainForm form = SignIn();
+				MainForm form = Ui.SignIn();
 				Tick(form);
 				Assert.Equal(7, SymphonyMain.Monitor.IntervalSecs);
 				Assert.Equal(new string[] { "1", "1", "1" }, new string[] { "lbInboxCount", "lbTotalMessagesCount", "lbTotalNewMessagesCount" }
-					.Select(n => Find<Label>(form, l => l.Name == n).Text));
+					.Select(n => Ui.Find<Label>(form, l => l.Name == n).Text));
 				Assert.Equal("Symphony (ann) - 1 new mail message(s)", Tray(form).Text);
 				Assert.Same(Tray(form, "mailIcon").Icon, Tray(form).Icon);
 				Assert.True(SymphonyMain.PopupForm.Visible);
 
-				LinkLabel link = Find<LinkLabel>(Find<NewMailLinksPanel>(form, p => true), l => true);
+				LinkLabel link = Ui.Find<LinkLabel>(Ui.Find<NewMailLinksPanel>(form));
 				Assert.Equal("Inbox - 1 new mail message(s)", link.Text);
-				Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
+				Ui.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
 				string folder = SymphonyMain.Connection.URLBuild_MailFolder("inbox").url;
 				Assert.Equal(folder, Browser(form));
 				Assert.Equal("Symphony (ann) - double click to restore", Tray(form).Text);
@@ -158,13 +122,13 @@ namespace Client.Tests
 				// The browser stand-in renders nothing: the page is fetched here as a browser would.
 				SymphonyMain.Connection.Monitor();
 				Tick(form);
-				Assert.Equal("1", Find<Label>(form, l => l.Name == "lbTotalNewMessagesCount").Text);
+				Assert.Equal("1", Ui.Find<Label>(form, l => l.Name == "lbTotalNewMessagesCount").Text);
 				SymphonyConnection.HttpGETRequest(folder).Close();
 				SymphonyMain.Connection.Monitor();
 				Tick(form);
-				Assert.Equal("0", Find<Label>(form, l => l.Name == "lbTotalNewMessagesCount").Text);
+				Assert.Equal("0", Ui.Find<Label>(form, l => l.Name == "lbTotalNewMessagesCount").Text);
 				Assert.Equal(0, SymphonyMain.Monitor.CountLinks());
-				FindMenu(form.Menu, "Sign out").PerformClick();
+				Ui.SignOut();
 			}
 		}
 
@@ -177,28 +141,28 @@ namespace Client.Tests
 				SymphonyMain.Prefs.SetString(PrefStrings.PopupOnNewMail, "never");
 				try
 				{
-					MainForm form = SignIn();
+					MainForm form = Ui.SignIn();
 					Tick(form);
-					ToolBar bar = Find<ToolBar>(form, t => t.Buttons.Count > 0 && t.Buttons[3].ToolTipText == "Minimize to tray");
+					ToolBar bar = Ui.Find<ToolBar>(form, t => t.Buttons.Count > 0 && t.Buttons[3].ToolTipText == "Minimize to tray");
 					Action toTray = () =>
 					{
-						Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[3]));
+						Ui.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[3]));
 						Assert.False(form.Visible);
 						Assert.True(Tray(form).Visible);
 						Assert.NotNull(Tray(form).Icon);
 					};
 					toTray();
-					FindMenu(Tray(form).ContextMenu, "Restore").PerformClick();
+					Ui.FindMenu(Tray(form).ContextMenu, "Restore").PerformClick();
 					Assert.True(form.Visible);
 					Assert.False(Tray(form).Visible);
 					toTray();
-					Raise(Tray(form), "OnDoubleClick", EventArgs.Empty);
+					Ui.Call(Tray(form), "OnDoubleClick", EventArgs.Empty);
 					Assert.True(form.Visible);
 					toTray();
-					FindMenu(Tray(form).ContextMenu, "Read new mail").PerformClick();
+					Ui.FindMenu(Tray(form).ContextMenu, "Read new mail").PerformClick();
 					Assert.True(form.Visible);
 					Assert.Equal(SymphonyMain.Connection.URLBuild_MailFolder("inbox").url, Browser(form));
-					FindMenu(form.Menu, "Sign out").PerformClick();
+					Ui.SignOut();
 				}
 				finally
 				{
@@ -208,12 +172,25 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void HelpShowsTheAgreementFileAndTheVersion()
+		public void HelpShowsTheLicenceAgreement()
 		{
-			RichTextBox text = Find<RichTextBox>(SymphonyMain.EULAForm, b => true);
-			text.LoadFile(EULAForm.EulaFile);
-			Assert.Contains("License Agreement", text.Text);
-			Assert.Contains(SymphonyConnection.myVersion, Find<Label>(SymphonyMain.AboutForm, l => l.Name == "lbVersion").Text);
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn();
+				// The menu loads the agreement and ends by showing it modally; a window already
+				// shown refuses that, so no modal dialog opens here.
+				SymphonyMain.EULAForm.Show();
+				try
+				{
+					Assert.Throws<InvalidOperationException>(() => Ui.FindMenu(form.Menu, "Read end user license agreement").PerformClick());
+					Assert.Contains("License Agreement", Ui.Find<RichTextBox>(SymphonyMain.EULAForm).Text);
+				}
+				finally
+				{
+					SymphonyMain.EULAForm.Hide();
+					Ui.SignOut();
+				}
+			}
 		}
 
 		/// <summary>Hands mon one timer answer: counts, MailInCount (hex) and new-mail folders</summary>

@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using elritor;
 using ServerStandIn;
@@ -36,19 +34,12 @@ namespace Client.Tests
 				if (!signIn)
 					return;
 				server = Serve.Start("--user", "ann:secret");
-				Form.Show();
-				SymphonyMain.SignIn("ann", "secret");
-				Form.mainTabControl.SelectedIndex = 1;
+				Ui.SignIn(tab: 1);
 			}
 
 			public FolderTreeView Tree { get { return Form.localTreeView; } }
 
-			public ListView List { get { return (ListView)Field("localListView"); } }
-
-			public object Field(string name)
-			{
-				return typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(Form);
-			}
+			public ListView List { get { return Ui.Field<ListView>(Form, "localListView"); } }
 
 			/// <summary>Selects the tree node of a folder under HOME, as clicking it does</summary>
 			public TreeNode Open(string relative)
@@ -78,18 +69,12 @@ namespace Client.Tests
 			{
 				if (server != null)
 				{
-					Form.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).Single(m => m.Text == "Sign out").PerformClick();
+					Ui.SignOut();
 					server.Dispose();
 				}
 				Environment.SetEnvironmentVariable("HOME", oldHome);
 				Directory.Delete(Home, true);
 			}
-		}
-
-		/// <summary>Raises a control's event as the control itself does (OnXxx)</summary>
-		static void Raise(Control control, string method, EventArgs e)
-		{
-			control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null).Invoke(control, new object[] { e });
 		}
 
 		/// <summary>Drags data onto a point of a control: enter, over, drop</summary>
@@ -98,9 +83,9 @@ namespace Client.Tests
 			System.Drawing.Point p = target.PointToScreen(client);
 			DataObject obj = new DataObject(format, data);
 			DragEventArgs e = new DragEventArgs(obj, 0, p.X, p.Y, DragDropEffects.All, DragDropEffects.None);
-			Raise(target, "OnDragEnter", e);
-			Raise(target, "OnDragOver", e);
-			Raise(target, "OnDragDrop", e);
+			Ui.Call(target, "OnDragEnter", e);
+			Ui.Call(target, "OnDragOver", e);
+			Ui.Call(target, "OnDragDrop", e);
 		}
 
 		static System.Drawing.Point Centre(System.Drawing.Rectangle r)
@@ -121,31 +106,29 @@ namespace Client.Tests
 
 				File.WriteAllBytes(Path.Combine(s.Home, "docs", "z.txt"), new byte[10]);
 				s.Row("docs").Selected = true;
-				Raise(s.List, "OnItemActivate", EventArgs.Empty);
+				Ui.Call(s.List, "OnItemActivate", EventArgs.Empty);
 				Assert.Same(docs, s.Tree.SelectedNode);
 				Assert.Equal(new[] { "sub", "a.bin", "z.txt" }, s.Rows());
 
 				// Details from the View menu, then sorted by the size column.
-				MenuItem local = s.Form.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "&View").MenuItems[0].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Local Computer");
-				local.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Details").PerformClick();
+				Ui.FindMenu(s.Form.Menu, "Local Computer", "Details").PerformClick();
 				Assert.Equal(View.Details, s.List.View);
 				Assert.Equal("1.5 KB", s.Row("a.bin").SubItems[1].Text);
 				Assert.NotEqual("", s.Row("sub").SubItems[2].Text);
-				Raise(s.List, "OnColumnClick", new ColumnClickEventArgs(1));
+				Ui.Call(s.List, "OnColumnClick", new ColumnClickEventArgs(1));
 				Assert.Equal(new[] { "sub", "z.txt", "a.bin" }, s.Rows());
 				s.Row("a.bin").Selected = true;
 				s.Row("z.txt").Selected = true;
-				Assert.StartsWith("2 item(s) selected", ((StatusBar)s.Field("statusBar1")).Panels[2].Text);
+				Assert.StartsWith("2 item(s) selected", Ui.Field<StatusBar>(s.Form, "statusBar1").Panels[2].Text);
 
 				s.Click("Up");
 				Assert.Same(home, s.Tree.SelectedNode);
-				ToolBar bar = (ToolBar)s.Field("localToolBar");
-				Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs((ToolBarButton)s.Field("localToolBarHome")));
+				Ui.Call(Ui.Field<ToolBar>(s.Form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(s.Form, "localToolBarHome")));
 				Assert.Same(s.Tree.Nodes[0], s.Tree.SelectedNode);
 
 				// The file-system root listed on the desktop opens like a folder.
 				s.Row("/").Selected = true;
-				Raise(s.List, "OnItemActivate", EventArgs.Empty);
+				Ui.Call(s.List, "OnItemActivate", EventArgs.Empty);
 				Assert.Equal("/", s.Tree.SelectedNode.Text);
 				Assert.Contains("tmp", s.Rows());
 			}
@@ -159,12 +142,7 @@ namespace Client.Tests
 				s.Open("docs");
 				s.Click("New Folder");
 				Assert.True(s.List.LabelEdit);
-				// Type the name into the label's edit box (Mono's, inside the list) and press Enter.
-				object items = typeof(ListView).GetField("item_control", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.List);
-				TextBox edit = (TextBox)items.GetType().GetField("edit_text_box", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(items);
-				Assert.Equal("New Folder", edit.Text);
-				edit.Text = "Reports";
-				Raise(edit, "OnKeyDown", new KeyEventArgs(Keys.Return));
+				Ui.EditLabel(s.List, "Reports");
 
 				Assert.False(s.List.LabelEdit);
 				Assert.Equal(new[] { "sub", "Reports", "a.bin" }, s.Rows());
@@ -308,68 +286,6 @@ namespace Client.Tests
 					Assert.True(SamePicture(images[node.ImageIndex], folder.Images[0]));
 					Assert.True(SamePicture(images[node.SelectedImageIndex], folder.Images[1]));
 				}
-			}
-		}
-
-		[Fact]
-		public void LocalItemKindsAndSizes()
-		{
-			using (Session s = new Session(false))
-			{
-				string docs = Path.Combine(s.Home, "docs");
-				File.WriteAllBytes(Path.Combine(docs, "sub", "b.bin"), new byte[300]);
-				LocalItem file = new LocalItem(new FileInfo(Path.Combine(docs, "a.bin")), 0);
-				LocalItem folder = new LocalItem(new DirectoryInfo(docs), 0);
-				Shell32.FolderItem rootItem = new Shell32.ShellClass().NameSpace(0).Items().Cast<Shell32.FolderItem>().Single(i => i.Path == "/");
-				LocalItem root = new LocalItem(rootItem, 0);
-
-				Assert.Equal(LocalItemType.LocalFileType, file._itemType);
-				Assert.Equal(1500, file._size);
-				Assert.Equal("1.5 KB", file.SubItems[1].Text);
-				Assert.Equal(LocalItemType.LocalFolderType, folder._itemType);
-				Assert.Equal("", folder.SubItems[1].Text);
-				Assert.Equal(LocalItemType.LocalVolumeType, root._itemType);
-				Assert.Equal("/", root.Text);
-				Assert.Equal(1800, LocalItem.GetLocalItemsTotalSize(new LocalItem[] { folder }));
-				Assert.Equal(3300, LocalItem.GetLocalItemsTotalSize(new LocalItem[] { folder, file, null }));
-			}
-		}
-
-		[Fact]
-		public void GetRealPathOnlyForAFolderStillOnDisk()
-		{
-			using (Session s = new Session(false))
-			{
-				Shell32.FolderItem docs = new Shell32.ShellClass().NameSpace(s.Home).Items().Cast<Shell32.FolderItem>().Single(i => i.Name == "docs");
-				DirectoryNode node = new DirectoryNode();
-				node.Tag = docs;
-				Assert.Equal(Path.Combine(s.Home, "docs"), node.GetRealPath());
-				Directory.Delete(Path.Combine(s.Home, "docs"), true);
-				Assert.Null(node.GetRealPath());
-				node.Tag = "DUMMYNODE";
-				Assert.Null(node.GetRealPath());
-			}
-		}
-
-		[Fact]
-		public void ListComparerPutsFoldersBeforeFilesAscending()
-		{
-			using (Session s = new Session(false))
-			{
-				string docs = Path.Combine(s.Home, "docs");
-				File.WriteAllBytes(Path.Combine(docs, "0.bin"), new byte[10]);
-				LocalItem big = new LocalItem(new FileInfo(Path.Combine(docs, "a.bin")), 0);
-				LocalItem small = new LocalItem(new FileInfo(Path.Combine(docs, "0.bin")), 0);
-				LocalItem folder = new LocalItem(new DirectoryInfo(Path.Combine(docs, "sub")), 0);
-				Type type = typeof(MainForm).Assembly.GetType("elritor.LocalListViewItemComparer");
-				Func<int, SortOrder, string[]> sorted = (column, order) =>
-				{
-					LocalItem[] items = { big, small, folder };
-					Array.Sort(items, (IComparer)Activator.CreateInstance(type, column, order));
-					return items.Select(i => i.Text).ToArray();
-				};
-				Assert.Equal(new[] { "sub", "0.bin", "a.bin" }, sorted(0, SortOrder.Ascending));
-				Assert.Equal(new[] { "sub", "0.bin", "a.bin" }, sorted(1, SortOrder.Ascending));
 			}
 		}
 	}

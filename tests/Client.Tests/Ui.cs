@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using elritor;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// What the tests share: signing in and out as the user does, finding menu items and
+	/// controls, reaching a form's private parts and waiting for the worker threads
+	/// </summary>
+	static class Ui
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+		/// <summary>Signs in through SymphonyMain.SignIn, as the sign-in panel does, and opens a tab if given</summary>
+		public static MainForm SignIn(string user = "ann", string password = "secret", int tab = -1)
+		{
+			MainForm form = SymphonyMain.MainForm;
+			form.Show();
+			SymphonyMain.SignIn(user, password);
+			Assert.True(form.mainTabControl.Visible);
+			if (tab >= 0)
+				form.mainTabControl.SelectedIndex = tab;
+			return form;
+		}
+
+		/// <summary>Waits for the transfers (a sign-out would ask about them), then signs out by the menu</summary>
+		public static void SignOut()
+		{
+			MainForm form = SymphonyMain.MainForm;
+			Wait(() => form.UploadsList.CountActiveAndWaiting() == 0 && form.DownloadsList.CountActiveAndWaiting() == 0);
+			FindMenu(form.Menu, "Sign out").PerformClick();
+		}
+
+		/// <summary>The menu item of this text (without its '&amp;') at any depth; further texts go down from it</summary>
+		public static MenuItem FindMenu(Menu menu, params string[] path)
+		{
+			foreach (MenuItem item in menu.MenuItems)
+			{
+				if (item.Text.Replace("&", "") == path[0])
+					return path.Length == 1 ? item : FindMenu(item, path.Skip(1).ToArray());
+				MenuItem found = FindMenu(item, path);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>The first control of type T under parent (at any depth) that match accepts</summary>
+		public static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c as T;
+				if (found == null || (match != null && !match(found)))
+					found = Find(c, match);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>The control of type T and this name under parent</summary>
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return Find<T>(parent, c => c.Name == name);
+		}
+
+		/// <summary>A private field of o (or of a class it derives from)</summary>
+		public static T Field<T>(object o, string name)
+		{
+			Type t = o.GetType();
+			while (t.GetField(name, Any) == null)
+				t = t.BaseType;
+			return (T)t.GetField(name, Any).GetValue(o);
+		}
+
+		/// <summary>Runs a non-public method of o: an event raised as the control does (OnXxx) or a handler</summary>
+		public static void Call(object o, string method, params object[] args)
+		{
+			o.GetType().GetMethods(Any).Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(o, args);
+		}
+
+		/// <summary>Types a name into the label edit that New Folder began in a list and presses Enter</summary>
+		public static void EditLabel(ListView list, string text)
+		{
+			// Mono's edit box lies inside the list's item control.
+			object items = Field<object>(list, "item_control");
+			TextBox edit = Field<TextBox>(items, "edit_text_box");
+			edit.Text = text;
+			Call(edit, "OnKeyDown", new KeyEventArgs(Keys.Return));
+		}
+
+		/// <summary>Lets the window and the worker threads run until done holds (at most 30 seconds)</summary>
+		public static void Wait(Func<bool> done)
+		{
+			for (int i = 0; i < 1500 && !done(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+			Assert.True(done());
+		}
+	}
+}
