@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using elritor;
 using ServerStandIn;
@@ -32,6 +33,32 @@ namespace Client.Tests
 				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
 				Assert.True(Panel(form).Visible);
 				Assert.Null(SymphonyMain.Connection.sid);
+			}
+		}
+
+		[Fact]
+		public void ExitSignsOutAndEndsTheMessageLoop()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn();
+				SymphonyConnection old = new SymphonyConnection();
+				old.sid = SymphonyMain.Connection.sid;
+				// Exit ends the message loop of its thread and closes that thread's windows, even one
+				// that cancels its closing as the reused windows do: it runs in a loop of its own,
+				// on a thread that made none of the program's windows.
+				Thread loop = new Thread(() =>
+				{
+					Form own = new Form();
+					own.Closing += (s, e) => e.Cancel = true;
+					own.Shown += (s, e) => Ui.FindMenu(form.Menu, "Exit").PerformClick();
+					Application.Run(own);
+				});
+				loop.IsBackground = true;
+				loop.Start();
+				Assert.True(loop.Join(30000));
+				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
+				Ui.Call(form, "ChangeFormMode", MainFormMode.ModeSignIn);
 			}
 		}
 
