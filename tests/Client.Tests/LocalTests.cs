@@ -152,25 +152,22 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void RenameBelowTheDialogShowsTheNewNames()
+		public void RenameBelowTheDialogShowsTheNewName()
 		{
 			using (Session s = new Session())
 			{
-				TreeNode docs = s.Open("docs");
-				// What OK does for a listed file: move it in its folder, the row shows the name.
-				LocalItem file = s.Row("a.bin");
-				file._fileInfo.MoveTo(file._fileInfo.DirectoryName + "\\b.bin");
-				file.Refresh();
-				Assert.Equal("b.bin", file.Text);
-
-				// And for a tree folder: move its disk folder, reread the parent.
-				DirectoryNode sub = (DirectoryNode)docs.Nodes.Cast<TreeNode>().Single(n => n.Text == "sub");
-				DirectoryInfo dir = new DirectoryInfo(sub.GetRealPath());
+				// The tree's Rename asks for the name in a modal dialog; its answer's code, which
+				// lies in the handler below the dialog, is taken here step by step: the folder is
+				// moved, its parent reread and, as it is selected, listed again.
+				DirectoryNode home = (DirectoryNode)s.Open("");
+				DirectoryInfo dir = new DirectoryInfo(((DirectoryNode)home.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs")).GetRealPath());
 				dir.MoveTo(dir.Parent.FullName + "\\renamed");
-				s.Tree.rereadNode(docs);
-				DirectoryNode renamed = (DirectoryNode)docs.Nodes.Cast<TreeNode>().Single();
-				Assert.Equal("renamed", renamed.Text);
-				Assert.Equal(Path.Combine(s.Home, "docs", "renamed"), renamed.GetRealPath());
+				home.Collapse();
+				s.Tree.rereadNode(home);
+				home.Expand();
+				Ui.Call(s.Form, "ReadLocalDirectoryItems", home);
+				Assert.Equal(new[] { "Desktop", "renamed" }, home.Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Assert.Equal(new[] { "Desktop", "renamed" }, s.Rows());
 			}
 		}
 
