@@ -114,6 +114,7 @@ namespace elritor {
 
         int oldDragOverX = -1;
         int oldDragOverY = -1;
+        DragDropEffects oldDragOverEffect = DragDropEffects.None;
 
         public AlbumPanel() {
 
@@ -1898,17 +1899,21 @@ namespace elritor {
 
             e.Effect = DragDropEffects.None;
             if (curPage == null || curAlbum == null || curAlbum.ReadOnly) return;
-            // Repeated drag-over events at the same screen point are ignored, so the status hint
-            // is not rewritten on every poll.
-            if (e.X == oldDragOverX && e.Y == oldDragOverY) return;
+            // A repeated drag-over event at the same screen point keeps the first one's answer, so
+            // the status hint is not rewritten on every poll.
+            if (e.X == oldDragOverX && e.Y == oldDragOverY) {
+                e.Effect = oldDragOverEffect;
+                return;
+            }
 
             oldDragOverX = e.X;
             oldDragOverY = e.Y;
+            oldDragOverEffect = DragDropEffects.None;
             
             // drags into the album area is only allowed by dragging files
             Object dropHDrop = e.Data.GetData(DataFormats.FileDrop, false);
             if (dropHDrop != null) {
-                e.Effect = DragDropEffects.Copy;
+                e.Effect = oldDragOverEffect = DragDropEffects.Copy;
                 SetStatusHint("Upload photo(s) to this page");
                 return;
             }

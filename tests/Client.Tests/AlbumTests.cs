@@ -253,6 +253,28 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void FilesDroppedOnThePhotoListAfterThePointerRestsAreUploadedToThePage()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			NewAlbum("Trip");
+			AlbumPanel panel = SignIn("ann", "secret");
+			Select(Get<ListView>(panel, "albumList"), 0);
+			Select(Get<ListView>(panel, "pageList"), 0);
+			Get<MenuItem>(panel, "mnuViewDetails").PerformClick();
+			ListView photos = Get<ListView>(panel, "pictureListView");
+			DataObject files = new DataObject(DataFormats.FileDrop, new[] { Picture("a.jpg", 20, 10), Picture("b.jpg", 10, 20) });
+			Point p = photos.PointToScreen(new Point(30, 30));
+			DragEventArgs[] events = Enumerable.Range(0, 4).Select(i => new DragEventArgs(files, 0, p.X, p.Y, DragDropEffects.All, DragDropEffects.None)).ToArray();
+			Call(photos, "OnDragEnter", events[0]);
+			Call(photos, "OnDragOver", events[1]);
+			Call(photos, "OnDragOver", events[2]);
+			Assert.Equal(DragDropEffects.Copy, events[2].Effect);
+			Call(photos, "OnDragDrop", events[3]);
+			WaitFor(() => photos.Items.Count == 2);
+			Assert.Equal(new[] { "a.jpg", "b.jpg" }, Titles((AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0]));
+		}
+
+		[Fact]
 		public void ActivatingAPhotoOpensTheViewerAndTheSlideShowRunsThePage()
 		{
 			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
