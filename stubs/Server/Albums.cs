@@ -184,7 +184,7 @@ namespace ServerStandIn
 			if (me == null) return err;
 			r.AddFields(r.RawArgs.Skip(7));
 			AlbumCtx c = new AlbumCtx { Me = me };
-			string owner = r.Arg(1).Length > 0 ? r.Arg(1) : me.Name, albumId = r.Arg(2), pageId = r.Arg(3), item = r.Arg(4), command = r.Arg(5);
+			string owner = r.Arg(1), albumId = r.Arg(2), pageId = r.Arg(3), item = r.Arg(4), command = r.Arg(5);
 			accounts.TryGetValue(owner, out c.Owner);
 			c.Album = c.Owner == null ? null : c.Owner.Albums.FirstOrDefault(a => a.Id == albumId);
 			c.Page = c.Album == null ? null : c.Album.Pages.FirstOrDefault(p => p.Id == pageId);
