@@ -974,7 +974,7 @@ namespace elritor
 					int y = pref.GetInt(PrefStrings.YSize);
 					this.Size = new System.Drawing.Size(x, y);
 				} 
-				else 
+				else if (this.FormBorderStyle == FormBorderStyle.Sizable)
 				{
 					pref.SetInt(PrefStrings.XSize, this.Width);
 					pref.SetInt(PrefStrings.YSize, this.Height);

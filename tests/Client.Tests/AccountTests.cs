@@ -33,6 +33,7 @@ namespace Client.Tests
 				form.Show();
 				SymphonyMain.SignIn("ann", "secret");
 				Assert.True(form.mainTabControl.Visible);
+				Assert.Equal(new System.Drawing.Size(750, 500), form.Size);
 				Assert.Contains(SymphonyMain.Connection.fullUsername, form.Text);
 				SymphonyConnection old = new SymphonyConnection();
 				old.sid = SymphonyMain.Connection.sid;
