@@ -451,6 +451,13 @@ namespace elritor
 				int size_x=pref.GetInt(PrefStrings.XSize);
 				int size_y=pref.GetInt(PrefStrings.YSize);
 
+				// Under Mono setting the menu restores the client size last set, and a form made
+				// sizable keeps the sign-in panel's fixed size hints (min = max) until a maximum size
+				// replaces them, so the size is set after both and a maximum is set and cleared.
+				this.Menu=mainMenu1;
+				this.FormBorderStyle=FormBorderStyle.Sizable;
+				this.MaximumSize=new Size(short.MaxValue, short.MaxValue);
+				this.MaximumSize=Size.Empty;
 				this.Size=new Size(size_x, size_y);
 
 				int loc_x=pref.GetInt(PrefStrings.XLocation);
@@ -477,9 +484,6 @@ namespace elritor
 				
 				lbBriefcase.Text=String.Format("{0}'s briefcase", con.username);
 
-				this.Menu=mainMenu1;
-				this.FormBorderStyle=FormBorderStyle.Sizable;
-				
 
 				// set remote
 				
