@@ -616,6 +616,10 @@ namespace elritor
 
 			signInPanel.Visible=!active;
 			this.MaximizeBox=active;
+			// Mono lays out no hidden control: these stayed put while the form shrank and took
+			// their edge offsets from there, so they are placed against its right and bottom edges.
+			generalToolBar.Left=this.ClientSize.Width-generalToolBar.Width;
+			mainTabControl.Size=new Size(this.ClientSize.Width, this.ClientSize.Height-mainTabControl.Top-symphonyStatusBar.Height);
 			generalToolBar.Visible=active;
 			mainTabControl.Visible=active;
 			
