@@ -382,30 +382,35 @@ namespace elritor
             tmpRemoteEvHand = new TreeViewEventHandler(remoteTreeViewAfterSelect);
             tmpLocalEvHand = new TreeViewEventHandler(LocalTreeViewAfterSelect);
 
-			// Order matters here. Windows Forms docks controls in reverse z-order, and the first
-			// control added sits on top, so it is docked last. The list view goes first so it
+			// Order matters here. Windows Forms docks controls in reverse z-order. Each control is
+			// sent to the back in turn (.NET's Controls.Add does so with a child, Mono's does not),
+			// so the first one sits on top and is docked last. The list view goes first so it
 			// fills whatever space is left once the tree and splitter have docked. The splitter
 			// sits between them so dragging it resizes the tree, which is the control docked next
 			// to it.
-			remotePanel.Controls.AddRange(new System.Windows.Forms.Control[] {remoteListView,
+			foreach (System.Windows.Forms.Control c in new System.Windows.Forms.Control[] {remoteListView,
 																			remoteSplitter,
-																			remoteTreeView});
+																			remoteTreeView})
+				c.SendToBack();
 			// This uses the same ordering as the remote panel: list view first to take the
 			// remaining space, the splitter in the middle, and the tree docked first.
-			localPanel.Controls.AddRange(new System.Windows.Forms.Control[] {localListView,
+			foreach (System.Windows.Forms.Control c in new System.Windows.Forms.Control[] {localListView,
 																			localSplitter,
-																			localTreeView});
-			// The two side-by-side views follow the same rule. localPanel is added first and takes
+																			localTreeView})
+				c.SendToBack();
+			// The two side-by-side views follow the same rule. localPanel comes first and takes
 			// what remotePanel and generalSplitter leave, so the splitter resizes the remote side.
-			generalPanel.Controls.AddRange(new System.Windows.Forms.Control[] {localPanel,
+			foreach (System.Windows.Forms.Control c in new System.Windows.Forms.Control[] {localPanel,
 																			   generalSplitter,
-																			   remotePanel});
-			// uploadsPanel is added first and fills the space left after downloadsPanel and
+																			   remotePanel})
+				c.SendToBack();
+			// uploadsPanel comes first and fills the space left after downloadsPanel and
 			// transfersSplitter dock. Reordering these changes which panel stretches when the tab
 			// is resized.
-			tabTransfers.Controls.AddRange(new System.Windows.Forms.Control[] {uploadsPanel,
+			foreach (System.Windows.Forms.Control c in new System.Windows.Forms.Control[] {uploadsPanel,
 				transfersSplitter,
-				downloadsPanel});
+				downloadsPanel})
+				c.SendToBack();
 
 			// The image lists are passed by ref, so ShellIcon can fill the same lists the views
 			// draw from.
