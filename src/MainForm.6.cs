@@ -1172,6 +1172,8 @@ namespace elritor
 					notifyIcon.Visible=false;
 					this.ShowInTaskbar=true;
 					this.Visible=true;
+					// Mono makes the window anew for ShowInTaskbar and stacks the tab control over the toolbar
+					generalToolBar.BringToFront();
 				
 					// A null sid means signed out, so the browser is rebuilt only while a session
 					// exists.
