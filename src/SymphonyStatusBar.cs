@@ -120,7 +120,7 @@ namespace elritor
 				this.downloadName = name;
 				this.downloadPercent = 0;
 
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
@@ -137,7 +137,7 @@ namespace elritor
 					return;
 
 				downloadPercent = percent;
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
@@ -146,7 +146,7 @@ namespace elritor
 			lock( this )
 			{
 				downloadName = null;
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
@@ -157,7 +157,7 @@ namespace elritor
 				this.uploadName = name;
 				this.uploadPercent = 0;
 
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace elritor
 					return;
 
 				uploadPercent = percent;
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
@@ -181,10 +181,24 @@ namespace elritor
 			lock( this )
 			{
 				uploadName = null;
-				Invalidate();
+				InvalidateOnOwnThread();
 			}
 		}
 
+
+		/// <summary>
+		/// Repaints; the transfer threads report through here, so from another thread the repaint is
+		/// posted to the bar's own thread
+		/// </summary>
+		private void InvalidateOnOwnThread()
+		{
+			if( InvokeRequired )
+			{
+				try { BeginInvoke( new MethodInvoker( Invalidate ) ); } catch( InvalidOperationException ) {}
+				return;
+			}
+			Invalidate();
+		}
 
 		public void ShowTransfers()
 		{

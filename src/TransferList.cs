@@ -313,9 +313,21 @@ namespace elritor
 			}
 		}
 
+		/// <summary>
+		/// Rewrites the row; from another thread it is done on the list's thread
+		/// </summary>
 		public void Refresh()
 		{
-			Refresh(null);
+			ListView list = this.ListView;
+			if (list != null && list.InvokeRequired)
+			{
+				// Posted, not sent: the transfer thread may hold the list's lock.
+				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
+				return;
+			}
+			// A row removed before its posted refresh ran has nothing to rewrite.
+			if (list != null)
+				Refresh(null);
 		}
 
 		public void Refresh(Graphics g)

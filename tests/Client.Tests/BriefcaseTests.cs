@@ -339,6 +339,39 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TransfersShownChangeTheirRowsAndStatusBarOnTheWindowThreadOnly()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string file = Write(TempDir(), "shown.txt", new string('x', 200000));
+				MainForm form = SignIn();
+				form.mainTabControl.SelectedTab = form.tabTransfers;
+				int window = Thread.CurrentThread.ManagedThreadId;
+				bool elsewhere = false;
+				InvalidateEventHandler note = (s, e) => elsewhere |= Thread.CurrentThread.ManagedThreadId != window;
+				form.symphonyStatusBar.Invalidated += note;
+				try
+				{
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(file), -1), "0", "ann", false);
+					TransferItem item = (TransferItem)form.UploadsList.Items[0];
+					// the window thread handles no message meanwhile, so the row waits for it
+					for (int i = 0; i < 1500 && item.GetTransfer().status != TransferStatus.Completed; i++)
+						Thread.Sleep(20);
+					Assert.Equal(TransferStatus.Completed, item.GetTransfer().status);
+					Assert.Equal("Waiting", item.SubItems[2].Text);
+					Assert.False(elsewhere);
+					Until(() => item.SubItems[2].Text == "Completed");
+					Assert.Equal("100%", item.SubItems[3].Text);
+				}
+				finally
+				{
+					form.symphonyStatusBar.Invalidated -= note;
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
 		public void SendAsAttachmentPostsTheFileIds()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
