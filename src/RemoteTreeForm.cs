@@ -146,7 +146,9 @@ namespace elritor {
 		}
 
 		private void RemoteTreeFormClosed(object sender, System.EventArgs e) {
-			Cancelled = true;
+			// Closed while shown: by the window's close button. Mono also reports a reused dialog
+			// closed once OK or Cancel has hidden it; the choice made there stands.
+			if (Visible) Cancelled = true;
 			// Tells the owning PrefForm that this instance is gone and must not be shown again.
 			myPrefs.remoteTreeClosed = true;
 		}

@@ -372,6 +372,38 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void UploadFolderChosenStandsWhenTheReusedDialogIsReportedClosed()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = SignIn();
+				PrefForm prefs = (PrefForm)typeof(MainForm).GetField("prefForm", Any).GetValue(form);
+				RemoteTreeForm tree = prefs.remTree;
+				try
+				{
+					tree.UpdateTree();
+					tree.setNode("0");
+					tree.Show();
+					Find<Button>(tree, "btOK").PerformClick();
+					// Mono reports a dialog shown again closed once OK has hidden it
+					Raise(tree, "OnClosed", EventArgs.Empty);
+					Assert.False(tree.Cancelled);
+					Assert.Equal("0", tree.folderID);
+
+					// closed by the window's close button while shown: nothing is uploaded
+					tree.Show();
+					Raise(tree, "OnClosed", EventArgs.Empty);
+					Assert.True(tree.Cancelled);
+				}
+				finally
+				{
+					tree.Hide();
+					SignOut(form);
+				}
+			}
+		}
+
+		[Fact]
 		public void SendAsAttachmentPostsTheFileIds()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
