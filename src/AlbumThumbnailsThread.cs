@@ -102,8 +102,9 @@ namespace elritor
 				}
 				catch(ThreadAbortException e)
 				{
+					// No state: the runtime ending the thread at exit, which lets it end.
 					SyncBoolean f = (SyncBoolean)e.ExceptionState;
-					if(f.GetValue() == false)
+					if(f != null && f.GetValue() == false)
 					{
 						// Any other abort leaves the loop and runs the finally block.
 						Thread.ResetAbort();

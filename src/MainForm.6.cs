@@ -1128,12 +1128,9 @@ namespace elritor
 						MessageBox.Show(stat.Message, "Error" , MessageBoxButtons.OK, MessageBoxIcon.Error);						
 					}
 				}				
-				else // cancel
+				else if (ExitSignedOut()) // exit
 				{
-					SymphonyMain.Exit();
-					
 					return;
-					
 				}
 			}
 
@@ -1148,6 +1145,16 @@ namespace elritor
 			// timers
 			StartTimers();						
 			
+		}
+
+		/// <summary>
+		/// The Exit answer of the address-change dialog: closes the window, whose closing signs out
+		/// first as every exit does; false when the user keeps the session at its question
+		/// </summary>
+		private bool ExitSignedOut()
+		{
+			Close();
+			return con.sid == null;
 		}
 
 		private void RemoveFromTray()

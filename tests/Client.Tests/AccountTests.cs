@@ -155,6 +155,35 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ExitAfterAnAddressChangeEndsTheSession()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = SymphonyMain.MainForm;
+				form.Show();
+				SymphonyMain.SignIn("ann", "secret");
+				SymphonyConnection old = new SymphonyConnection();
+				old.sid = SymphonyMain.Connection.sid;
+				server.RebindSession(old.sid, "192.0.2.7");
+				// the window is kept for the other tests: its closing is refused after the sign-out
+				System.ComponentModel.CancelEventHandler keep = (s, e) => e.Cancel = true;
+				form.Closing += keep;
+				try
+				{
+					// the Exit answer of the address-change dialog
+					typeof(MainForm).GetMethod("ExitSignedOut", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, null);
+					Assert.Null(SymphonyMain.Connection.sid);
+					Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
+				}
+				finally
+				{
+					form.Closing -= keep;
+					FindMenu(form.Menu, "Sign out").PerformClick();
+				}
+			}
+		}
+
+		[Fact]
 		public void UpdateDownloadsTheInstaller()
 		{
 			string installer = System.IO.Path.GetTempFileName();
