@@ -1848,6 +1848,7 @@ namespace elritor {
             // The payload is the AlbumPhoto[] itself. Drop targets read it back under
             // typeof(AlbumPhoto[]).ToString().
             DoDragDrop(thumbnailViewer1.SelectedPhotos, DragDropEffects.All);
+            SF_utils.EndListDrag(pictureListView);
         }
 
         private void PageListItemDrag(object sender, ItemDragEventArgs e) {
@@ -1856,6 +1857,7 @@ namespace elritor {
             AlbumPage page = listItem.Page;
             // Only the first selected page is dragged. The page list allows a single selection.
             DoDragDrop(page, DragDropEffects.All);
+            SF_utils.EndListDrag(pageList);
         }
 
         private void PictureListViewDragDrop(object sender, DragEventArgs e) {
@@ -2755,6 +2757,7 @@ namespace elritor {
             if (! album.IsMine) return;
 
             DoDragDrop(album, DragDropEffects.All);
+            SF_utils.EndListDrag(albumList);
         }
 
         private void MovePageAfter(AlbumPage page, AlbumPage afterPage) {

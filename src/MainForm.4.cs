@@ -354,6 +354,7 @@ namespace elritor
 			}
 			remoteListView.DoDragDrop(itemList, DragDropEffects.Move 
 				| DragDropEffects.Copy | DragDropEffects.Scroll);
+			SF_utils.EndListDrag(remoteListView);
 		}
 
 		private void localTreeViewDragEnter(object sender, DragEventArgs e)
@@ -1031,6 +1032,7 @@ namespace elritor
 			}
 			if (!dragAllowed) return; //empty directory - not allowed
 			localListView.DoDragDrop(itemList, DragDropEffects.Move | DragDropEffects.Copy | DragDropEffects.Scroll);
+			SF_utils.EndListDrag(localListView);
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Xml;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections;
+using System.Reflection;
 
 namespace elritor
 {
@@ -170,6 +171,22 @@ namespace elritor
 			int dy = Math.Abs(y2 - y1);
 			
 			return dx > size.Width || dy > size.Height;
+		}
+
+		/// <summary>
+		/// Ends a drag begun in a list's own mouse handling: Mono's drag loop keeps the button's
+		/// release from the list, which then still holds the row pressed on after the drop has
+		/// rebuilt its rows, and a later click goes to that row. The list forgets it here, as the
+		/// release would have made it; where the list has no such state nothing is done.
+		/// </summary>
+		public static void EndListDrag(ListView list)
+		{
+			BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+			FieldInfo rows = typeof(ListView).GetField("item_control", hidden);
+			object control = rows == null ? null : rows.GetValue(list);
+			MethodInfo reset = control == null ? null : control.GetType().GetMethod("ResetMouseState", hidden);
+			if (reset != null)
+				reset.Invoke(control, null);
 		}
 		
 		/// <summary>
