@@ -1849,6 +1849,7 @@ namespace elritor {
             // The payload is the AlbumPhoto[] itself. Drop targets read it back under
             // typeof(AlbumPhoto[]).ToString().
             DoDragDrop(thumbnailViewer1.SelectedPhotos, DragDropEffects.All);
+            SF_utils.EndListDrag(pictureListView);
         }
 
         private void PageListItemDrag(object sender, ItemDragEventArgs e) {
@@ -1857,6 +1858,7 @@ namespace elritor {
             AlbumPage page = listItem.Page;
             // Only the first selected page is dragged. The page list allows a single selection.
             DoDragDrop(page, DragDropEffects.All);
+            SF_utils.EndListDrag(pageList);
         }
 
         private void PictureListViewDragDrop(object sender, DragEventArgs e) {
@@ -2760,6 +2762,7 @@ namespace elritor {
             if (! album.IsMine) return;
 
             DoDragDrop(album, DragDropEffects.All);
+            SF_utils.EndListDrag(albumList);
         }
 
         private void MovePageAfter(AlbumPage page, AlbumPage afterPage) {
