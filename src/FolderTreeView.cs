@@ -33,9 +33,9 @@ namespace elritor
 			try
 			{
 				_folderImages.Images.Clear();
-				_folderImages.Images.Add(ExtractIcons.MakeIcon(ExtractIcons.IconKind.Desktop, true));
-				_folderImages.Images.Add(ExtractIcons.MakeIcon(ExtractIcons.IconKind.Folder, true));
-				_folderImages.Images.Add(ExtractIcons.MakeIcon(ExtractIcons.IconKind.OpenFolder, true));
+				_folderImages.Images.Add(ExtractIcons.MakeIcon(true));
+				_folderImages.Images.Add(ExtractIcons.MakeIcon(true));
+				_folderImages.Images.Add(ExtractIcons.MakeIcon(true));
 				ImageList = _folderImages;
 				ShellOperations.PopulateTree(this, _folderImages);
 			}

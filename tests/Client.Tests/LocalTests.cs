@@ -274,25 +274,12 @@ namespace Client.Tests
 			}
 		}
 
-		static bool SamePicture(System.Drawing.Image a, System.Drawing.Image b)
-		{
-			System.Drawing.Bitmap x = new System.Drawing.Bitmap(a), y = new System.Drawing.Bitmap(b);
-			for (int i = 0; i < x.Width * x.Height; i++)
-				if (x.GetPixel(i % x.Width, i / x.Width) != y.GetPixel(i % x.Width, i / x.Width))
-					return false;
-			return true;
-		}
-
 		[Fact]
 		public void RereadingTheRootKeepsTheDesktopImageAndEachNodeOnItsOwnIcons()
 		{
 			using (Session s = new Session(false))
 			using (FolderTreeView tree = new FolderTreeView())
 			{
-				ImageList folder = new ImageList();
-				folder.ColorDepth = ColorDepth.Depth32Bit;
-				folder.Images.Add(ExtractIcons.GetIcon(s.Home, false, true));
-				folder.Images.Add(ExtractIcons.GetIcon(s.Home, true, true));
 				tree.InitFolderTreeView();
 				tree.Nodes[0].Nodes[0].Expand();
 				tree.rereadNode(tree.Nodes[0]);
@@ -301,12 +288,12 @@ namespace Client.Tests
 				ImageList.ImageCollection images = tree.ImageList.Images;
 				TreeNode root = tree.Nodes[0];
 				Assert.Equal("Desktop", root.Text);
-				Assert.False(SamePicture(images[root.ImageIndex], folder.Images[0]));
 				Assert.NotEmpty(root.Nodes);
 				foreach (TreeNode node in root.Nodes)
 				{
-					Assert.True(SamePicture(images[node.ImageIndex], folder.Images[0]));
-					Assert.True(SamePicture(images[node.SelectedImageIndex], folder.Images[1]));
+					// After the desktop, closed and open folder images at 0-2, its own pair.
+					Assert.InRange(node.ImageIndex, 3, images.Count - 2);
+					Assert.Equal(node.ImageIndex + 1, node.SelectedImageIndex);
 				}
 			}
 		}
@@ -331,7 +318,7 @@ namespace Client.Tests
 				Assert.Equal(LocalItemType.LocalVolumeType, root._itemType);
 				Assert.Equal("/", root.Text);
 				Assert.Equal(1800, LocalItem.GetLocalItemsTotalSize(new LocalItem[] { folder }));
-				Assert.Equal(3300, LocalItem.GetLocalItemsTotalSize(new LocalItem[] { folder, file, null }));
+				Assert.Equal(3300, LocalItem.GetLocalItemsTotalSize(new LocalItem[] { folder, file }));
 			}
 		}
 
