@@ -14,8 +14,6 @@ namespace AxSHDocVw
 	{
 		private TextBox _address;
 		private Label _details;
-		private Control _containingControl;
-		private AxHost.State _ocxState;
 
 		/// <summary>
 		/// Raised when a navigation starts.
@@ -38,29 +36,19 @@ namespace AxSHDocVw
 		}
 
 		/// <summary>
-		/// The form that hosts the control (kept, not used).
+		/// The form that hosts the control (ignored).
 		/// </summary>
 		public Control ContainingControl
 		{
-			get { return _containingControl; }
-			set { _containingControl = value; }
+			set { }
 		}
 
 		/// <summary>
-		/// The control's saved state from the resources (kept, not used; may be null).
+		/// The control's saved state from the resources (ignored; may be null).
 		/// </summary>
 		public AxHost.State OcxState
 		{
-			get { return _ocxState; }
-			set { _ocxState = value; }
-		}
-
-		/// <summary>
-		/// The address last navigated to.
-		/// </summary>
-		public string LocationURL
-		{
-			get { return _address.Text; }
+			set { }
 		}
 
 		/// <summary>

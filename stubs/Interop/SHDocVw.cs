@@ -14,9 +14,9 @@ namespace SHDocVw
 	public interface IWebBrowserApp
 	{
 		/// <summary>
-		/// Whether the browser window is shown.
+		/// Shows or hides the browser window.
 		/// </summary>
-		bool Visible { get; set; }
+		bool Visible { set; }
 
 		/// <summary>
 		/// Goes to URL; PostData (a byte[] or string) is sent as the request body, Headers as extra
@@ -51,14 +51,6 @@ namespace SHDocVw
 			Controls.Add(_address);
 			ClientSize = new Size(480, 240);
 			Text = "Internet Explorer";
-		}
-
-		/// <summary>
-		/// The address last navigated to.
-		/// </summary>
-		public string LocationURL
-		{
-			get { return _address.Text; }
 		}
 
 		/// <summary>

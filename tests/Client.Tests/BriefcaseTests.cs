@@ -356,7 +356,7 @@ namespace Client.Tests
 						item.Selected = true;
 					FindMenu(list.ContextMenu, "Send as attachment").PerformClick();
 					AxSHDocVw.AxWebBrowser browser = Find<AxSHDocVw.AxWebBrowser>(form, null);
-					Assert.Equal(SymphonyConnection.Website + "sendmail?" + SymphonyMain.Connection.sid, browser.LocationURL);
+					Assert.Equal(SymphonyConnection.Website + "sendmail?" + SymphonyMain.Connection.sid, Find<TextBox>(browser, null).Text);
 					Assert.Contains("Attach.Folder=0&Attach.0=" + a + "&Attach.1=" + b, Find<Label>(browser, null).Text);
 				}
 				finally

@@ -56,7 +56,7 @@ namespace Client.Tests
 
 		static string Browser(MainForm form)
 		{
-			return Find<AxSHDocVw.AxWebBrowser>(form, b => true).LocationURL;
+			return Find<TextBox>(Find<AxSHDocVw.AxWebBrowser>(form, b => true), t => true).Text;
 		}
 
 		/// <summary>One tick of the UI refresh timer, which applies what MonitorThread fetched</summary>
@@ -118,7 +118,7 @@ namespace Client.Tests
 					FindMenu(form.Menu, "Online Help").PerformClick();
 					SHDocVw.InternetExplorer[] windows = Application.OpenForms.OfType<SHDocVw.InternetExplorer>().Where(x => !before.Contains(x)).ToArray();
 					Assert.Equal(new string[] { w + "upgradeForm?" + sid + "&start", w + "sendmail?SendTo&" + sid + "&support@mailbox.example",
-						"http://www.vendor.example/site/help/Symphony/Symphony-FAQ.html" }, windows.Select(x => x.LocationURL));
+						"http://www.vendor.example/site/help/Symphony/Symphony-FAQ.html" }, windows.Select(x => x.Text.Replace(" - Internet Explorer", "")));
 					Assert.Equal(w + "foldersmailbox?FirstMail&" + sid + "&inbox", Browser(form));
 					foreach (Form x in windows)
 						x.Dispose();
