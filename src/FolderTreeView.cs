@@ -94,7 +94,7 @@ namespace elritor
 					break;
 				}
 				found = match;
-				LoadBranch(found);
+				ShellOperations.ExpandBranch(found, _folderImages);
 				nodes = found.Nodes;
 			}
 			if (found != null)
@@ -105,18 +105,7 @@ namespace elritor
 
 		private void FolderTreeViewBeforeExpand(object sender, TreeViewCancelEventArgs e)
 		{
-			LoadBranch(e.Node);
-		}
-
-		private void LoadBranch(TreeNode node)
-		{
-			try
-			{
-				ShellOperations.ExpandBranch(node, _folderImages);
-			}
-			catch
-			{
-			}
+			ShellOperations.ExpandBranch(e.Node, _folderImages);
 		}
 	}
 }

@@ -110,17 +110,7 @@ namespace elritor
 			{
 				size = SF_utils.FileSizeToString(_size);
 			}
-			SetColumn(1, size);
-			SetColumn(2, date);
-		}
-
-		private void SetColumn(int index, string text)
-		{
-			while (SubItems.Count <= index)
-			{
-				SubItems.Add("");
-			}
-			SubItems[index].Text = text;
+			SF_utils.SetSubItems(this, size, date);
 		}
 
 		/// <summary>
@@ -137,7 +127,7 @@ namespace elritor
 					DeleteFile(_fileInfo);
 					return true;
 				}
-				if (_dirInfo != null && _itemType != LocalItemType.LocalVolumeType && _dirInfo.Parent != null)
+				if (_dirInfo != null && _itemType != LocalItemType.LocalVolumeType)
 				{
 					_dirInfo.Refresh();
 					if (_dirInfo.Exists)
@@ -154,16 +144,10 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Deletes what is under dir, then dir. A linked directory is removed as a link: what it
-		/// points to stays.
+		/// Deletes what is under dir, then dir.
 		/// </summary>
 		private static void DeleteDirectory(DirectoryInfo dir)
 		{
-			if ((dir.Attributes & FileAttributes.ReparsePoint) != 0)
-			{
-				File.Delete(dir.FullName);
-				return;
-			}
 			foreach (FileSystemInfo entry in dir.GetFileSystemInfos())
 			{
 				if (entry is DirectoryInfo)
@@ -179,15 +163,10 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Deletes a file, read-only or not; nothing when it is missing. Throws when it cannot.
+		/// Deletes a file; nothing when it is missing. Throws when it cannot.
 		/// </summary>
 		public static void DeleteFile(FileInfo file)
 		{
-			file.Refresh();
-			if (file.Exists && (file.Attributes & FileAttributes.ReadOnly) != 0)
-			{
-				file.Attributes &= ~FileAttributes.ReadOnly;
-			}
 			file.Delete();
 		}
 
@@ -217,10 +196,6 @@ namespace elritor
 			long total = 0;
 			foreach (LocalItem item in items)
 			{
-				if (item == null)
-				{
-					continue;
-				}
 				try
 				{
 					if (item._fileInfo != null)

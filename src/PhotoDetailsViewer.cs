@@ -119,7 +119,6 @@ namespace elritor
 		/// <param name="photo">The photo to describe</param>
 		public void ShowPhoto(AlbumPhoto photo)
 		{
-			if (photo == null) return;
 			this.Text = "Photo Details - " + photo.Title;
 			lbTitle.Text = photo.Title;
 			txDescription.Text = photo.desc == null ? "" : photo.desc;
