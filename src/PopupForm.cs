@@ -34,7 +34,6 @@ namespace elritor
 		private int yLocation;
 		private Size scr;
 
-		// redundant booleans so that there is no race conditions with Visible property
 		private SyncBoolean formVisible = new SyncBoolean();
 
 
@@ -182,8 +181,6 @@ namespace elritor
 		// show the popupm animated
 		public void Appear()
 		{
-			// one appear at a time - themultithreading prevents popups from running
-			// after each other...
 			if( formVisible.GetValue() )
 				return;	// already being showed
 			
