@@ -6,7 +6,7 @@ namespace elritor
 	/// <summary>
 	/// A row of the album list: Title, Owner, #Pages, #Photos, Size, Description
 	/// </summary>
-	public class AlbumListItem : ListViewItem
+	public class AlbumListItem : AlbumRowItem
 	{
 		/// <summary>
 		/// The album shown in this row
@@ -30,17 +30,10 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Rewrites the row from the album; from another thread it is done on the list's thread
+		/// Writes the row from the album
 		/// </summary>
-		public void Refresh()
+		protected override void Write()
 		{
-			ListView list = this.ListView;
-			if (list != null && list.InvokeRequired)
-			{
-				// Posted, not sent: the upload thread must not wait for a busy UI thread.
-				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
-				return;
-			}
 			this.Text = Album.Title == null ? "" : Album.Title;
 			SF_utils.SetSubItems(this, Album.Owner, Album.Pages.Count.ToString(), Album.numPics.ToString(),
 				SF_utils.FileSizeToString(Album.size), Album.desc);

@@ -6,7 +6,7 @@ namespace elritor
 	/// <summary>
 	/// A row of the page list: Title, #Photos, Size, Description
 	/// </summary>
-	public class AlbumPageListItem : ListViewItem
+	public class AlbumPageListItem : AlbumRowItem
 	{
 		/// <summary>
 		/// The page shown in this row
@@ -27,17 +27,10 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Rewrites the row from the page; from another thread it is done on the list's thread
+		/// Writes the row from the page
 		/// </summary>
-		public void Refresh()
+		protected override void Write()
 		{
-			ListView list = this.ListView;
-			if (list != null && list.InvokeRequired)
-			{
-				// Posted, not sent: the upload thread must not wait for a busy UI thread.
-				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
-				return;
-			}
 			this.Text = Page.Title;
 			SF_utils.SetSubItems(this, Page.numPics.ToString(), SF_utils.FileSizeToString(Page.size), Page.desc);
 		}

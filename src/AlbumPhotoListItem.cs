@@ -6,7 +6,7 @@ namespace elritor
 	/// <summary>
 	/// A row of the photo list: Title, File Size, Description, Upload Time, Resolution, File Name
 	/// </summary>
-	public class AlbumPhotoListItem : ListViewItem
+	public class AlbumPhotoListItem : AlbumRowItem
 	{
 		/// <summary>
 		/// The photo shown in this row
@@ -27,17 +27,10 @@ namespace elritor
 		}
 
 		/// <summary>
-		/// Rewrites the row from the photo; from another thread it is done on the list's thread
+		/// Writes the row from the photo
 		/// </summary>
-		public void Refresh()
+		protected override void Write()
 		{
-			ListView list = this.ListView;
-			if (list != null && list.InvokeRequired)
-			{
-				// Posted, not sent: the upload thread must not wait for a busy UI thread.
-				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
-				return;
-			}
 			this.Text = Photo.Title == null ? "" : Photo.Title;
 			SF_utils.SetSubItems(this, SF_utils.FileSizeToString(Photo.fileSize), Photo.desc,
 				Photo.uploadDate == 0 ? "" : SF_utils.TimeStamp2String(Photo.uploadDate),

@@ -621,14 +621,7 @@ namespace elritor
                     // Update the new name in the tree and in the parent's list.
                     tFolder._name = frmDesc.description;
                     tFolder.Text = frmDesc.description;
-                    foreach (BCItem item in ((TreeFolder)tFolder.Parent)._BCItems)
-                    {
-                        if (item._id.Equals(tFolder._id))
-                        {
-                            item._name = frmDesc.description;
-                            item.Text = frmDesc.description;
-                        }
-                    }
+                    tFolder.UpdateParentRow();
                 }
 
                 this.symphonyStatusBar.StopAction();
@@ -765,13 +758,7 @@ namespace elritor
 
                     // Change the description of the folder and of its row in the parent's list.
                     tFolder._description = frmDesc.description;
-                    foreach (BCItem item in ((TreeFolder)tFolder.Parent)._BCItems)
-                    {
-                        if (item._id.Equals(tFolder._id))
-                        {
-                            item._description = frmDesc.description;
-                        }
-                    }
+                    tFolder.UpdateParentRow();
                 }
 
                 this.symphonyStatusBar.StopAction();

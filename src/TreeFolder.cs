@@ -72,5 +72,20 @@ namespace elritor
 			node._size = _size;
 			return node;
 		}
+
+		/// <summary>
+		/// Copies the name and description to the folder's row in its parent's list
+		/// </summary>
+		public void UpdateParentRow()
+		{
+			foreach (BCItem item in ((TreeFolder)Parent)._BCItems)
+			{
+				if (item._id.Equals(_id))
+				{
+					item._name = item.Text = _name;
+					item._description = _description;
+				}
+			}
+		}
 	}
 }

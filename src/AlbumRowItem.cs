@@ -1,0 +1,31 @@
+using System;
+using System.Windows.Forms;
+
+namespace elritor
+{
+	/// <summary>
+	/// A row of the album, page or photo list, written from what it shows
+	/// </summary>
+	public abstract class AlbumRowItem : ListViewItem
+	{
+		/// <summary>
+		/// Rewrites the row; from another thread it is done on the list's thread
+		/// </summary>
+		public void Refresh()
+		{
+			ListView list = this.ListView;
+			if (list != null && list.InvokeRequired)
+			{
+				// Posted, not sent: the upload thread must not wait for a busy UI thread.
+				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
+				return;
+			}
+			Write();
+		}
+
+		/// <summary>
+		/// Writes the row's text and columns
+		/// </summary>
+		protected abstract void Write();
+	}
+}
