@@ -51,7 +51,8 @@ namespace elritor
 
 		static SymphonyConnection()
 		{
-			// uploads, downloads, thumbnails, the monitor and the UI talk to one host at once
+			// The default of 2 is taken by a running download and upload: the album page and its
+			// thumbnails (and any other request) then wait behind them until they time out.
 			ServicePointManager.DefaultConnectionLimit = 16;
 		}
 
