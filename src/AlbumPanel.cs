@@ -114,6 +114,7 @@ namespace elritor {
 
         int oldDragOverX = -1;
         int oldDragOverY = -1;
+        DragDropEffects oldDragOverEffect = DragDropEffects.None;
 
         public AlbumPanel() {
 
@@ -1848,6 +1849,7 @@ namespace elritor {
             // The payload is the AlbumPhoto[] itself. Drop targets read it back under
             // typeof(AlbumPhoto[]).ToString().
             DoDragDrop(thumbnailViewer1.SelectedPhotos, DragDropEffects.All);
+            SF_utils.EndListDrag(pictureListView);
         }
 
         private void PageListItemDrag(object sender, ItemDragEventArgs e) {
@@ -1856,6 +1858,7 @@ namespace elritor {
             AlbumPage page = listItem.Page;
             // Only the first selected page is dragged. The page list allows a single selection.
             DoDragDrop(page, DragDropEffects.All);
+            SF_utils.EndListDrag(pageList);
         }
 
         private void PictureListViewDragDrop(object sender, DragEventArgs e) {
@@ -1898,17 +1901,21 @@ namespace elritor {
 
             e.Effect = DragDropEffects.None;
             if (curPage == null || curAlbum == null || curAlbum.ReadOnly) return;
-            // Repeated drag-over events at the same screen point are ignored, so the status hint
-            // is not rewritten on every poll.
-            if (e.X == oldDragOverX && e.Y == oldDragOverY) return;
+            // A repeated drag-over event at the same screen point keeps the first one's answer, so
+            // the status hint is not rewritten on every poll.
+            if (e.X == oldDragOverX && e.Y == oldDragOverY) {
+                e.Effect = oldDragOverEffect;
+                return;
+            }
 
             oldDragOverX = e.X;
             oldDragOverY = e.Y;
+            oldDragOverEffect = DragDropEffects.None;
             
             // drags into the album area is only allowed by dragging files
             Object dropHDrop = e.Data.GetData(DataFormats.FileDrop, false);
             if (dropHDrop != null) {
-                e.Effect = DragDropEffects.Copy;
+                e.Effect = oldDragOverEffect = DragDropEffects.Copy;
                 SetStatusHint("Upload photo(s) to this page");
                 return;
             }
@@ -2755,6 +2762,7 @@ namespace elritor {
             if (! album.IsMine) return;
 
             DoDragDrop(album, DragDropEffects.All);
+            SF_utils.EndListDrag(albumList);
         }
 
         private void MovePageAfter(AlbumPage page, AlbumPage afterPage) {

@@ -354,6 +354,7 @@ namespace elritor
 			}
 			remoteListView.DoDragDrop(itemList, DragDropEffects.Move 
 				| DragDropEffects.Copy | DragDropEffects.Scroll);
+			SF_utils.EndListDrag(remoteListView);
 		}
 
 		private void localTreeViewDragEnter(object sender, DragEventArgs e)
@@ -974,7 +975,7 @@ namespace elritor
 					int y = pref.GetInt(PrefStrings.YSize);
 					this.Size = new System.Drawing.Size(x, y);
 				} 
-				else 
+				else if (this.FormBorderStyle == FormBorderStyle.Sizable)
 				{
 					pref.SetInt(PrefStrings.XSize, this.Width);
 					pref.SetInt(PrefStrings.YSize, this.Height);
@@ -1031,6 +1032,7 @@ namespace elritor
 			}
 			if (!dragAllowed) return; //empty directory - not allowed
 			localListView.DoDragDrop(itemList, DragDropEffects.Move | DragDropEffects.Copy | DragDropEffects.Scroll);
+			SF_utils.EndListDrag(localListView);
 		}
 	}
 }

@@ -25,6 +25,7 @@ namespace Client.Tests
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
 				MainForm form = Ui.SignIn();
+				Assert.Equal(new System.Drawing.Size(750, 500), form.Size);
 				Assert.Contains(SymphonyMain.Connection.fullUsername, form.Text);
 				SymphonyConnection old = new SymphonyConnection();
 				old.sid = SymphonyMain.Connection.sid;
@@ -177,6 +178,33 @@ namespace Client.Tests
 				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.Monitor().Status);
 				ask.Dispose();
 				Ui.SignOut();
+			}
+		}
+
+		[Fact]
+		public void ExitAfterAnAddressChangeEndsTheSession()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn();
+				SymphonyConnection old = new SymphonyConnection();
+				old.sid = SymphonyMain.Connection.sid;
+				server.RebindSession(old.sid, "192.0.2.7");
+				// the window is kept for the other tests: its closing is refused after the sign-out
+				System.ComponentModel.CancelEventHandler keep = (s, e) => e.Cancel = true;
+				form.Closing += keep;
+				try
+				{
+					// the Exit answer of the address-change dialog
+					Ui.Call(form, "ExitSignedOut");
+					Assert.Null(SymphonyMain.Connection.sid);
+					Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
+				}
+				finally
+				{
+					form.Closing -= keep;
+					Ui.SignOut();
+				}
 			}
 		}
 

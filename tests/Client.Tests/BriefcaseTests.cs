@@ -299,6 +299,71 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TransfersShownChangeTheirRowsAndStatusBarOnTheWindowThreadOnly()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string file = Write(TempDir(), "shown.txt", new string('x', 200000));
+				MainForm form = Ui.SignIn(tab: 1);
+				form.mainTabControl.SelectedTab = form.tabTransfers;
+				int window = Thread.CurrentThread.ManagedThreadId;
+				bool elsewhere = false;
+				InvalidateEventHandler note = (s, e) => elsewhere |= Thread.CurrentThread.ManagedThreadId != window;
+				form.symphonyStatusBar.Invalidated += note;
+				try
+				{
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(file), -1), "0", "ann", false);
+					TransferItem item = (TransferItem)form.UploadsList.Items[0];
+					// the window thread handles no message meanwhile, so the row waits for it
+					for (int i = 0; i < 1500 && item.GetTransfer().status != TransferStatus.Completed; i++)
+						Thread.Sleep(20);
+					Assert.Equal(TransferStatus.Completed, item.GetTransfer().status);
+					Assert.Equal("Waiting", item.SubItems[2].Text);
+					Assert.False(elsewhere);
+					Ui.Wait(() => item.SubItems[2].Text == "Completed");
+					Assert.Equal("100%", item.SubItems[3].Text);
+				}
+				finally
+				{
+					form.symphonyStatusBar.Invalidated -= note;
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void UploadFolderChosenStandsWhenTheReusedDialogIsReportedClosed()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn(tab: 1);
+				PrefForm prefs = Ui.Field<PrefForm>(form, "prefForm");
+				RemoteTreeForm tree = prefs.remTree;
+				try
+				{
+					tree.UpdateTree();
+					tree.setNode("0");
+					tree.Show();
+					Ui.Find<Button>(tree, "btOK").PerformClick();
+					// Mono reports a dialog shown again closed once OK has hidden it
+					Ui.Call(tree, "OnClosed", EventArgs.Empty);
+					Assert.False(tree.Cancelled);
+					Assert.Equal("0", tree.folderID);
+
+					// closed by the window's close button while shown: nothing is uploaded
+					tree.Show();
+					Ui.Call(tree, "OnClosed", EventArgs.Empty);
+					Assert.True(tree.Cancelled);
+				}
+				finally
+				{
+					tree.Hide();
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void SendAsAttachmentPostsTheFileIds()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
