@@ -176,6 +176,8 @@ namespace Client.Tests
 		{
 			using (Session s = new Session())
 			{
+				// Delete asks in a modal question; its Yes code lies in the handler below it and
+				// deletes each item through LocalItem.Delete, as here.
 				File.WriteAllText(Path.Combine(s.Home, "docs", "sub", "in.txt"), "x");
 				TreeNode docs = s.Open("docs");
 				Assert.True(s.Row("a.bin").Delete());
@@ -185,8 +187,7 @@ namespace Client.Tests
 				Assert.Empty(docs.Nodes);
 				Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(s.Home, "docs")));
 
-				// A tree folder goes as LocalDelete sends it. (A root is refused by its kind,
-				// LocalVolumeType, checked below; deleting "/" is not tried here.)
+				// A tree folder goes as LocalDelete sends it.
 				TreeNode home = s.Open("");
 				DirectoryNode node = (DirectoryNode)home.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs");
 				Assert.True(new LocalItem(new DirectoryInfo(node.GetRealPath()), 0).Delete());
