@@ -151,6 +151,34 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TreeFolderRenameDescriptionAndDeleteThroughTheContextMenu()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string docs = other.BC_CreateNewFolder("Docs", "0").Message;
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					form.remoteTreeView.SelectedNode = form.remoteTreeView.Nodes[0].Nodes[0];
+					Ui.Call(form.remoteTreeView, "OnEnter", EventArgs.Empty);
+					Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "Papers"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Rename").PerformClick();
+					Assert.Equal("Papers", form.remoteTreeView.Nodes[0].Nodes[0].Text);
+					Ui.Answer(f => f.DialogResult = DialogResult.Yes);
+					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Delete").PerformClick();
+					Assert.Empty(form.remoteTreeView.Nodes[0].Nodes);
+					Assert.False(Tree(other, null).ContainsKey("/Papers"));
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void ChangeMovesItemsAndFoldersByDragging()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))

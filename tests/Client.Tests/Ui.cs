@@ -95,6 +95,24 @@ namespace Client.Tests
 			Call(edit, "OnKeyDown", new KeyEventArgs(Keys.Return));
 		}
 
+		/// <summary>
+		/// Answers the next modal window as the user would once it shows: answer types into it and
+		/// presses its button (a message box is given the result it returns)
+		/// </summary>
+		public static void Answer(Action<Form> answer)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				Form modal = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+				if (modal == null)
+					return;
+				timer.Dispose();
+				answer(modal);
+			};
+			timer.Start();
+		}
+
 		/// <summary>Lets the window and the worker threads run until done holds (at most 30 seconds)</summary>
 		public static void Wait(Func<bool> done)
 		{
