@@ -1136,9 +1136,12 @@ namespace elritor
 						MessageBox.Show(stat.Message, "Error" , MessageBoxButtons.OK, MessageBoxIcon.Error);						
 					}
 				}				
-				else if (ExitSignedOut()) // exit
+				else if (SignOut()) // exit, signed out first as every exit is
 				{
+					SymphonyMain.Exit();
+					
 					return;
+					
 				}
 			}
 
@@ -1153,16 +1156,6 @@ namespace elritor
 			// timers
 			StartTimers();						
 			
-		}
-
-		/// <summary>
-		/// The Exit answer of the address-change dialog: closes the window, whose closing signs out
-		/// first as every exit does; false when the user keeps the session at its question
-		/// </summary>
-		private bool ExitSignedOut()
-		{
-			Close();
-			return con.sid == null;
 		}
 
 		private void RemoveFromTray()

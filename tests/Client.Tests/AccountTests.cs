@@ -46,18 +46,8 @@ namespace Client.Tests
 				SymphonyConnection old = new SymphonyConnection();
 				old.sid = SymphonyMain.Connection.sid;
 				// Exit ends the message loop of its thread and closes that thread's windows, even one
-				// that cancels its closing as the reused windows do: it runs in a loop of its own,
-				// on a thread that made none of the program's windows.
-				Thread loop = new Thread(() =>
-				{
-					Form own = new Form();
-					own.Closing += (s, e) => e.Cancel = true;
-					own.Shown += (s, e) => Ui.FindMenu(form.Menu, "Exit").PerformClick();
-					Application.Run(own);
-				});
-				loop.IsBackground = true;
-				loop.Start();
-				Assert.True(loop.Join(30000));
+				// that cancels its closing as the reused windows do.
+				Assert.True(Ui.InOwnLoop(() => Ui.FindMenu(form.Menu, "Exit").PerformClick()));
 				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
 				Ui.Call(form, "ChangeFormMode", MainFormMode.ModeSignIn);
 			}
@@ -166,17 +156,18 @@ namespace Client.Tests
 				MainForm form = Ui.SignIn();
 				server.RebindSession(SymphonyMain.Connection.sid, "192.0.2.7");
 				// The mail check's worker thread meets the change and raises the flag that the
-				// timer answers with IPChanged, which asks for the password; below its answer:
+				// timer answers with IPChanged, which asks for the password.
 				Assert.False(form.ContinueFunc(SymphonyMain.Connection.Monitor()));
 				Assert.True(SymphonyMain.TransferThreads.IPChangedFlag.GetValue());
-				IPChangedForm ask = new IPChangedForm(form);
-				ask.Show();
-				Ui.Find<TextBox>(ask, "txtPassword").Text = "secret";
-				Ui.Find<Button>(ask, "btCont").PerformClick();
-				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.ReSendPassword(ask.PassResult).Status);
-				SymphonyMain.TransferThreads.IPChangedFlag.SetValue(false);
+				Ui.Answer(f =>
+				{
+					Ui.Find<TextBox>(f, "txtPassword").Text = "secret";
+					Ui.Find<Button>(f, "btCont").PerformClick();
+				});
+				form.IPChanged();
+				Ui.Wait(() => form.Enabled);
+				Assert.False(SymphonyMain.TransferThreads.IPChangedFlag.GetValue());
 				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.Monitor().Status);
-				ask.Dispose();
 				Ui.SignOut();
 			}
 		}
@@ -190,21 +181,14 @@ namespace Client.Tests
 				SymphonyConnection old = new SymphonyConnection();
 				old.sid = SymphonyMain.Connection.sid;
 				server.RebindSession(old.sid, "192.0.2.7");
-				// the window is kept for the other tests: its closing is refused after the sign-out
-				System.ComponentModel.CancelEventHandler keep = (s, e) => e.Cancel = true;
-				form.Closing += keep;
-				try
+				Assert.True(Ui.InOwnLoop(() =>
 				{
-					// the Exit answer of the address-change dialog
-					Ui.Call(form, "ExitSignedOut");
-					Assert.Null(SymphonyMain.Connection.sid);
-					Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
-				}
-				finally
-				{
-					form.Closing -= keep;
-					Ui.SignOut();
-				}
+					Ui.Answer(f => Ui.Find<Button>(f, "btExit").PerformClick());
+					form.IPChanged();
+				}));
+				Assert.Null(SymphonyMain.Connection.sid);
+				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
+				Ui.Call(form, "ChangeFormMode", MainFormMode.ModeSignIn);
 			}
 		}
 

@@ -16,6 +16,13 @@ namespace Client.Tests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
+		/// <summary>The idle handler that the program's Main attaches (windows enabled again after a dialog hides itself)</summary>
+		static Ui()
+		{
+			MethodInfo enable = typeof(SymphonyMain).GetMethod("EnableFormsAfterModal", BindingFlags.NonPublic | BindingFlags.Static);
+			Application.Idle += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), enable);
+		}
+
 		/// <summary>Signs in through SymphonyMain.SignIn, as the sign-in panel does, and opens a tab if given</summary>
 		public static MainForm SignIn(string user = "ann", string password = "secret", int tab = -1)
 		{
@@ -111,6 +118,25 @@ namespace Client.Tests
 				answer(modal);
 			};
 			timer.Start();
+		}
+
+		/// <summary>
+		/// Runs act in a message loop of its own, on a thread that made none of the program's
+		/// windows, so that an exit (which ends the loop of its thread and closes that thread's
+		/// windows) leaves the tests' window; true when the loop has ended
+		/// </summary>
+		public static bool InOwnLoop(Action act)
+		{
+			Thread loop = new Thread(() =>
+			{
+				Form own = new Form();
+				own.Closing += (s, e) => e.Cancel = true;
+				own.Shown += (s, e) => act();
+				Application.Run(own);
+			});
+			loop.IsBackground = true;
+			loop.Start();
+			return loop.Join(30000);
 		}
 
 		/// <summary>Lets the window and the worker threads run until done holds (at most 30 seconds)</summary>
