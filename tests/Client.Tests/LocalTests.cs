@@ -60,6 +60,14 @@ namespace Client.Tests
 				return List.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 			}
 
+			/// <summary>Right-clicks a tree node, which focuses the tree and opens its context menu there</summary>
+			public void RightClick(TreeNode node)
+			{
+				node.EnsureVisible();
+				Ui.Call(Tree, "OnEnter", EventArgs.Empty);
+				Ui.Call(Tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+			}
+
 			public void Click(string contextMenuText)
 			{
 				List.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == contextMenuText).PerformClick();
@@ -152,45 +160,41 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void RenameBelowTheDialogShowsTheNewName()
+		public void RenameThroughTheContextMenuShowsTheNewName()
 		{
 			using (Session s = new Session())
 			{
-				// The tree's Rename asks for the name in a modal dialog; its answer's code, which
-				// lies in the handler below the dialog, is taken here step by step: the folder is
-				// moved, its parent reread and, as it is selected, listed again.
-				DirectoryNode home = (DirectoryNode)s.Open("");
-				DirectoryInfo dir = new DirectoryInfo(((DirectoryNode)home.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs")).GetRealPath());
-				dir.MoveTo(dir.Parent.FullName + "\\renamed");
-				home.Collapse();
-				s.Tree.rereadNode(home);
-				home.Expand();
-				Ui.Call(s.Form, "ReadLocalDirectoryItems", home);
+				TreeNode home = s.Open("");
+				s.RightClick(home.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs"));
+				Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "renamed"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+				s.Click("Rename");
 				Assert.Equal(new[] { "Desktop", "renamed" }, home.Nodes.Cast<TreeNode>().Select(n => n.Text));
 				Assert.Equal(new[] { "Desktop", "renamed" }, s.Rows());
+				Assert.True(File.Exists(Path.Combine(s.Home, "renamed", "a.bin")));
 			}
 		}
 
 		[Fact]
-		public void DeleteBelowTheQuestionRemovesFilesAndFolders()
+		public void DeleteThroughTheContextMenuRemovesFilesAndFolders()
 		{
 			using (Session s = new Session())
 			{
-				// Delete asks in a modal question; its Yes code lies in the handler below it and
-				// deletes each item through LocalItem.Delete, as here.
 				File.WriteAllText(Path.Combine(s.Home, "docs", "sub", "in.txt"), "x");
 				TreeNode docs = s.Open("docs");
-				Assert.True(s.Row("a.bin").Delete());
-				Assert.True(s.Row("sub").Delete());
-				s.Click("Refresh");
+				s.Row("a.bin").Selected = true;
+				s.Row("sub").Selected = true;
+				Ui.Call(s.List, "OnEnter", EventArgs.Empty);
+				Ui.Answer(f => f.DialogResult = DialogResult.Yes);
+				s.Click("Delete");
 				Assert.Empty(s.Rows());
 				Assert.Empty(docs.Nodes);
 				Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(s.Home, "docs")));
 
-				// A tree folder goes as LocalDelete sends it.
 				TreeNode home = s.Open("");
-				DirectoryNode node = (DirectoryNode)home.Nodes.Cast<TreeNode>().Single(n => n.Text == "docs");
-				Assert.True(new LocalItem(new DirectoryInfo(node.GetRealPath()), 0).Delete());
+				s.RightClick(docs);
+				Ui.Answer(f => f.DialogResult = DialogResult.Yes);
+				s.Click("Delete");
+				Assert.Equal(new[] { "Desktop" }, home.Nodes.Cast<TreeNode>().Select(n => n.Text));
 				Assert.False(Directory.Exists(Path.Combine(s.Home, "docs")));
 			}
 		}
