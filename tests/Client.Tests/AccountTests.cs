@@ -165,7 +165,8 @@ namespace Client.Tests
 					Ui.Find<Button>(f, "btCont").PerformClick();
 				});
 				form.IPChanged();
-				Ui.Wait(() => form.Enabled);
+				Ui.Idle();
+				Assert.True(form.Enabled);
 				Assert.False(SymphonyMain.TransferThreads.IPChangedFlag.GetValue());
 				Assert.Equal(ConnectionStatusTypes.StatusOK, SymphonyMain.Connection.Monitor().Status);
 				Ui.SignOut();
@@ -188,6 +189,7 @@ namespace Client.Tests
 				}));
 				Assert.Null(SymphonyMain.Connection.sid);
 				Assert.Equal(ConnectionStatusTypes.StatusLoggedOut, old.GetPref(new Pref()).Status);
+				Ui.Idle();
 				Ui.Call(form, "ChangeFormMode", MainFormMode.ModeSignIn);
 			}
 		}

@@ -139,6 +139,15 @@ namespace Client.Tests
 			return loop.Join(30000);
 		}
 
+		/// <summary>
+		/// Runs the idle handler that Main attaches: it enables the windows that a dialog which
+		/// hides itself leaves disabled
+		/// </summary>
+		public static void Idle()
+		{
+			typeof(SymphonyMain).GetMethod("EnableFormsAfterModal", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, EventArgs.Empty });
+		}
+
 		/// <summary>Lets the window and the worker threads run until done holds (at most 30 seconds)</summary>
 		public static void Wait(Func<bool> done)
 		{
