@@ -151,7 +151,7 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void TreeFolderRenameDescriptionAndDeleteThroughTheContextMenu()
+		public void TreeFolderRenameEditDescriptionAndDeleteThroughTheContextMenu()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
@@ -166,6 +166,11 @@ namespace Client.Tests
 					Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "Papers"; Ui.Find<Button>(f, "btOK").PerformClick(); });
 					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Rename").PerformClick();
 					Assert.Equal("Papers", form.remoteTreeView.Nodes[0].Nodes[0].Text);
+					Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "old mail"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Edit description").PerformClick();
+					BCItem row = (BCItem)((TreeFolder)form.remoteTreeView.Nodes[0])._BCItems[0];
+					Assert.Equal(new[] { "Papers", "old mail" }, new[] { row._name, row._description });
+					Assert.Equal("old mail", ((TreeFolder)Tree(other, null)["/Papers"])._description);
 					Ui.Answer(f => f.DialogResult = DialogResult.Yes);
 					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Delete").PerformClick();
 					Assert.Empty(form.remoteTreeView.Nodes[0].Nodes);
@@ -360,24 +365,14 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void UploadFolderChosenStandsWhenTheReusedDialogIsReportedClosed()
+		public void UploadFolderDialogClosedWhileShownCancels()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
 				MainForm form = Ui.SignIn(tab: 1);
-				PrefForm prefs = Ui.Field<PrefForm>(form, "prefForm");
-				RemoteTreeForm tree = prefs.remTree;
+				RemoteTreeForm tree = Ui.Field<PrefForm>(form, "prefForm").remTree;
 				try
 				{
-					tree.UpdateTree();
-					tree.setNode("0");
-					tree.Show();
-					Ui.Find<Button>(tree, "btOK").PerformClick();
-					// Mono reports a dialog shown again closed once OK has hidden it
-					Ui.Call(tree, "OnClosed", EventArgs.Empty);
-					Assert.False(tree.Cancelled);
-					Assert.Equal("0", tree.folderID);
-
 					// closed by the window's close button while shown: nothing is uploaded
 					tree.Show();
 					Ui.Call(tree, "OnClosed", EventArgs.Empty);
@@ -386,6 +381,37 @@ namespace Client.Tests
 				finally
 				{
 					tree.Hide();
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void UploadByTheToolbarAsksForTheFolderEachTime()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				Write(dir, "a.txt", "a");
+				Write(dir, "b.txt", "b");
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
+					ListView local = Ui.Find<ListView>(form, "localListView");
+					foreach (string name in new[] { "a.txt", "b.txt" })
+					{
+						foreach (ListViewItem item in local.Items)
+							item.Selected = item.Text == name;
+						Ui.Call(local, "OnEnter", EventArgs.Empty);
+						Ui.Answer(f => Ui.Find<Button>(f, "btOK").PerformClick());
+						Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+					}
+					Hashtable files = new Hashtable();
+					Ui.Wait(() => { files.Clear(); Tree(Other(), files); return files.Count == 2; });
+				}
+				finally
+				{
 					Ui.SignOut();
 				}
 			}
