@@ -199,16 +199,21 @@ namespace Client.Tests
 		{
 			string installer = Path.GetTempFileName();
 			File.WriteAllBytes(installer, new byte[] { 1, 2, 3, 4, 5 });
+			string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			using (StandInServer server = Serve.Start("--version", "99.0.0", "--installer", installer))
 			{
-				// DownloadNewVersion asks where to save; below the answer it fetches this:
-				SymphonyDownloadInfo info = SymphonyConnection.DownloadSymphony();
-				Assert.Equal(5, info.FileSize);
-				MemoryStream copy = new MemoryStream();
-				info.DownloadStream.CopyTo(copy);
-				Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, copy.ToArray());
+				// where to save it, then No to running it
+				Ui.Answer(f =>
+				{
+					Ui.Find<ComboBox>(f, c => c.Text == "symphony.exe").Text = saved;
+					Ui.Find<Button>(f, b => b.Text == "Save").PerformClick();
+					Ui.Answer(g => g.DialogResult = DialogResult.No);
+				});
+				Assert.True(SymphonyMain.DownloadNewVersion());
+				Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, File.ReadAllBytes(saved));
 			}
 			File.Delete(installer);
+			File.Delete(saved);
 		}
 	}
 }
