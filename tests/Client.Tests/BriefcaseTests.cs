@@ -407,8 +407,9 @@ namespace Client.Tests
 						Ui.Answer(f => Ui.Find<Button>(f, "btOK").PerformClick());
 						Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
 					}
+					SymphonyConnection other = Other();
 					Hashtable files = new Hashtable();
-					Ui.Wait(() => { files.Clear(); Tree(Other(), files); return files.Count == 2; });
+					Ui.Wait(() => { files.Clear(); Tree(other, files); return files.Count == 2; });
 				}
 				finally
 				{
