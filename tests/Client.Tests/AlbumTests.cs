@@ -284,20 +284,15 @@ namespace Client.Tests
 			Ui.Wait(() => Ui.Field<ListView>(panel, "pictureListView").Items.Count == 1);
 			Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1").Select(((AlbumPhoto)page.Photos[0]).Item);
 
-			// The menu fills the details in and ends by showing them modally; a window already
-			// shown refuses that, so no modal dialog opens here.
-			PhotoDetailsViewer details = SymphonyMain.PhotoDetailsViewer;
-			details.Show();
-			try
+			string[] shown = null;
+			Ui.Answer(f =>
 			{
-				Assert.Throws<InvalidOperationException>(() => Ui.Field<MenuItem>(panel, "mnuPhotoProps").PerformClick());
-				ListViewItem[] rows = Ui.Find<ListView>(details).Items.Cast<ListViewItem>().ToArray();
-				Assert.Equal(new[] { "a.png", "30 x 20" }, new[] { "File name", "Dimensions" }.Select(n => rows.Single(r => r.Text == n).SubItems[1].Text));
-			}
-			finally
-			{
-				details.Hide();
-			}
+				ListViewItem[] rows = Ui.Find<ListView>(f).Items.Cast<ListViewItem>().ToArray();
+				shown = new[] { "File name", "Dimensions" }.Select(n => rows.Single(r => r.Text == n).SubItems[1].Text).ToArray();
+				f.DialogResult = DialogResult.OK;
+			});
+			Ui.Field<MenuItem>(panel, "mnuPhotoProps").PerformClick();
+			Assert.Equal(new[] { "a.png", "30 x 20" }, shown);
 		}
 
 		[Fact]

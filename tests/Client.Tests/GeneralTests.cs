@@ -177,17 +177,19 @@ namespace Client.Tests
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
 			{
 				MainForm form = Ui.SignIn();
-				// The menu loads the agreement and ends by showing it modally; a window already
-				// shown refuses that, so no modal dialog opens here.
-				SymphonyMain.EULAForm.Show();
+				string shown = null;
+				Ui.Answer(f =>
+				{
+					shown = Ui.Find<RichTextBox>(f).Text;
+					f.DialogResult = DialogResult.OK;
+				});
 				try
 				{
-					Assert.Throws<InvalidOperationException>(() => Ui.FindMenu(form.Menu, "Read end user license agreement").PerformClick());
-					Assert.Contains("License Agreement", Ui.Find<RichTextBox>(SymphonyMain.EULAForm).Text);
+					Ui.FindMenu(form.Menu, "Read end user license agreement").PerformClick();
+					Assert.Contains("License Agreement", shown);
 				}
 				finally
 				{
-					SymphonyMain.EULAForm.Hide();
 					Ui.SignOut();
 				}
 			}

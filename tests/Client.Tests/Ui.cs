@@ -27,6 +27,8 @@ namespace Client.Tests
 		public static MainForm SignIn(string user = "ann", string password = "secret", int tab = -1)
 		{
 			MainForm form = SymphonyMain.MainForm;
+			// the program's message loop has run its idle handler since any earlier dialog
+			Idle();
 			form.Show();
 			SymphonyMain.SignIn(user, password);
 			Assert.True(form.mainTabControl.Visible);
