@@ -13,14 +13,8 @@ namespace elritor
 		/// </summary>
 		public void Refresh()
 		{
-			ListView list = this.ListView;
-			if (list != null && list.InvokeRequired)
-			{
-				// Posted, not sent: the upload thread must not wait for a busy UI thread.
-				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
-				return;
-			}
-			Write();
+			if (SF_utils.OnOwnThread(this.ListView, Refresh))
+				Write();
 		}
 
 		/// <summary>

@@ -174,6 +174,19 @@ namespace elritor
 		}
 
 		/// <summary>
+		/// True when the caller is on control's own thread (or control is null); from another
+		/// thread act is posted to it instead, not sent, so that a worker holding a lock the window
+		/// thread waits for goes on, and false is returned
+		/// </summary>
+		public static bool OnOwnThread(Control control, MethodInvoker act)
+		{
+			if (control == null || !control.InvokeRequired)
+				return true;
+			try { control.BeginInvoke(act); } catch (InvalidOperationException) {}
+			return false;
+		}
+
+		/// <summary>
 		/// Ends a drag begun in a list's own mouse handling: Mono's drag loop keeps the button's
 		/// release from the list, which then still holds the row pressed on after the drop has
 		/// rebuilt its rows, and a later click goes to that row. The list forgets it here, as the

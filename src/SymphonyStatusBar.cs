@@ -192,12 +192,8 @@ namespace elritor
 		/// </summary>
 		private void InvalidateOnOwnThread()
 		{
-			if( InvokeRequired )
-			{
-				try { BeginInvoke( new MethodInvoker( Invalidate ) ); } catch( InvalidOperationException ) {}
-				return;
-			}
-			Invalidate();
+			if( SF_utils.OnOwnThread( this, Invalidate ) )
+				Invalidate();
 		}
 
 		public void ShowTransfers()

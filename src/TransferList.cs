@@ -318,15 +318,8 @@ namespace elritor
 		/// </summary>
 		public void Refresh()
 		{
-			ListView list = this.ListView;
-			if (list != null && list.InvokeRequired)
-			{
-				// Posted, not sent: the transfer thread may hold the list's lock.
-				try { list.BeginInvoke(new MethodInvoker(Refresh)); } catch (InvalidOperationException) {}
-				return;
-			}
 			// A row removed before its posted refresh ran has nothing to rewrite.
-			if (list != null)
+			if (SF_utils.OnOwnThread(this.ListView, Refresh) && this.ListView != null)
 				Refresh(null);
 		}
 
