@@ -1071,7 +1071,6 @@ namespace elritor
 					}
 					else
 					{
-						e.Effect = DragDropEffects.Move;
 						if (photos != null && photos.Length == 1)
 						{
 							int draggedItemIndex = items.IndexOf(photos[0].Item);

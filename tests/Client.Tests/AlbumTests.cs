@@ -240,6 +240,28 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void FilesDroppedBetweenThumbnailsAreUploadedThere()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			NewAlbum("Trip");
+			AlbumPanel panel = SignIn("ann", "secret");
+			Select(Ui.Field<ListView>(panel, "albumList"), 0);
+			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
+			Upload(page, Picture("a.jpg", 10, 10), Picture("z.jpg", 10, 10));
+			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
+			Ui.Wait(() => thumbs.Controls.Count == 2);
+			Control first = thumbs.Controls.Cast<ThumbnailItem>().First(t => t.Photo.title == "a.jpg");
+			Point p = thumbs.PointToScreen(new Point(first.Right + 2, first.Top + 10));
+			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { Picture("p.jpg", 10, 10), Picture("q.jpg", 10, 10) }), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.None);
+			Ui.Call(thumbs, "OnDragOver", e);
+			Assert.Equal(DragDropEffects.Copy, e.Effect);
+			Ui.Call(thumbs, "OnDragDrop", e);
+			Ui.Wait(() => page.Photos.Count == 4);
+			Assert.Equal(new[] { "a.jpg", "p.jpg", "q.jpg", "z.jpg" }, Titles(page));
+		}
+
+		[Fact]
 		public void ActivatingAPhotoOpensTheViewerAndTheSlideShowRunsThePage()
 		{
 			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
