@@ -1001,13 +1001,16 @@ namespace elritor
                                                                                          this.tabBriefcase,
                                                                                          this.tabAlbum,
                                                                                          this.tabTransfers});
-			this.mainTabControl.Font = new System.Drawing.Font("Tahoma", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.mainTabControl.HotTrack = true;
 			this.mainTabControl.ItemSize = new System.Drawing.Size(42, 18);
 			this.mainTabControl.Location = new System.Drawing.Point(0, 8);
 			this.mainTabControl.Name = "mainTabControl";
 			this.mainTabControl.SelectedIndex = 0;
 			this.mainTabControl.Size = new System.Drawing.Size(464, 344);
+			// Mono's tab control gives its pages its display area when the font is set, and the pages'
+			// ResumeLayout(false) below takes their anchored children's edge distances from there, so
+			// the font comes after the size and the tab height (before them the pages were 193x95).
+			this.mainTabControl.Font = new System.Drawing.Font("Tahoma", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.mainTabControl.TabIndex = 56;
 			this.mainTabControl.Visible = false;
 			// 

@@ -52,5 +52,18 @@ namespace Client.Tests
 			Assert.False(form.mainTabControl.Visible);
 			Assert.Null(form.Menu);
 		}
+
+		[Fact]
+		public void EveryTabPageHoldsItsChildrenAfterSignIn()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn();
+				foreach (TabPage page in form.mainTabControl.TabPages)
+					foreach (Control child in page.Controls)
+						Assert.True(page.ClientRectangle.Contains(child.Bounds), page.Text + ": " + child.Name + " " + child.Bounds);
+				Ui.SignOut();
+			}
+		}
 	}
 }
