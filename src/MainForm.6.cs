@@ -1172,7 +1172,10 @@ namespace elritor
 					notifyIcon.Visible=false;
 					this.ShowInTaskbar=true;
 					this.Visible=true;
-					// Mono makes the window anew for ShowInTaskbar and stacks the tab control over the toolbar
+					// Mono makes the window anew for ShowInTaskbar and stacks the tab control over the toolbar;
+					// its BringToFront does nothing for the first control, which the toolbar is from the
+					// first restore on, so the toolbar goes to the back first
+					generalToolBar.SendToBack();
 					generalToolBar.BringToFront();
 				
 					// A null sid means signed out, so the browser is rebuilt only while a session

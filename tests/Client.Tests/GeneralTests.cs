@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 using elritor;
@@ -168,6 +169,41 @@ namespace Client.Tests
 				{
 					SymphonyMain.Prefs.SetString(PrefStrings.PopupOnNewMail, "always");
 				}
+			}
+		}
+
+		[DllImport("libX11")]
+		static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11")]
+		static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
+		/// <summary>How high a control's window lies among its siblings' on the screen (Mono puts its Handle in an outer window)</summary>
+		static int Level(IntPtr display, Control control)
+		{
+			IntPtr root, outer, parent, children;
+			int count;
+			XQueryTree(display, control.Handle, out root, out outer, out children, out count);
+			XQueryTree(display, outer, out root, out parent, out children, out count);
+			XQueryTree(display, parent, out root, out parent, out children, out count);
+			return Enumerable.Range(0, count).First(i => Marshal.ReadIntPtr(children, i * IntPtr.Size) == outer);
+		}
+
+		[Fact]
+		public void TheToolbarLiesOverTheTabsAfterEveryTrayRestore()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				MainForm form = Ui.SignIn();
+				ToolBar bar = Ui.Find<ToolBar>(form, t => t.Buttons.Count > 0 && t.Buttons[3].ToolTipText == "Minimize to tray");
+				IntPtr display = XOpenDisplay(IntPtr.Zero);
+				for (int i = 0; i < 3; i++)
+				{
+					Ui.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[3]));
+					Ui.FindMenu(Tray(form).ContextMenu, "Restore").PerformClick();
+					Assert.True(Level(display, bar) > Level(display, form.mainTabControl));
+				}
+				Ui.SignOut();
 			}
 		}
 
