@@ -1105,11 +1105,12 @@ namespace elritor
 			newSubDir._itemType = LocalItemType.LocalFolderType;
 			newSubDir._size = 0;
 			this.localListView.Items.Insert(i, newSubDir);
-			this.localListView.Items[i].EnsureVisible();
+			// A sorted list has placed the new item by its sort order, so it is reached by itself.
+			newSubDir.EnsureVisible();
 
 			// Now you can edit the folder name.
 			this.localListView.LabelEdit = true;
-			this.localListView.Items[i].BeginEdit();
+			newSubDir.BeginEdit();
 			this.Cursor = Cursors.Default;
 		}
 

@@ -160,6 +160,21 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void NewFolderInAListSortedByNameIsTheOneRenamed()
+		{
+			using (Session s = new Session())
+			{
+				s.Open("docs");
+				Ui.FindMenu(s.Form.Menu, "Local Computer", "Details").PerformClick();
+				Ui.Call(s.List, "OnColumnClick", new ColumnClickEventArgs(0));
+				s.Click("New Folder");
+				Ui.EditLabel(s.List, "Budget");
+				Ui.FindMenu(s.Form.Menu, "Local Computer", "Icons").PerformClick();
+				Assert.Equal(new[] { "Budget", "sub" }, Directory.GetDirectories(Path.Combine(s.Home, "docs")).Select(Path.GetFileName).OrderBy(n => n));
+			}
+		}
+
+		[Fact]
 		public void RenameThroughTheContextMenuShowsTheNewName()
 		{
 			using (Session s = new Session())
