@@ -300,7 +300,8 @@ namespace elritor
 			mnuItemViewDescription.Enabled=false;
 			mnuEditDescription.Enabled=false;
 			mnuAttach.Enabled=false;
-			
+			// The items act on the control clicked: under Mono a right-click does not always focus it.
+			lastFocused=(contextMenu1.SourceControl==remoteTreeView) ? FocusControls.RemoteTree : FocusControls.RemoteList;
 
 			if ((contextMenu1.SourceControl==remoteListView) && 
 				(remoteListView.SelectedItems.Count > 0))
@@ -347,6 +348,7 @@ namespace elritor
 			TimerTimeoutRestart();
 			mnuRenameItem2.Enabled=false;
 			mnuDeleteItem2.Enabled=false;	
+			lastFocused=(contMnuLocal.SourceControl==localTreeView) ? FocusControls.LocalTree : FocusControls.LocalList;
 
 			if ((contMnuLocal.SourceControl==localListView) && 
 				(localListView.SelectedItems.Count>0))

@@ -609,5 +609,33 @@ namespace Client.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void ListContextMenuDeletesTheRowRightClickedAfterTheTreeHadTheFocus()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				Upload(other, Write(TempDir(), "gamma.txt", "gamma"), other.BC_CreateNewFolder("Archive", "0").Message, false);
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					form.remoteTreeView.SelectedNode = form.remoteTreeView.Nodes[0].Nodes[0];
+					Ui.Call(form.remoteTreeView, "OnEnter", EventArgs.Empty);
+					list.Items[0].Selected = true;
+					Ui.OpenContextMenu(list, new Point(list.Items[0].Bounds.X + 2, list.Items[0].Bounds.Y + 2));
+					Ui.Answer(f => f.DialogResult = DialogResult.Yes);
+					Ui.FindMenu(list.ContextMenu, "Delete").PerformClick();
+					Hashtable files = new Hashtable();
+					Assert.True(Tree(other, files).ContainsKey("/Archive"));
+					Assert.Empty(files);
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
 	}
 }

@@ -175,6 +175,21 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ListContextMenuRenamesTheRowRightClickedAfterTheTreeHadTheFocus()
+		{
+			using (Session s = new Session())
+			{
+				TreeNode docs = s.Open("docs");
+				s.RightClick(docs.Nodes.Cast<TreeNode>().Single(n => n.Text == "sub"));
+				s.Row("a.bin").Selected = true;
+				Ui.OpenContextMenu(s.List, Centre(s.Row("a.bin").Bounds));
+				Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "b.bin"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+				s.Click("Rename");
+				Assert.Equal(new[] { "b.bin", "sub" }, Directory.GetFileSystemEntries(Path.Combine(s.Home, "docs")).Select(Path.GetFileName).OrderBy(n => n));
+			}
+		}
+
+		[Fact]
 		public void RenameThroughTheContextMenuShowsTheNewName()
 		{
 			using (Session s = new Session())

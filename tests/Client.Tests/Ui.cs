@@ -59,6 +59,17 @@ namespace Client.Tests
 			return null;
 		}
 
+		/// <summary>
+		/// Opens a control's context menu at a point of it, as a right-click there does (its Popup
+		/// sees the control as SourceControl, and the control is not focused), then closes it unchosen
+		/// </summary>
+		public static void OpenContextMenu(Control control, System.Drawing.Point at)
+		{
+			// Mono's menu runs a loop of its own that runs no timer: a call posted from another thread closes it.
+			new Thread(() => { Thread.Sleep(100); control.BeginInvoke((MethodInvoker)(() => Call(control.ContextMenu, "Hide"))); }).Start();
+			control.ContextMenu.Show(control, at);
+		}
+
 		/// <summary>The first control of type T under parent (at any depth) that match accepts</summary>
 		public static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
 		{
