@@ -160,6 +160,36 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void NewFolderInAListSortedByNameIsTheOneRenamed()
+		{
+			using (Session s = new Session())
+			{
+				s.Open("docs");
+				Ui.FindMenu(s.Form.Menu, "Local Computer", "Details").PerformClick();
+				Ui.Call(s.List, "OnColumnClick", new ColumnClickEventArgs(0));
+				s.Click("New Folder");
+				Ui.EditLabel(s.List, "Budget");
+				Ui.FindMenu(s.Form.Menu, "Local Computer", "Icons").PerformClick();
+				Assert.Equal(new[] { "Budget", "sub" }, Directory.GetDirectories(Path.Combine(s.Home, "docs")).Select(Path.GetFileName).OrderBy(n => n));
+			}
+		}
+
+		[Fact]
+		public void ListContextMenuRenamesTheRowRightClickedAfterTheTreeHadTheFocus()
+		{
+			using (Session s = new Session())
+			{
+				TreeNode docs = s.Open("docs");
+				s.RightClick(docs.Nodes.Cast<TreeNode>().Single(n => n.Text == "sub"));
+				s.Row("a.bin").Selected = true;
+				Ui.OpenContextMenu(s.List, Centre(s.Row("a.bin").Bounds));
+				Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "b.bin"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+				s.Click("Rename");
+				Assert.Equal(new[] { "b.bin", "sub" }, Directory.GetFileSystemEntries(Path.Combine(s.Home, "docs")).Select(Path.GetFileName).OrderBy(n => n));
+			}
+		}
+
+		[Fact]
 		public void RenameThroughTheContextMenuShowsTheNewName()
 		{
 			using (Session s = new Session())
