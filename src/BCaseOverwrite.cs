@@ -137,6 +137,7 @@ namespace elritor
 			// BCaseOverwrite
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.Text = "File overwrite warning";
 			this.ClientSize = new System.Drawing.Size(362, 160);
 			this.ControlBox = false;
 			this.Controls.Add(this.lbFileName);
@@ -152,7 +153,6 @@ namespace elritor
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
 			this.Name = "BCaseOverwrite";
 			this.ShowInTaskbar = false;
-			this.Text = "File overwrite warning";
 			this.ResumeLayout(false);
 
 		}

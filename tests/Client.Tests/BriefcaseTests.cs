@@ -609,5 +609,43 @@ namespace Client.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void OverwriteQuestionShowsItsFourButtonsWhole()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				Upload(Other(), Write(dir, "b.txt", "old"), "0", false);
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
+					ListView local = Ui.Find<ListView>(form, "localListView");
+					local.Items.Cast<ListViewItem>().Single(i => i.Text == "b.txt").Selected = true;
+					Ui.Call(local, "OnEnter", EventArgs.Empty);
+					Rectangle client = Rectangle.Empty;
+					Rectangle[] buttons = null;
+					// the folder dialog, then the overwrite question
+					Ui.Answer(f =>
+					{
+						Ui.Find<Button>(f, "btOK").PerformClick();
+						Ui.Answer(q =>
+						{
+							client = q.ClientRectangle;
+							buttons = q.Controls.OfType<Button>().Select(b => b.Bounds).ToArray();
+							Ui.Find<Button>(q, "btCancel").PerformClick();
+						});
+					});
+					Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+					Assert.Equal(4, buttons.Length);
+					Assert.All(buttons, b => Assert.True(client.Contains(b), b + " outside " + client));
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
 	}
 }
