@@ -138,6 +138,9 @@ namespace elritor {
 			// Hides instead of closing, so the caller can still read folderID and folderName
 			// afterwards.
 			this.Hide();
+			// Ends the dialog as Cancel does, so Mono enables the main window again at once and
+			// its activation gives the focus back (enabled later, its next click was lost).
+			this.DialogResult = DialogResult.OK;
 		}
 
 		private void BtCancelClick(object sender, System.EventArgs e) {

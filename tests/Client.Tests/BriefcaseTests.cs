@@ -647,5 +647,33 @@ namespace Client.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void UploadFolderDialogOkLeavesTheWindowEnabled()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				Write(dir, "a.txt", "a");
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
+					ListView local = Ui.Find<ListView>(form, "localListView");
+					foreach (ListViewItem item in local.Items)
+						item.Selected = item.Text == "a.txt";
+					Ui.Call(local, "OnEnter", EventArgs.Empty);
+					Ui.Answer(f => Ui.Find<Button>(f, "btOK").PerformClick());
+					Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+					// enabled before any idle handler runs: the window's activation, which may come
+					// first, gives it the focus back only if it is enabled
+					Assert.True(form.Enabled);
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
 	}
 }
