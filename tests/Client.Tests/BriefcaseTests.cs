@@ -85,6 +85,16 @@ namespace Client.Tests
 			return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 		}
 
+		/// <summary>Selects the one local row of this name, as a click on it does, and presses the local toolbar's Upload</summary>
+		static void UploadByToolbar(MainForm form, string name)
+		{
+			ListView local = Ui.Find<ListView>(form, "localListView");
+			foreach (ListViewItem item in local.Items)
+				item.Selected = item.Text == name;
+			Ui.Call(local, "OnEnter", EventArgs.Empty);
+			Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+		}
+
 		[Fact]
 		public void BrowseShowsTreeAndListAndSortsDetailsByColumn()
 		{
@@ -398,14 +408,13 @@ namespace Client.Tests
 				try
 				{
 					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
-					ListView local = Ui.Find<ListView>(form, "localListView");
 					foreach (string name in new[] { "a.txt", "b.txt" })
 					{
-						foreach (ListViewItem item in local.Items)
-							item.Selected = item.Text == name;
-						Ui.Call(local, "OnEnter", EventArgs.Empty);
 						Ui.Answer(f => Ui.Find<Button>(f, "btOK").PerformClick());
-						Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+						UploadByToolbar(form, name);
+						// enabled before any idle handler runs: the window's activation, which may come
+						// first, gives it the focus back only if it is enabled
+						Assert.True(form.Enabled);
 					}
 					SymphonyConnection other = Other();
 					Hashtable files = new Hashtable();
@@ -649,9 +658,6 @@ namespace Client.Tests
 				try
 				{
 					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
-					ListView local = Ui.Find<ListView>(form, "localListView");
-					local.Items.Cast<ListViewItem>().Single(i => i.Text == "b.txt").Selected = true;
-					Ui.Call(local, "OnEnter", EventArgs.Empty);
 					Rectangle client = Rectangle.Empty;
 					Rectangle[] buttons = null;
 					// the folder dialog, then the overwrite question
@@ -665,37 +671,9 @@ namespace Client.Tests
 							Ui.Find<Button>(q, "btCancel").PerformClick();
 						});
 					});
-					Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
+					UploadByToolbar(form, "b.txt");
 					Assert.Equal(4, buttons.Length);
 					Assert.All(buttons, b => Assert.True(client.Contains(b), b + " outside " + client));
-				}
-				finally
-				{
-					Ui.SignOut();
-				}
-			}
-		}
-
-		[Fact]
-		public void UploadFolderDialogOkLeavesTheWindowEnabled()
-		{
-			using (StandInServer server = Serve.Start("--user", "ann:secret"))
-			{
-				string dir = TempDir();
-				Write(dir, "a.txt", "a");
-				MainForm form = Ui.SignIn(tab: 1);
-				try
-				{
-					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + dir.Replace("/", "\\"));
-					ListView local = Ui.Find<ListView>(form, "localListView");
-					foreach (ListViewItem item in local.Items)
-						item.Selected = item.Text == "a.txt";
-					Ui.Call(local, "OnEnter", EventArgs.Empty);
-					Ui.Answer(f => Ui.Find<Button>(f, "btOK").PerformClick());
-					Ui.Call(Ui.Find<ToolBar>(form, "localToolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Ui.Field<ToolBarButton>(form, "localToolBarUpload")));
-					// enabled before any idle handler runs: the window's activation, which may come
-					// first, gives it the focus back only if it is enabled
-					Assert.True(form.Enabled);
 				}
 				finally
 				{
