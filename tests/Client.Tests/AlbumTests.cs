@@ -86,6 +86,17 @@ namespace Client.Tests
 			Application.DoEvents();
 		}
 
+		/// <summary>Makes ann's album Trip, signs in and opens its first page in the album tab</summary>
+		AlbumPanel OpenTripsFirstPage()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			NewAlbum("Trip");
+			AlbumPanel panel = SignIn("ann", "secret");
+			Select(Ui.Field<ListView>(panel, "albumList"), 0);
+			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			return panel;
+		}
+
 		/// <summary>Ends the label edit that New Album or New Page began, as a click elsewhere does</summary>
 		static void EndEdit(Control elsewhere)
 		{
@@ -220,11 +231,7 @@ namespace Client.Tests
 		[Fact]
 		public void FilesDroppedOnThePhotoListAfterThePointerRestsAreUploadedToThePage()
 		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			NewAlbum("Trip");
-			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Ui.Field<ListView>(panel, "albumList"), 0);
-			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPanel panel = OpenTripsFirstPage();
 			Ui.Field<MenuItem>(panel, "mnuViewDetails").PerformClick();
 			ListView photos = Ui.Field<ListView>(panel, "pictureListView");
 			DataObject files = new DataObject(DataFormats.FileDrop, new[] { Picture("a.jpg", 20, 10), Picture("b.jpg", 10, 20) });
@@ -242,11 +249,7 @@ namespace Client.Tests
 		[Fact]
 		public void FilesDroppedBetweenThumbnailsAreUploadedThere()
 		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			NewAlbum("Trip");
-			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Ui.Field<ListView>(panel, "albumList"), 0);
-			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPanel panel = OpenTripsFirstPage();
 			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
 			Upload(page, Picture("a.jpg", 10, 10), Picture("z.jpg", 10, 10));
 			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
@@ -264,11 +267,7 @@ namespace Client.Tests
 		[Fact]
 		public void ActivatingAPhotoOpensTheViewerAndTheSlideShowRunsThePage()
 		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			NewAlbum("Trip");
-			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Ui.Field<ListView>(panel, "albumList"), 0);
-			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPanel panel = OpenTripsFirstPage();
 			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
 			Upload(page, Picture("a.jpg", 64, 48), Picture("b.jpg", 32, 32), Picture("c.jpg", 20, 20));
 			ListView photos = Ui.Field<ListView>(panel, "pictureListView");
@@ -296,11 +295,7 @@ namespace Client.Tests
 		[Fact]
 		public void PropertiesShowThePhotosDetails()
 		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			NewAlbum("Trip");
-			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Ui.Field<ListView>(panel, "albumList"), 0);
-			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPanel panel = OpenTripsFirstPage();
 			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
 			Upload(page, Picture("a.png", 30, 20));
 			Ui.Wait(() => Ui.Field<ListView>(panel, "pictureListView").Items.Count == 1);
@@ -443,11 +438,7 @@ namespace Client.Tests
 		[Fact]
 		public void ThePhotoMenusDeleteNeverDeletesThePage()
 		{
-			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
-			NewAlbum("Trip");
-			AlbumPanel panel = SignIn("ann", "secret");
-			Select(Ui.Field<ListView>(panel, "albumList"), 0);
-			Select(Ui.Field<ListView>(panel, "pageList"), 0);
+			AlbumPanel panel = OpenTripsFirstPage();
 			Ui.Call(panel, "PageListEnter", null, EventArgs.Empty);
 			Ui.Field<MenuItem>(panel, "mnuPhotoDel").PerformClick();
 			f.Album_BuildTree();
