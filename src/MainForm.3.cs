@@ -928,6 +928,10 @@ namespace elritor
 				if (numObj > 1)
 				{
 					symphonyStatusBar.StartAction("Deleting from briefcase");
+					// The selected items are taken before the question, so a list re-read by the
+					// refresh timer meanwhile does not change them.
+					ListViewItem[]	selItems	=	new ListViewItem[numObj];
+					remoteListView.SelectedItems.CopyTo(selItems, 0);
 					title	=	"Confirm Multiple Remote File Delete";
 					prompt	=	string.Format(
 						"Are you sure you want to delete these {0} items from your Cylerex briefcase?",
@@ -944,7 +948,7 @@ namespace elritor
 						itemIds	=	new string[numObj];
 						for (int i = 0; i < numObj; i++)
 						{
-							itemIds[i]	=	((BCItem)remoteListView.SelectedItems[i])._id;
+							itemIds[i]	=	((BCItem)selItems[i])._id;
 						}
 
 						ConnectionStatus	serverStatus;
@@ -956,11 +960,9 @@ namespace elritor
 							return;
 						}
 						
-						// SelectedItems is read again here, so the selection must not change
-						// between building itemIds and this loop.
-						for (int i = 0; i < remoteListView.SelectedItems.Count; i++)
+						for (int i = 0; i < numObj; i++)
 						{
-							BCItem		currentBCItem	=	(BCItem)(remoteListView.SelectedItems[i]);
+							BCItem		currentBCItem	=	(BCItem)(selItems[i]);
 							currentFolder._BCItems.Remove(currentBCItem);
 							if (currentBCItem._itemType == BCItemType.BCFolderType)
 							{
@@ -1174,16 +1176,20 @@ namespace elritor
 			{
 				// Deleting only a single item
 				string			itemName;
+				// The selected item is taken before the question, so a list re-read by the
+				// refresh timer meanwhile does not change it.
+				LocalItem		selItem	=	null;
 				if (isFolderType)
 				{
 					itemName		=	this.localTreeView.SelectedNode.Text;
 				}
 				else
 				{
-					itemName		=	this.localListView.SelectedItems[0].Text;
+					selItem			=	(LocalItem)this.localListView.SelectedItems[0];
+					itemName		=	selItem.Text;
 				}
 				if ((isFolderType) ||
-					(((LocalItem)this.localListView.SelectedItems[0])._itemType == LocalItemType.LocalFolderType))
+					(selItem._itemType == LocalItemType.LocalFolderType))
 				{
 					symphonyStatusBar.StartAction("Deleting folder");
 					title	=	"Confirm Local Folder Delete";
@@ -1230,7 +1236,10 @@ namespace elritor
 					else
 					{
 						LocalItem		item;
-						item	=	(LocalItem)(localListView.SelectedItems[0]);
+						item	=	selItem;
+						// A row taken before a re-read of the list is no longer in it: the list is
+						// then read again, so that the deleted item's row goes.
+						bool			reread	=	item.ListView == null;
 						// A file-system root, which Delete refuses, keeps its row.
 						if (item.Delete())
 							item.Remove();
@@ -1238,6 +1247,8 @@ namespace elritor
 						{
 							((TreeNode)item.Tag).Remove();
 						}
+						if (reread)
+							RefreshLocal();
 					}
 				}
 				else

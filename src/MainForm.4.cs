@@ -133,6 +133,10 @@ namespace elritor
 			if (itemsCount > 0) 
 			{
 				this.Cursor = Cursors.WaitCursor;
+				// The selected items are taken before the folder dialog opens, so a list re-read
+				// by the refresh timer meanwhile does not change them.
+				ListViewItem[] selItems = new ListViewItem[remoteListView.SelectedItems.Count];
+				remoteListView.SelectedItems.CopyTo(selItems, 0);
 				//Get Target Folder
 				string targetFolderName = pref.GetString(PrefStrings.DefaultDownloadFolderPath);
 				folderBrowserDialog.Description = "Select a target folder for download at local computer:";
@@ -164,7 +168,7 @@ namespace elritor
 					//filling array from list download
 					for (int i = 0; i < itemsCount; i++) 
 					{
-						bcItem = (BCItem)remoteListView.SelectedItems[i];
+						bcItem = (BCItem)selItems[i];
 					    SymphonyMain.TransferThreads.QueueDownload(bcItem, currentFolder._id, targetFolderName);
 					}
 				}

@@ -860,26 +860,30 @@ namespace elritor
 					{
 						if(selItem._itemType == LocalItemType.LocalFileType)
 						{
-							FileInfo sourceFileInfo = ((LocalItem)this.localListView.SelectedItems[0])._fileInfo;
+							FileInfo sourceFileInfo = selItem._fileInfo;
 							// The file stays in its own directory and only its name changes, for
 							// example C:\a\old.txt becomes C:\a\new.txt.
 							string fileName = sourceFileInfo.DirectoryName + "\\" + frmDesc.description;
 							sourceFileInfo.MoveTo(fileName);
-							this.localListView.SelectedItems[0].Text = frmDesc.description;
+							selItem.Text = frmDesc.description;
 						}
 						else
 						{
-							LocalItem curItem = (LocalItem)this.localListView.SelectedItems[0];
+							LocalItem curItem = selItem;
 							DirectoryInfo folderInfo = curItem._dirInfo;
 							string folderName = folderInfo.Parent.FullName + "\\" + frmDesc.description;
 							folderInfo.MoveTo(folderName);
-							this.localListView.SelectedItems[0].Text = frmDesc.description;
+							selItem.Text = frmDesc.description;
 							// The list shows the selected tree node's folder. Collapsing and
 							// re-reading that node makes the tree show the new name.
 							TreeNode fNode = this.localTreeView.SelectedNode;
 							fNode.Collapse();
 							this.localTreeView.rereadNode(fNode);
 						}
+						// A row taken before a re-read of the list is no longer in it: the list is
+						// then read again, so that it shows the new name.
+						if (selItem.ListView == null)
+							RefreshLocal();
 					}
 						// On error tell the user.
 					catch(Exception eee)

@@ -620,6 +620,41 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void DownloadFetchesTheRowSelectedBeforeARefreshReReadTheListUnderItsFolderDialog()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string src = TempDir();
+				Upload(Other(), Write(src, "a.txt", "alpha"), "0", false);
+				MainForm form = Ui.SignIn(tab: 1);
+				string dest = TempDir();
+				try
+				{
+					// a.txt uploaded again (Yes to the overwrite question) leaves the refresh tick a re-read of the
+					// remote list with a new a.txt row; the tick runs only in the dialog
+					Ui.Field<System.Windows.Forms.Timer>(form, "timerRefresh").Stop();
+					form.localTreeView.selectPath(form.localTreeView.Nodes[0].Text + "\\/" + src.Replace("/", "\\"));
+					Ui.Answer(f => { Ui.Find<Button>(f, "btOK").PerformClick(); Ui.Answer(q => Ui.Find<Button>(q, "btYes").PerformClick()); });
+					UploadByToolbar(form, "a.txt");
+					Ui.Wait(() => form.updateQueue.Count > 0);
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					list.Items[0].Selected = true;
+					Ui.Call(list, "OnEnter", EventArgs.Empty);
+					SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, dest);
+					Ui.Answer(f => { ProcessUpdates(form); Ui.Find<Button>(f, b => b.Text == "OK").PerformClick(); });
+					Ui.FindMenu(form.Menu, "Actions", "Download").PerformClick();
+					Assert.Empty(list.SelectedItems);
+					Ui.Wait(() => File.Exists(Path.Combine(dest, "a.txt")));
+					Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void ListContextMenuDeletesTheRowRightClickedAfterTheTreeHadTheFocus()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
