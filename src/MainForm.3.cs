@@ -1139,6 +1139,10 @@ namespace elritor
 			{
 				symphonyStatusBar.StartAction("Deleting files");
 				// Deleting multiple items
+				// The selected items are taken before the question, so a list re-read by the
+				// refresh timer meanwhile does not change them.
+				LocalItem[]		selItems	=	new LocalItem[numObj];
+				localListView.SelectedItems.CopyTo(selItems, 0);
 
 				title		=	"Confirm Multiple Local File Delete";
 				prompt		=	string.Format(
@@ -1152,15 +1156,15 @@ namespace elritor
 				// check result
 				if (result ==	DialogResult.Yes) 
 				{
-					// Each pass takes the first selected item, and deleting it removes it from the
-					// selection. The "up" entry, and an item Delete refuses such as a file-system
-					// root, are deselected instead of removed, so the loop still ends.
-					while (localListView.SelectedItems.Count > 0)
+					// Rows taken before a re-read of the list are no longer in it: the list is
+					// then read again, so that the deleted items' rows go.
+					bool		reread	=	selItems[0].ListView == null;
+					// The "up" entry, and an item Delete refuses such as a file-system root,
+					// keep their rows.
+					foreach (LocalItem item in selItems)
 					{
-						LocalItem	item	=	(LocalItem)(localListView.SelectedItems[0]);
 						if (item._itemType == LocalItemType.LocalParentFolderType || !item.Delete())
 						{
-							item.Selected = false;
 							continue;
 						}
 						item.Remove();
@@ -1170,6 +1174,8 @@ namespace elritor
 							((TreeNode)item.Tag).Remove();
 						}
 					}
+					if (reread)
+						RefreshLocal();
 				}
 			}
 			else

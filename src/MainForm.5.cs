@@ -866,6 +866,10 @@ namespace elritor
 							string fileName = sourceFileInfo.DirectoryName + "\\" + frmDesc.description;
 							sourceFileInfo.MoveTo(fileName);
 							selItem.Text = frmDesc.description;
+							// A row taken before a re-read of the list is no longer in it: the list is
+							// then read again, so that it shows the new name.
+							if (selItem.ListView == null)
+								RefreshLocal();
 						}
 						else
 						{
@@ -875,15 +879,13 @@ namespace elritor
 							folderInfo.MoveTo(folderName);
 							selItem.Text = frmDesc.description;
 							// The list shows the selected tree node's folder. Collapsing and
-							// re-reading that node makes the tree show the new name.
+							// re-reading that node makes the tree show the new name; the list is
+							// then read again from it, so its rows point at the new nodes.
 							TreeNode fNode = this.localTreeView.SelectedNode;
 							fNode.Collapse();
 							this.localTreeView.rereadNode(fNode);
+							this.ReadLocalDirectoryItems((DirectoryNode)fNode);
 						}
-						// A row taken before a re-read of the list is no longer in it: the list is
-						// then read again, so that it shows the new name.
-						if (selItem.ListView == null)
-							RefreshLocal();
 					}
 						// On error tell the user.
 					catch(Exception eee)

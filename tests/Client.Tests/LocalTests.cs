@@ -205,6 +205,42 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void FolderRenamedInTheListOpensByDoubleClick()
+		{
+			using (Session s = new Session())
+			{
+				TreeNode docs = s.Open("docs");
+				s.Row("sub").Selected = true;
+				Ui.Call(s.List, "OnEnter", EventArgs.Empty);
+				Ui.Answer(f => { ((InputForm)f).txtDescription.Text = "sub2"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+				s.Click("Rename");
+				// The row points at the tree's new node, which a later Delete removes too.
+				Assert.Same(docs, ((TreeNode)s.Row("sub2").Tag).Parent);
+
+				s.Row("sub2").Selected = true;
+				Ui.Call(s.List, "OnItemActivate", EventArgs.Empty);
+				Assert.Equal("sub2", s.Tree.SelectedNode.Text);
+			}
+		}
+
+		[Fact]
+		public void DeleteOfSeveralRowsActsOnThemThoughTheListWasReReadDuringTheQuestion()
+		{
+			using (Session s = new Session())
+			{
+				File.WriteAllText(Path.Combine(s.Home, "docs", "m.txt"), "x");
+				s.Open("docs");
+				s.Row("a.bin").Selected = true;
+				s.Row("m.txt").Selected = true;
+				Ui.Call(s.List, "OnEnter", EventArgs.Empty);
+				Ui.Answer(f => { Ui.Call(s.Form, "RefreshLocal"); f.DialogResult = DialogResult.Yes; });
+				s.Click("Delete");
+				Assert.Equal(new[] { "sub" }, s.Rows());
+				Assert.Equal(new[] { "sub" }, Directory.GetFileSystemEntries(Path.Combine(s.Home, "docs")).Select(Path.GetFileName));
+			}
+		}
+
+		[Fact]
 		public void DeleteThroughTheContextMenuRemovesFilesAndFolders()
 		{
 			using (Session s = new Session())
