@@ -873,8 +873,7 @@ namespace elritor
 						}
 						else
 						{
-							LocalItem curItem = selItem;
-							DirectoryInfo folderInfo = curItem._dirInfo;
+							DirectoryInfo folderInfo = selItem._dirInfo;
 							string folderName = folderInfo.Parent.FullName + "\\" + frmDesc.description;
 							folderInfo.MoveTo(folderName);
 							selItem.Text = frmDesc.description;
