@@ -960,6 +960,10 @@ namespace elritor
 							return;
 						}
 						
+						// Rows taken before a re-read of the briefcase are no longer in the list:
+						// the briefcase is then read again, so that the deleted items and their
+						// folders go from the list and the tree.
+						bool		reread	=	selItems[0].ListView == null;
 						for (int i = 0; i < numObj; i++)
 						{
 							BCItem		currentBCItem	=	(BCItem)(selItems[i]);
@@ -977,6 +981,8 @@ namespace elritor
 						}
 						
 						getRemoteDirectoryItems();
+						if (reread)
+							RefreshRemote();
 					}
 				}
 				else
@@ -1057,6 +1063,10 @@ namespace elritor
 							this.Cursor				=	Cursors.Default;
 							return;
 						}
+						// A row or node taken before a re-read of the briefcase is no longer in
+						// the list or the tree: the briefcase is then read again, so that the
+						// deleted item goes from both.
+						bool		reread	=	isFolderType ? toBeDeletedFolder.TreeView == null : itemToDel.ListView == null;
 						if (toBeDeletedFolder != null)
 						{
 							container.Nodes.Remove(toBeDeletedFolder);
@@ -1076,6 +1086,8 @@ namespace elritor
 							container._BCItems.Remove(itemToDel);
 							getRemoteDirectoryItems();
 						}
+						if (reread)
+							RefreshRemote();
 					}
 				}
 			}

@@ -570,6 +570,10 @@ namespace elritor
 							tFolder.Text = frmDesc.description;
 						}
 					}
+					// A row taken before a re-read of the briefcase is no longer in the list: the
+					// briefcase is then read again, so that the list shows the new name.
+					if (selItem.ListView == null)
+						RefreshRemote();
 
 					this.Cursor = Cursors.Default;
 				}
@@ -622,6 +626,10 @@ namespace elritor
                     tFolder._name = frmDesc.description;
                     tFolder.Text = frmDesc.description;
                     tFolder.UpdateParentRow();
+                    // A node taken before a re-read of the briefcase is no longer in the tree:
+                    // the briefcase is then read again, so that the tree shows the new name.
+                    if (tFolder.TreeView == null)
+                        RefreshRemote();
                 }
 
                 this.symphonyStatusBar.StopAction();
@@ -705,6 +713,10 @@ namespace elritor
                             tFolder._description = frmDesc.description;
                         }
                     }
+                    // A row taken before a re-read of the briefcase is no longer in the list: the
+                    // briefcase is then read again, so that the row holds the new description.
+                    if (selectedItem.ListView == null)
+                        RefreshRemote();
                     this.Cursor = Cursors.Default;
                 }
 
@@ -759,6 +771,10 @@ namespace elritor
                     // Change the description of the folder and of its row in the parent's list.
                     tFolder._description = frmDesc.description;
                     tFolder.UpdateParentRow();
+                    // A node taken before a re-read of the briefcase is no longer in the tree:
+                    // the briefcase is then read again, so that it holds the new description.
+                    if (tFolder.TreeView == null)
+                        RefreshRemote();
                 }
 
                 this.symphonyStatusBar.StopAction();

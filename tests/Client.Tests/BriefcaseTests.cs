@@ -655,6 +655,53 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void DeleteOfAFolderRowTakesItFromListAndTreeThoughTheBriefcaseWasReReadDuringTheQuestion()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				Other().BC_CreateNewFolder("Docs", "0");
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					list.Items[0].Selected = true;
+					Ui.Call(list, "OnEnter", EventArgs.Empty);
+					Ui.Answer(f => { Ui.Call(form, "RefreshRemote"); f.DialogResult = DialogResult.Yes; });
+					Ui.FindMenu(list.ContextMenu, "Delete").PerformClick();
+					Assert.Empty(list.Items);
+					Assert.Empty(form.remoteTreeView.Nodes[0].Nodes);
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void RenameOfARowShowsTheNewNameThoughTheBriefcaseWasReReadDuringTheDialog()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				Other().BC_CreateNewFolder("Docs", "0");
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					ListView list = Ui.Find<ListView>(form, "remoteListView");
+					list.Items[0].Selected = true;
+					Ui.Call(list, "OnEnter", EventArgs.Empty);
+					Ui.Answer(f => { Ui.Call(form, "RefreshRemote"); ((InputForm)f).txtDescription.Text = "Papers"; Ui.Find<Button>(f, "btOK").PerformClick(); });
+					Ui.FindMenu(list.ContextMenu, "Rename").PerformClick();
+					Assert.Equal(new[] { "Papers" }, Names(list));
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void ListContextMenuDeletesTheRowRightClickedAfterTheTreeHadTheFocus()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
