@@ -762,9 +762,11 @@ namespace elritor
 			
 			this.newDefaultDownloadFolderPath = myProg.folderBrowserDialog.SelectedPath;
 			
-			// The previous text is kept so Cancel can put it back; the chosen path reaches Pref
-			// only on OK.
-			this.oldDefaultDownloadFolderTxt = txtDownloadFolder.Text;
+			// The text from before the first choice since the last OK or Cancel is kept so Cancel
+			// can put it back; the chosen path reaches Pref only on OK.
+			if (this.oldDefaultDownloadFolderTxt == null) {
+				this.oldDefaultDownloadFolderTxt = txtDownloadFolder.Text;
+			}
 			string path = null;
 			// GetFileName on a path such as "D:\Mail\In" gives "In", which is the text shown in
 			// the box.
@@ -796,9 +798,11 @@ namespace elritor
 			
 			this.newDefaultUploadFolderID = this.remTree.folderID;
 			
-			// As with the download folder, the ID is written only on OK; Cancel restores this
-			// text.
-			this.oldDefaultUploadFolderTxt = txtUploadFolder.Text;
+			// As with the download folder, the ID is written only on OK; Cancel restores the text
+			// from before the first choice.
+			if (this.oldDefaultUploadFolderTxt == null) {
+				this.oldDefaultUploadFolderTxt = txtUploadFolder.Text;
+			}
             txtUploadFolder.Text = this.remTree.folderName;
 		}
 

@@ -149,6 +149,49 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void PreferencesCancelPutsBackTheSavedFoldersAfterTwoChoices()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = new SymphonyConnection();
+				other.SignIn("ann", "secret", null, null);
+				other.BC_CreateNewFolder("Docs", "0");
+				other.BC_CreateNewFolder("Mail", "0");
+				MainForm form = Ui.SignIn(tab: 1);
+				PrefForm prefs = SymphonyMain.PrefForm;
+				prefs.Show();
+				TextBox upload = Ui.Find<TextBox>(prefs, "txtUploadFolder"), download = Ui.Find<TextBox>(prefs, "txtDownloadFolder");
+				string[] saved = { upload.Text, download.Text };
+				string path = SymphonyMain.Prefs.GetString(PrefStrings.DefaultDownloadFolderPath);
+				try
+				{
+					// each folder is chosen twice; the download dialog opens on the folder set here
+					foreach (string name in new[] { "Docs", "Mail" })
+					{
+						Ui.Answer(f =>
+						{
+							TreeView tree = Ui.Find<TreeView>(f);
+							tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+							Ui.Find<Button>(f, "btOK").PerformClick();
+						});
+						Ui.Find<Button>(prefs, "BtUploadFolder").PerformClick();
+						SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), name)).FullName);
+						Ui.Answer(f => Ui.Find<Button>(f, b => b.Text == "OK").PerformClick());
+						Ui.Find<Button>(prefs, "btDownloadFolder").PerformClick();
+						Assert.Equal(new[] { name, name }, new[] { upload.Text, download.Text });
+					}
+					Ui.Find<Button>(prefs, "btCancel").PerformClick();
+					Assert.Equal(saved, new[] { upload.Text, download.Text });
+				}
+				finally
+				{
+					SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, path);
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void AddressChangeNeedsThePasswordAgain()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
