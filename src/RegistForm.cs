@@ -310,8 +310,11 @@ namespace elritor
 		private bool ValidatePassword() {
 			if (txtPassword.Text.Equals(txtRetypePassword.Text)) 
 				return true;
-			else
+			else {
+				MessageBox.Show("The two passwords do not match. Please try again.", "Error at Registration", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				txtPassword.Select();
 				return false;
+			}
 		}
 
 		private void BtRegisterClick(object sender, System.EventArgs e) {
@@ -398,7 +401,7 @@ namespace elritor
 				o = new InternetExplorer();
 			}
 			catch ( Exception exc ) {
-				msg = string.Format( $"Cannot start Internet Explorer:\n {exc}" );
+				msg = $"Cannot start Internet Explorer:\n {exc}";
 				MessageBox.Show(msg, "Can't start Internet Explorer", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				return;
 			}
@@ -414,7 +417,7 @@ namespace elritor
 					ref o1);
 			}
 			catch ( Exception exc ) {
-				msg = string.Format( $"Internet Explorer error:\n {exc}" );
+				msg = $"Internet Explorer error:\n {exc}";
 				MessageBox.Show(msg, "Internet Explorer Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 		}

@@ -192,6 +192,30 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void RegisterWithPasswordsThatDifferSaysSo()
+		{
+			using (StandInServer server = Serve.Start())
+			{
+				// a form of its own: another test closes the program's one, shown without ShowDialog
+				RegistForm regist = new RegistForm();
+				regist.Show();
+				Ui.Find<TextBox>(regist, "txtEmail").Text = "carl";
+				Ui.Find<TextBox>(regist, "txtPassword").Text = "pw";
+				Ui.Find<TextBox>(regist, "txtRetypePassword").Text = "pq";
+				string title = null;
+				Ui.Answer(f =>
+				{
+					title = f.Text;
+					f.DialogResult = DialogResult.OK;
+				});
+				Ui.Find<Button>(regist, "btRegister").PerformClick();
+				Assert.Equal("Error at Registration", title);
+				Assert.Equal("Register", Ui.Find<Button>(regist, "btRegister").Text);
+				regist.Dispose();
+			}
+		}
+
+		[Fact]
 		public void AddressChangeNeedsThePasswordAgain()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
