@@ -74,7 +74,10 @@ namespace elritor
 			int numLinks = myMon.CountLinks();
 
 			this.SuspendLayout();
-			// reset panel
+			// reset panel: the old links, also those a click took off it, are disposed
+			if( mailLinks != null )
+				foreach( LinkLabel old in mailLinks )
+					old.Dispose();
 			mainPanel.Controls.Clear();
 			// The array is rebuilt to match the count reported by the monitor.
 			mailLinks = new LinkLabel[ numLinks ];

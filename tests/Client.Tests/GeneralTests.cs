@@ -111,9 +111,15 @@ namespace Client.Tests
 				Assert.Same(Tray(form, "mailIcon").Icon, Tray(form).Icon);
 				Assert.True(SymphonyMain.PopupForm.Visible);
 
+				// the next answer's links replace the shown ones, which are disposed
 				LinkLabel link = Ui.Find<LinkLabel>(Ui.Find<NewMailLinksPanel>(form));
+				SymphonyMain.Connection.Monitor();
+				Tick(form);
+				Assert.True(link.IsDisposed);
+				link = Ui.Find<LinkLabel>(Ui.Find<NewMailLinksPanel>(form));
 				Assert.Equal("Inbox - 1 new mail message(s)", link.Text);
 				Ui.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
+				Assert.True(link.IsDisposed);
 				string folder = SymphonyMain.Connection.URLBuild_MailFolder("inbox").url;
 				Assert.Equal(folder, Browser(form));
 				Assert.Equal("Symphony (ann) - double click to restore", Tray(form).Text);
