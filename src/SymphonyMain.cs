@@ -662,20 +662,28 @@ namespace elritor
 			pf.NextItem("symphony.exe");
 
 			// write new version to disk
-			while ((cnt = br.Read(readBuffer,0,System.Convert.ToInt32(readBuffer.Length))) > 0)
-			{
-				if (pf.isCancelled()) {break;}
-				// write to disk
-				fs.Write(readBuffer, 0, cnt);
-				// update progress bar
-				pf.Transfer(cnt);
-			}
-			pf.CloseUp();
-				// try to close the file stream - if we're stuck just go on. it will be deleted later
 			try
 			{
-				fs.Close();
-			} catch {} 
+				while ((cnt = br.Read(readBuffer,0,System.Convert.ToInt32(readBuffer.Length))) > 0)
+				{
+					if (pf.isCancelled()) {break;}
+					// write to disk
+					fs.Write(readBuffer, 0, cnt);
+					// update progress bar
+					pf.Transfer(cnt);
+				}
+			}
+			finally
+			{
+				pf.CloseUp();
+				// closing the reader closes the response stream, whether read to its end or not
+				br.Close();
+				// try to close the file stream - if we're stuck just go on. it will be deleted later
+				try
+				{
+					fs.Close();
+				} catch {} 
+			}
 			
 			// if user cancelled - erase new file
 			if (pf.isCancelled())
