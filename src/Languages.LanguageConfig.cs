@@ -39,10 +39,9 @@ namespace elritor
 					string key = SF_utils.getSonInnerTextHandleBR(it,"Name");
 					string text = SF_utils.getSonInnerTextHandleBR(it,"Text");
 
-					// Add throws on a repeated name, which ends loading at that entry. Keys are
-					// stored as read, not upper-cased, so the indexer finds only names already
-					// saved in upper case.
-					phrases.Add(key,text);
+					// Stored through the indexer, upper-cased as it looks them up; a repeated name
+					// keeps its last text.
+					this[key] = text;
 				}
 			}
 			catch(Exception e)

@@ -260,6 +260,11 @@ namespace elritor
 					// start all over with timing
 					lifeTimer.Start();
 			}
+			else
+			{
+				// no lifetime: the popup stays until closed
+				lifeTimer.Stop();
+			}
 
 		}
 		#endregion

@@ -128,8 +128,9 @@ namespace elritor
 				process.StartInfo.Verb = "open";
 				process.Start();
 			}
-			catch
+			catch (Exception e)
 			{
+				MessageBox.Show(String.Format("Cannot run {0}:\n{1}", location, e.Message), "Run error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 		}
 
@@ -423,7 +424,7 @@ namespace elritor
 				seconds %= 60;				
 			}
 			
-			if(minutes > 0)
+			if(minutes > 0 || hours > 0)
 				timeString += ", ";
 
 			if(seconds > 10)
@@ -704,7 +705,7 @@ namespace elritor
 			}
 
 			// round to MB
-			fileSize = (fileSize + 512) / megabyte;			 
+			fileSize = (fileSize + megabyte / 2) / megabyte;			 
 			representation = String.Format("{0} MB", fileSize);
 
 			return representation;
