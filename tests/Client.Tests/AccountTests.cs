@@ -163,6 +163,7 @@ namespace Client.Tests
 				TextBox upload = Ui.Find<TextBox>(prefs, "txtUploadFolder"), download = Ui.Find<TextBox>(prefs, "txtDownloadFolder");
 				string[] saved = { upload.Text, download.Text };
 				string path = SymphonyMain.Prefs.GetString(PrefStrings.DefaultDownloadFolderPath);
+				string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 				try
 				{
 					// each folder is chosen twice; the download dialog opens on the folder set here
@@ -175,7 +176,7 @@ namespace Client.Tests
 							Ui.Find<Button>(f, "btOK").PerformClick();
 						});
 						Ui.Find<Button>(prefs, "BtUploadFolder").PerformClick();
-						SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), name)).FullName);
+						SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, Directory.CreateDirectory(Path.Combine(root, name)).FullName);
 						Ui.Answer(f => Ui.Find<Button>(f, b => b.Text == "OK").PerformClick());
 						Ui.Find<Button>(prefs, "btDownloadFolder").PerformClick();
 						Assert.Equal(new[] { name, name }, new[] { upload.Text, download.Text });
@@ -186,6 +187,7 @@ namespace Client.Tests
 				finally
 				{
 					SymphonyMain.Prefs.SetString(PrefStrings.DefaultDownloadFolderPath, path);
+					Directory.Delete(root, true);
 					Ui.SignOut();
 				}
 			}
