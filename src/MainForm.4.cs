@@ -456,13 +456,22 @@ namespace elritor
 			{
 				for (int i = 0; i < itemListLocal.Length; i++) 
 				{
-					if (itemListLocal[i]._itemType == LocalItemType.LocalFolderType) 
+					// A move the file system refuses (the name is taken there, or the item is in
+					// use) is reported and the rest are still moved.
+					try
 					{
-						itemListLocal[i]._dirInfo.MoveTo(System.String.Format("{0}\\{1}", targetFolder.Path, itemListLocal[i]._dirInfo.Name));
+						if (itemListLocal[i]._itemType == LocalItemType.LocalFolderType) 
+						{
+							itemListLocal[i]._dirInfo.MoveTo(System.String.Format("{0}\\{1}", targetFolder.Path, itemListLocal[i]._dirInfo.Name));
+						}
+						else if (itemListLocal[i]._itemType == LocalItemType.LocalFileType) 
+						{
+							itemListLocal[i]._fileInfo.MoveTo(System.String.Format("{0}\\{1}", targetFolder.Path, itemListLocal[i]._fileInfo.Name));
+						}
 					}
-					else if (itemListLocal[i]._itemType == LocalItemType.LocalFileType) 
+					catch (Exception exceptionIO)
 					{
-						itemListLocal[i]._fileInfo.MoveTo(System.String.Format("{0}\\{1}", targetFolder.Path, itemListLocal[i]._fileInfo.Name));
+						MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 

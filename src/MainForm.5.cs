@@ -355,18 +355,25 @@ namespace elritor
 			{
 				for (int i = 0; i < lItems.Length; i++)
 				{
-					// These moves have no try/catch. An exception leaves the remaining items
-					// unmoved and skips both the refresh and the cursor reset. Items dropped onto
-					// the folder they are in stay where they are.
-					if (lItems[i]._itemType == LocalItemType.LocalFolderType && lItems[i]._dirInfo.Parent.FullName != destPath)
+					// A move the file system refuses (the name is taken there, or the item is in
+					// use) is reported and the rest are still moved. Items dropped onto the folder
+					// they are in stay where they are.
+					try
 					{
-						lItems[i]._dirInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._dirInfo.Name));
-						needPaneRefresh = true;
+						if (lItems[i]._itemType == LocalItemType.LocalFolderType && lItems[i]._dirInfo.Parent.FullName != destPath)
+						{
+							lItems[i]._dirInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._dirInfo.Name));
+							needPaneRefresh = true;
+						}
+						else if (lItems[i]._itemType == LocalItemType.LocalFileType && lItems[i]._fileInfo.DirectoryName != destPath)
+						{
+							lItems[i]._fileInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._fileInfo.Name));
+							needPaneRefresh = true;
+						}
 					}
-					else if (lItems[i]._itemType == LocalItemType.LocalFileType && lItems[i]._fileInfo.DirectoryName != destPath)
+					catch (Exception exceptionIO)
 					{
-						lItems[i]._fileInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._fileInfo.Name));
-						needPaneRefresh = true;
+						MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}

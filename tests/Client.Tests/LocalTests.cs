@@ -343,5 +343,29 @@ namespace Client.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void MoveOfItemsWhoseNameTheFolderHoldsIsReportedAndTheRestMove()
+		{
+			using (Session s = new Session())
+			{
+				File.WriteAllText(Path.Combine(s.Home, "docs", "sub", "a.bin"), "x");
+				File.WriteAllText(Path.Combine(s.Home, "docs", "m.txt"), "m");
+				TreeNode sub = s.Open("docs").Nodes.Cast<TreeNode>().Single(n => n.Text == "sub");
+				sub.EnsureVisible();
+				string shown = null;
+				// Onto the tree's folder, then onto the list's row of it.
+				Ui.Answer(f => { shown = f.Text; f.DialogResult = DialogResult.OK; });
+				Drop(s.Tree, Centre(sub.Bounds), typeof(LocalItem[]).ToString(), new LocalItem[] { s.Row("a.bin"), s.Row("m.txt") });
+				Assert.Equal("Can't move item", shown);
+				Assert.True(File.Exists(Path.Combine(s.Home, "docs", "sub", "m.txt")));
+				Assert.Equal(Cursors.Default, s.Form.Cursor);
+				shown = null;
+				Ui.Answer(f => { shown = f.Text; f.DialogResult = DialogResult.OK; });
+				Drop(s.List, Centre(s.Row("sub").Bounds), typeof(LocalItem[]).ToString(), new LocalItem[] { s.Row("a.bin") });
+				Assert.Equal("Can't move item", shown);
+				Assert.Equal(1500, new FileInfo(Path.Combine(s.Home, "docs", "a.bin")).Length);
+			}
+		}
 	}
 }
