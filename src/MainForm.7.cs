@@ -57,6 +57,10 @@ namespace elritor
                     {
                         // add the item to the tree
                         TreeFolder parent = FindFolderNodeInTree(update.parentID);
+                        // A folder that is not in the tree (deleted meanwhile) has no node to
+                        // take the item.
+                        if (parent == null)
+                            continue;
                         // A replaced file arrives with the id it had, so it takes the place of
                         // the item the parent holds.
                         parent._BCItems.Remove(update.update);

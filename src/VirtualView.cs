@@ -697,9 +697,11 @@ public class DummyControl1 : System.Windows.Forms.UserControl
 
     public string[] GetUsers()
     {
-      // The array length equals the number of cached users. The current user always fills slot 0
-      // and the rest follow in hashtable order, which is unspecified.
+      // The array holds the cached users and the current user, cached or not. The current user
+      // always fills slot 0 and the rest follow in hashtable order, which is unspecified.
       int numKeys=allRoots.Keys.Count;
+      if (! allRoots.ContainsKey(Connection.username))
+        numKeys++;
       string[] usernames=new string[numKeys];
       usernames[0]=Connection.username;
 

@@ -763,5 +763,52 @@ namespace Client.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void UploadIntoAFolderDeletedBeforeTheRefreshTickLeavesTheTickWhole()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string box = Other().BC_CreateNewFolder("Box", "0").Message;
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					Ui.Field<System.Windows.Forms.Timer>(form, "timerRefresh").Stop();
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(TempDir(), "f.txt", "f")), -1), box, "Box", false);
+					Ui.Wait(() => form.updateQueue.Count > 0);
+					form.remoteTreeView.SelectedNode = form.remoteTreeView.Nodes[0].Nodes[0];
+					Ui.Call(form.remoteTreeView, "OnEnter", EventArgs.Empty);
+					Ui.Answer(f => f.DialogResult = DialogResult.Yes);
+					Ui.FindMenu(form.remoteTreeView.ContextMenu, "Delete").PerformClick();
+					ProcessUpdates(form);
+					Assert.Empty(form.remoteTreeView.Nodes[0].Nodes);
+					Assert.Empty(form.updateQueue);
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void BriefcaseUsersPutTheSignedInUserFirstWhetherOrNotItsRootIsCached()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				Ui.SignIn();
+				try
+				{
+					UsersBcaseRoots roots = new UsersBcaseRoots();
+					Assert.Equal(new[] { "ann" }, roots.GetUsers());
+					roots.GetUserRoot("bob");
+					Assert.Equal(new[] { "ann", "bob" }, roots.GetUsers());
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
 	}
 }
