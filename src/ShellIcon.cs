@@ -26,8 +26,8 @@ public class ShellIcon
     private class Win32
     {
         /// <summary>
-        /// SHGFI_ICON makes the shell create an icon handle that the caller owns, which is why the
-        /// handles are kept in the pointer lists.
+        /// SHGFI_ICON makes the shell create an icon handle that the caller owns, so GetIconIndex
+        /// destroys each one once its image list holds a copy.
         /// </summary>
         public const uint SHGFI_ICON = 0x000000100;  // get icon
         public const uint SHGFI_LARGEICON = 0x000000000;  // get large icon
@@ -35,6 +35,9 @@ public class ShellIcon
 
         [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
         public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+        [DllImport("user32.dll")]
+        public static extern bool DestroyIcon(IntPtr hIcon);
 
     }   
 	
@@ -52,8 +55,8 @@ public class ShellIcon
 	public static extern bool SHGetSpecialFolderPath(int hwndOwner, System.Text.StringBuilder lpszPath, CSIDL nFolder, bool fCreate);
 
 	/// <summary>
-	/// Raw handles from SHGetFileInfo are kept here because Icon.FromHandle does not take ownership
-	/// of them.
+	/// Raw handles from SHGetFileInfo are listed here; Icon.FromHandle does not take ownership
+	/// of them, so each is destroyed once its image list holds a copy.
 	/// </summary>
 	private ArrayList _smallIconPtrs;     // to clean up the icons after use
 	private ArrayList _largeIconPtrs;     // to clean up the icons after use
@@ -100,6 +103,8 @@ public class ShellIcon
 			// Images are disposed after use, so we'll keep this as a ptr
 			iconPtrs.Add(fileInfo.hIcon);
             iconList.Images.Add(icon);
+			// The image list keeps its own copy, so the shell's handle is destroyed now.
+			Win32.DestroyIcon(fileInfo.hIcon);
 			// The new image is always appended, so the index is the last one; the same file asked
 			// twice adds a second copy.
 			return iconList.Images.Count - 1;

@@ -266,6 +266,8 @@ namespace elritor
 					//Just put in default icons
 					node.ImageIndex = 1; 
 					node.SelectedImageIndex = 2;
+					// The count follows the images really added, so later nodes point at their own.
+					imageCount = imageList.Images.Count - 1;
 				}
 			}
 			else
