@@ -764,10 +764,10 @@ namespace elritor
 				if (this.remoteListView.View == View.Details)
 				{
 					UpdateRemoteListDetails();
-					// bring to original
-					this.remoteListView.ListViewItemSorter = comparer;
-					this.remoteListView.Sorting = sortOrder;
 				}
+				// bring to original, in every view, so a sort made in Details outlasts a reload
+				this.remoteListView.ListViewItemSorter = comparer;
+				this.remoteListView.Sorting = sortOrder;
 
 			}
 			catch (System.Exception es)

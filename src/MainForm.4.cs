@@ -575,6 +575,10 @@ namespace elritor
 			{
 				e.Effect = DragDropEffects.Move;
 			}
+			else if (itemCont != null)
+			{
+				e.Effect = DragDropEffects.None;
+			}
 
 			// Nodes that are not real file system folders never accept a drop, whatever the data
 			// type.

@@ -310,8 +310,8 @@ namespace elritor
 				// For each file that was dragged and dropped.
 				for (int i = 0; i < fileItems.Length; i++)
 				{
-					// Each file is moved on its own. A failure is swallowed, so the remaining
-					// files are still moved, and a refresh happens only if at least one move
+					// Each file is moved on its own. A failure is reported and the remaining
+					// files are still moved; a refresh happens only if at least one move
 					// succeeded.
 					try
 					{
@@ -323,8 +323,9 @@ namespace elritor
 
 						needPaneRefresh = true;
 					}
-					catch
+					catch (Exception exceptionIO)
 					{
+						MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
@@ -705,6 +706,7 @@ namespace elritor
 					if (!this.ContinueFunc(status, "Can't change description"))
 					{
 						this.symphonyStatusBar.StopAction();
+						this.Cursor = Cursors.Default;
 						return;
 					}
 
@@ -1031,6 +1033,7 @@ namespace elritor
 			{
 				MessageBox.Show("An error has occured reading from local computer.");
 				symphonyStatusBar.StopAction();
+				this.Cursor = Cursors.Default;
 			}
 		}
 

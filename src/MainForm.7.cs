@@ -379,13 +379,15 @@ namespace elritor
 		private void MnuUserNameDrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
 		{
 			SymphonyMain.DebugWindow.AddDebug("drawing");
-			StringFormat sf = new StringFormat();
-			sf.Alignment = StringAlignment.Center;
-			sf.LineAlignment = StringAlignment.Center;
-			SymphonyMain.DebugWindow.AddDebug(e.Bounds.Height.ToString());
-			SymphonyMain.DebugWindow.AddDebug(e.Bounds.Width.ToString());
-			e.Graphics.DrawString(con.username, e.Font,
-				Brushes.Blue, e.Bounds, sf);
+			using (StringFormat sf = new StringFormat())
+			{
+				sf.Alignment = StringAlignment.Center;
+				sf.LineAlignment = StringAlignment.Center;
+				SymphonyMain.DebugWindow.AddDebug(e.Bounds.Height.ToString());
+				SymphonyMain.DebugWindow.AddDebug(e.Bounds.Width.ToString());
+				e.Graphics.DrawString(con.username, e.Font,
+					Brushes.Blue, e.Bounds, sf);
+			}
 		}
 
 		private void MnuUserNameMeasureItem(object sender, System.Windows.Forms.MeasureItemEventArgs e)
@@ -393,8 +395,11 @@ namespace elritor
 			SymphonyMain.DebugWindow.AddDebug("measuring");
 			MenuItem mi = (MenuItem)sender;
 			
-			Font font = new Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point);
-			SizeF stringSize = e.Graphics.MeasureString(con.username, font);
+			SizeF stringSize;
+			using (Font font = new Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point))
+			{
+				stringSize = e.Graphics.MeasureString(con.username, font);
+			}
 
 			// The width comes from the username measured in a fixed 8.25pt font. The height is
 			// always 20.
