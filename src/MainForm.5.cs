@@ -310,8 +310,8 @@ namespace elritor
 				// For each file that was dragged and dropped.
 				for (int i = 0; i < fileItems.Length; i++)
 				{
-					// Each file is moved on its own. A failure is swallowed, so the remaining
-					// files are still moved, and a refresh happens only if at least one move
+					// Each file is moved on its own. A failure is reported and the remaining
+					// files are still moved; a refresh happens only if at least one move
 					// succeeded.
 					try
 					{
@@ -323,8 +323,9 @@ namespace elritor
 
 						needPaneRefresh = true;
 					}
-					catch
+					catch (Exception exceptionIO)
 					{
+						MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
@@ -355,18 +356,25 @@ namespace elritor
 			{
 				for (int i = 0; i < lItems.Length; i++)
 				{
-					// These moves have no try/catch. An exception leaves the remaining items
-					// unmoved and skips both the refresh and the cursor reset. Items dropped onto
-					// the folder they are in stay where they are.
-					if (lItems[i]._itemType == LocalItemType.LocalFolderType && lItems[i]._dirInfo.Parent.FullName != destPath)
+					// A move the file system refuses (the name is taken there, or the item is in
+					// use) is reported and the rest are still moved. Items dropped onto the folder
+					// they are in stay where they are.
+					try
 					{
-						lItems[i]._dirInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._dirInfo.Name));
-						needPaneRefresh = true;
+						if (lItems[i]._itemType == LocalItemType.LocalFolderType && lItems[i]._dirInfo.Parent.FullName != destPath)
+						{
+							lItems[i]._dirInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._dirInfo.Name));
+							needPaneRefresh = true;
+						}
+						else if (lItems[i]._itemType == LocalItemType.LocalFileType && lItems[i]._fileInfo.DirectoryName != destPath)
+						{
+							lItems[i]._fileInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._fileInfo.Name));
+							needPaneRefresh = true;
+						}
 					}
-					else if (lItems[i]._itemType == LocalItemType.LocalFileType && lItems[i]._fileInfo.DirectoryName != destPath)
+					catch (Exception exceptionIO)
 					{
-						lItems[i]._fileInfo.MoveTo(string.Format("{0}\\{1}", destPath, lItems[i]._fileInfo.Name));
-						needPaneRefresh = true;
+						MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
@@ -698,6 +706,7 @@ namespace elritor
 					if (!this.ContinueFunc(status, "Can't change description"))
 					{
 						this.symphonyStatusBar.StopAction();
+						this.Cursor = Cursors.Default;
 						return;
 					}
 
@@ -1024,6 +1033,7 @@ namespace elritor
 			{
 				MessageBox.Show("An error has occured reading from local computer.");
 				symphonyStatusBar.StopAction();
+				this.Cursor = Cursors.Default;
 			}
 		}
 

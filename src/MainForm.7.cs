@@ -57,6 +57,10 @@ namespace elritor
                     {
                         // add the item to the tree
                         TreeFolder parent = FindFolderNodeInTree(update.parentID);
+                        // A folder that is not in the tree (deleted meanwhile) has no node to
+                        // take the item.
+                        if (parent == null)
+                            continue;
                         // A replaced file arrives with the id it had, so it takes the place of
                         // the item the parent holds.
                         parent._BCItems.Remove(update.update);
@@ -375,13 +379,15 @@ namespace elritor
 		private void MnuUserNameDrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
 		{
 			SymphonyMain.DebugWindow.AddDebug("drawing");
-			StringFormat sf = new StringFormat();
-			sf.Alignment = StringAlignment.Center;
-			sf.LineAlignment = StringAlignment.Center;
-			SymphonyMain.DebugWindow.AddDebug(e.Bounds.Height.ToString());
-			SymphonyMain.DebugWindow.AddDebug(e.Bounds.Width.ToString());
-			e.Graphics.DrawString(con.username, e.Font,
-				Brushes.Blue, e.Bounds, sf);
+			using (StringFormat sf = new StringFormat())
+			{
+				sf.Alignment = StringAlignment.Center;
+				sf.LineAlignment = StringAlignment.Center;
+				SymphonyMain.DebugWindow.AddDebug(e.Bounds.Height.ToString());
+				SymphonyMain.DebugWindow.AddDebug(e.Bounds.Width.ToString());
+				e.Graphics.DrawString(con.username, e.Font,
+					Brushes.Blue, e.Bounds, sf);
+			}
 		}
 
 		private void MnuUserNameMeasureItem(object sender, System.Windows.Forms.MeasureItemEventArgs e)
@@ -389,8 +395,11 @@ namespace elritor
 			SymphonyMain.DebugWindow.AddDebug("measuring");
 			MenuItem mi = (MenuItem)sender;
 			
-			Font font = new Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point);
-			SizeF stringSize = e.Graphics.MeasureString(con.username, font);
+			SizeF stringSize;
+			using (Font font = new Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point))
+			{
+				stringSize = e.Graphics.MeasureString(con.username, font);
+			}
 
 			// The width comes from the username measured in a fixed 8.25pt font. The height is
 			// always 20.
