@@ -586,10 +586,13 @@ namespace elritor
 		
 		public string[] GetUsers()
 		{
-			// The current user must already be a key (MyAlbums adds it); otherwise there is one
-			// slot too few, and an empty table has no slot 0. The current user is always placed
-			// first.
+			// The current user is always placed first, and is given a slot when not yet a key
+			// (after Clear, or before the own albums were read).
 			int count = allAlbums.Keys.Count;
+			if ( !allAlbums.ContainsKey(SymphonyMain.Connection.username) )
+			{
+				count++;
+			}
 			string[] keys = new string[count];
 			keys[0] = SymphonyMain.Connection.username;
 			int i = 1;

@@ -371,6 +371,23 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void OtherUsersAlbumsAreConnectedBeforeTheOwnAreRead()
+		{
+			SymphonyMain.Connection.SignIn("bob", "pw", null, null);
+			f.Album_UpdatePermissions(NewAlbum("Public"), new SymphonyPermissions { EnableRead = true, ReadAll = true });
+			AlbumPanel panel = SignIn("ann", "secret");
+			Ui.SignOut();
+			// signed in, but the own albums not read (as when the sign-in's read of them fails)
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			f.Album_BuildTree("bob");
+			panel.UpdateAlbumsOfUser("bob");
+			Assert.Equal(new[] { "ann", "bob" }, SymphonyMain.UserAlbums.GetUsers());
+			Assert.Equal(ToolBarButtonStyle.DropDownButton, Ui.Field<ToolBarButton>(panel, "tlbtRefresh").Style);
+			panel.Clear();
+			SymphonyMain.UserAlbums.Clear();
+		}
+
+		[Fact]
 		public void TreeAndPageAreReadFromTheServer()
 		{
 			SignIn("ann", "secret");
