@@ -400,6 +400,11 @@ namespace elritor
 			SymphonyMain.AlbumThumbnailsThread.ClearList();
 			this.toolTip1.RemoveAll();
 			this.SuspendLayout();
+			// The old thumbnails are disposed, which frees their window handles.
+			while (this.Controls.Count > 0)
+			{
+				this.Controls[0].Dispose();
+			}
 			this.Controls.Clear();
 			this.AutoScrollPosition = new Point(0,0);
 			foreach (AlbumPhoto photo in page.Photos)
@@ -492,7 +497,11 @@ namespace elritor
 
 				//Prepare the control for the update
 				this.SuspendLayout();
-				//Clear all controls
+				//Clear all controls, disposed to free their window handles
+				while (this.Controls.Count > 0)
+				{
+					this.Controls[0].Dispose();
+				}
 				this.Controls.Clear();
 				//Resume the control
 				this.ResumeLayout(true);

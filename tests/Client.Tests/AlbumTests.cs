@@ -388,6 +388,24 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ThumbnailsOfAPageLeftAreDisposed()
+		{
+			AlbumPanel panel = OpenTripsFirstPage();
+			AlbumData trip = (AlbumData)SymphonyMain.AlbumsList[0];
+			Upload((AlbumPage)trip.Pages[0], Picture("a.jpg", 10, 10), Picture("b.jpg", 10, 10));
+			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
+			Ui.Wait(() => thumbs.Controls.Count == 2 && thumbs.Controls.Cast<ThumbnailItem>().All(t => t.Image != null));
+			Control[] old = thumbs.Controls.Cast<Control>().ToArray();
+			thumbs.ShowPage((AlbumPage)trip.Pages[0]);
+			Assert.True(old.All(c => c.IsDisposed));
+			old = thumbs.Controls.Cast<Control>().ToArray();
+			thumbs.Clear();
+			Assert.True(old.All(c => c.IsDisposed));
+			thumbs.ShowPage((AlbumPage)trip.Pages[0]);
+			Assert.Equal(new Size(10, 10), thumbs.Controls.Cast<ThumbnailItem>().First().Image.Size);
+		}
+
+		[Fact]
 		public void TreeAndPageAreReadFromTheServer()
 		{
 			SignIn("ann", "secret");
