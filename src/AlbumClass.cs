@@ -653,8 +653,8 @@ namespace elritor
 		
 		public static void Reread()
 		{
-			// AlbumsList must be read before this is called, since albums stays null until then.
-			albums.Clear();
+			// Through AlbumsList, which makes the list when it was never read.
+			AlbumsList.Clear();
 			// Each subfolder is an album, each of its subfolders is a page, and each file is a
 			// photo. Files that FromFile rejects are dropped.
 			string myDocs = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);

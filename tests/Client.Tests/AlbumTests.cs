@@ -406,6 +406,26 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void TheAlbumSimulationIsReadFromItsFolder()
+		{
+			string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop), top = Path.Combine(desktop, "Jordan");
+			Assert.False(Directory.Exists(top));
+			string page = Path.Combine(top, "Album simulation", "Trip", "Beach");
+			Directory.CreateDirectory(page);
+			try
+			{
+				File.Copy(Picture("a.png", 30, 20), Path.Combine(page, "a.png"));
+				AlbumSimulation.Reread();
+				AlbumPhoto photo = (AlbumPhoto)((AlbumPage)((AlbumData)AlbumSimulation.AlbumsList[0]).Pages[0]).Photos[0];
+				Assert.Equal(new object[] { "a.png", 30, 20 }, new object[] { photo.title, photo.width, photo.height });
+			}
+			finally
+			{
+				Directory.Delete(top, true);
+			}
+		}
+
+		[Fact]
 		public void TreeAndPageAreReadFromTheServer()
 		{
 			SignIn("ann", "secret");
