@@ -410,10 +410,10 @@ namespace elritor
                     }
                 }
 
-                // The anchor is kept only when it belongs to the source album, compared with
+                // The anchor is kept only when it belongs to the destination album, compared with
                 // Equals on the album object rather than on id. Otherwise the pages go to the
                 // start.
-                if ((afterPage != null) && !afterPage.Parent.Equals(album))
+                if ((afterPage != null) && !afterPage.Parent.Equals(destAlbum))
                 {
                     afterPage = null;
                 }

@@ -426,6 +426,19 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void PagesMovedOrCopiedToAnotherAlbumGoAfterItsChosenPage()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			AlbumData from = NewAlbum("From", "A", "B"), to = NewAlbum("To", "X", "Y");
+			AlbumPage after = (AlbumPage)to.Pages[1];
+			f.Album_MovePages(new[] { (AlbumPage)from.Pages[1] }, to, false, false, after);
+			f.Album_MovePages(new[] { (AlbumPage)from.Pages[2] }, to, true, false, after);
+			f.Album_BuildTree();
+			AlbumData now = SymphonyMain.AlbumsList.Cast<AlbumData>().Single(a => a.title == "To");
+			Assert.Equal(new[] { "Page 1", "X", "B", "A", "Y" }, now.Pages.Cast<AlbumPage>().Select(p => p.title));
+		}
+
+		[Fact]
 		public void TreeAndPageAreReadFromTheServer()
 		{
 			SignIn("ann", "secret");
