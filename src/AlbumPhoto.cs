@@ -140,13 +140,16 @@ namespace elritor
 			this.title = Path.GetFileName(path);
 			// Image.FromFile throws on a missing or unreadable file, so fields set before it may
 			// be left filled while the rest are not.
-			Image im = Image.FromFile(path);
-			this.width = im.Width;
-			this.height = im.Height;
-			FileInfo file = new FileInfo(path);
-			// The cast truncates files of 2 GB or more.
-			this.fileSize = (int)file.Length;
-			thumbnail = ThumbnailItem.CreateThumbnail(im);
+			// Disposed once the thumbnail is made, which frees the file and the image's memory.
+			using (Image im = Image.FromFile(path))
+			{
+				this.width = im.Width;
+				this.height = im.Height;
+				FileInfo file = new FileInfo(path);
+				// The cast truncates files of 2 GB or more.
+				this.fileSize = (int)file.Length;
+				thumbnail = ThumbnailItem.CreateThumbnail(im);
+			}
 		}
 
 		/// <summary>
