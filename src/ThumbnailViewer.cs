@@ -704,12 +704,12 @@ namespace elritor
 		{
 			// The arrow, Home and End keys are handled here rather than by the base class, which
 			// would move focus to another control.
-			if (((int)keyData & (int)Keys.Down) == (int)Keys.Down ||
-				((int)keyData & (int)Keys.Up) == (int)Keys.Up ||
-				((int)keyData & (int)Keys.Left) == (int)Keys.Left ||
-				((int)keyData & (int)Keys.Right) == (int)Keys.Right ||
-				((int)keyData & (int)Keys.Home) == (int)Keys.Home ||
-				((int)keyData & (int)Keys.End) == (int)Keys.End)
+			if (((int)keyData & 0xFF) == (int)Keys.Down ||
+				((int)keyData & 0xFF) == (int)Keys.Up ||
+				((int)keyData & 0xFF) == (int)Keys.Left ||
+				((int)keyData & 0xFF) == (int)Keys.Right ||
+				((int)keyData & 0xFF) == (int)Keys.Home ||
+				((int)keyData & 0xFF) == (int)Keys.End)
 			{
 				PressedMovementKey(keyData);
 				return true;
@@ -915,8 +915,10 @@ namespace elritor
 				Graphics g = e.Graphics;
 				if (this.mouseDown)
 				{
-					Pen selectionPen = new Pen(Color.Blue);
-					g.DrawRectangle(selectionPen,this.selection);
+					using (Pen selectionPen = new Pen(Color.Blue))
+					{
+						g.DrawRectangle(selectionPen,this.selection);
+					}
 				}
 
 				bool draw = false;
@@ -951,10 +953,12 @@ namespace elritor
 				}
 				if (draw)
 				{
-					Pen p = new Pen(Color.Red);
-					g.DrawLine(p,x,y,x,bottom);
-					g.DrawLine(p,x-2,y,x+2,y);
-					g.DrawLine(p,x-2,bottom,x+2,bottom);
+					using (Pen p = new Pen(Color.Red))
+					{
+						g.DrawLine(p,x,y,x,bottom);
+						g.DrawLine(p,x-2,y,x+2,y);
+						g.DrawLine(p,x-2,bottom,x+2,bottom);
+					}
 				}
 			}
 		}
