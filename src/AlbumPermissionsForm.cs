@@ -238,17 +238,17 @@ namespace elritor {
 		}
 
 		private void ChkReadCheckedChanged(object sender, EventArgs e) {
-			// This enables the joiners whatever radio button is picked, so with "All" chosen they
-			// stay editable until the radio button changes again.
-			readUsers.Enabled		= chkRead.Checked;
-			readAuth.Enabled		= chkRead.Checked;
+			// The joiners follow the same rule as in RdReadListCheckedChanged, so with "All" chosen
+			// they stay greyed out.
+			readUsers.Enabled		= chkRead.Checked && rdReadList.Checked;
+			readAuth.Enabled		= chkRead.Checked && rdReadList.Checked;
 			rdReadList.Enabled		= chkRead.Checked;
 			rdReadAll.Enabled		= chkRead.Checked;
 		}
 
 		private void ChkWriteCheckedChanged(object sender, EventArgs e) {
-			writeUsers.Enabled		= chkWrite.Checked;
-			writeAuth.Enabled		= chkWrite.Checked;
+			writeUsers.Enabled		= chkWrite.Checked && rdReadWriteList.Checked;
+			writeAuth.Enabled		= chkWrite.Checked && rdReadWriteList.Checked;
 			rdReadWriteList.Enabled	= chkWrite.Checked;
 			rdReadWriteAll.Enabled	= chkWrite.Checked;
 		}
