@@ -452,7 +452,7 @@ namespace elritor
 			}
 			catch
 			{
-                
+				ShowError("Can't get image");
 			}
 			finally
 			{
@@ -524,6 +524,7 @@ namespace elritor
 			}
 			catch
 			{
+				ShowError("Can't get image");
 			}
 			finally
 			{

@@ -367,7 +367,7 @@ namespace elritor
 					{
 						// Example: 2048 of 8192 bytes gives 25. The multiply happens before the
 						// divide so small fractions don't truncate to 0.
-						int newValue = 100 * total / size;
+						int newValue = (int)(100L * total / size);
 						int oldValue = progressBar.Value;
 						
 						// Capped at 100 because the stream may deliver more bytes than the
@@ -431,6 +431,8 @@ namespace elritor
 			finally
 			{
 				progressBar.Visible = false;
+				// Shown again after the progress bar, so later error texts are seen.
+				lbErr.Visible = true;
 				if(imageStream != null)
 				{
 					imageStream.Close();
