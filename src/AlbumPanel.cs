@@ -2605,7 +2605,6 @@ namespace elritor {
             mnuAlbumEditDetails.Enabled = (curAlbum.Perms == AccessPermissions.ReadWrite);
             mnuAlbumEditPerms.Enabled = curAlbum.IsMine;
             mnuAlbumFirst.Enabled = curAlbum.IsMine && curAlbum.ListItem.Index > 0;
-            mnuAlbumFirst.Enabled = curAlbum.IsMine;
         }
 
         private void MnuAlbumDeleteClick(object sender, System.EventArgs e) {
