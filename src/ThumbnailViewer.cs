@@ -314,6 +314,12 @@ namespace elritor
 		/// </summary>
 		public void MouseDownItem(ThumbnailItem item,bool itemShiftState,bool itemCtrlState)
 		{
+			// A click on a thumbnail focuses the viewer, as one on its empty space does, so the
+			// Delete of the menus acts on the photos and not on the page or album clicked before;
+			// the scroll position, which the focus resets, is kept.
+			Point focus_pos = this.AutoScrollPosition;
+			this.Focus();
+			this.AutoScrollPosition = new Point(-focus_pos.X,-focus_pos.Y);
 			//The previous anchor will be the previous one, and the anchorItem will be the mouse down-d item.
 			this.oldAnchorItem = anchorItem;
 			this.anchorItem = item;

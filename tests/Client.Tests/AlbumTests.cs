@@ -293,6 +293,21 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void DeleteAfterAClickOnAThumbnailDeletesThePhotoNotThePage()
+		{
+			AlbumPanel panel = OpenTripsFirstPage();
+			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
+			Upload(page, Picture("a.jpg", 10, 10), Picture("b.jpg", 10, 10));
+			Ui.Wait(() => Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1").Controls.Count == 2);
+			Ui.Field<MenuItem>(panel, "mnuViewThumbs").PerformClick();
+			Ui.Field<ListView>(panel, "pageList").Focus();
+			Ui.Call(((AlbumPhoto)page.Photos[0]).Item, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Ui.Answer(d => d.DialogResult = DialogResult.Yes);
+			Ui.FindMenu(SymphonyMain.MainForm.Menu, "Actions", "Delete").PerformClick();
+			Assert.Equal(new[] { "b.jpg" }, Titles(page));
+		}
+
+		[Fact]
 		public void PropertiesShowThePhotosDetails()
 		{
 			AlbumPanel panel = OpenTripsFirstPage();
