@@ -314,6 +314,12 @@ namespace elritor
 		/// </summary>
 		public void MouseDownItem(ThumbnailItem item,bool itemShiftState,bool itemCtrlState)
 		{
+			// A click on a thumbnail focuses the viewer, as one on its empty space does, so the
+			// Delete of the menus acts on the photos and not on the page or album clicked before;
+			// the scroll position, which the focus resets, is kept.
+			Point focus_pos = this.AutoScrollPosition;
+			this.Focus();
+			this.AutoScrollPosition = new Point(-focus_pos.X,-focus_pos.Y);
 			//The previous anchor will be the previous one, and the anchorItem will be the mouse down-d item.
 			this.oldAnchorItem = anchorItem;
 			this.anchorItem = item;
@@ -400,6 +406,11 @@ namespace elritor
 			SymphonyMain.AlbumThumbnailsThread.ClearList();
 			this.toolTip1.RemoveAll();
 			this.SuspendLayout();
+			// The old thumbnails are disposed, which frees their window handles.
+			while (this.Controls.Count > 0)
+			{
+				this.Controls[0].Dispose();
+			}
 			this.Controls.Clear();
 			this.AutoScrollPosition = new Point(0,0);
 			foreach (AlbumPhoto photo in page.Photos)
@@ -492,7 +503,11 @@ namespace elritor
 
 				//Prepare the control for the update
 				this.SuspendLayout();
-				//Clear all controls
+				//Clear all controls, disposed to free their window handles
+				while (this.Controls.Count > 0)
+				{
+					this.Controls[0].Dispose();
+				}
 				this.Controls.Clear();
 				//Resume the control
 				this.ResumeLayout(true);
@@ -695,12 +710,12 @@ namespace elritor
 		{
 			// The arrow, Home and End keys are handled here rather than by the base class, which
 			// would move focus to another control.
-			if (((int)keyData & (int)Keys.Down) == (int)Keys.Down ||
-				((int)keyData & (int)Keys.Up) == (int)Keys.Up ||
-				((int)keyData & (int)Keys.Left) == (int)Keys.Left ||
-				((int)keyData & (int)Keys.Right) == (int)Keys.Right ||
-				((int)keyData & (int)Keys.Home) == (int)Keys.Home ||
-				((int)keyData & (int)Keys.End) == (int)Keys.End)
+			if (((int)keyData & 0xFF) == (int)Keys.Down ||
+				((int)keyData & 0xFF) == (int)Keys.Up ||
+				((int)keyData & 0xFF) == (int)Keys.Left ||
+				((int)keyData & 0xFF) == (int)Keys.Right ||
+				((int)keyData & 0xFF) == (int)Keys.Home ||
+				((int)keyData & 0xFF) == (int)Keys.End)
 			{
 				PressedMovementKey(keyData);
 				return true;
@@ -906,8 +921,10 @@ namespace elritor
 				Graphics g = e.Graphics;
 				if (this.mouseDown)
 				{
-					Pen selectionPen = new Pen(Color.Blue);
-					g.DrawRectangle(selectionPen,this.selection);
+					using (Pen selectionPen = new Pen(Color.Blue))
+					{
+						g.DrawRectangle(selectionPen,this.selection);
+					}
 				}
 
 				bool draw = false;
@@ -942,10 +959,12 @@ namespace elritor
 				}
 				if (draw)
 				{
-					Pen p = new Pen(Color.Red);
-					g.DrawLine(p,x,y,x,bottom);
-					g.DrawLine(p,x-2,y,x+2,y);
-					g.DrawLine(p,x-2,bottom,x+2,bottom);
+					using (Pen p = new Pen(Color.Red))
+					{
+						g.DrawLine(p,x,y,x,bottom);
+						g.DrawLine(p,x-2,y,x+2,y);
+						g.DrawLine(p,x-2,bottom,x+2,bottom);
+					}
 				}
 			}
 		}

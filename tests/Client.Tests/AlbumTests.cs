@@ -293,6 +293,21 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void DeleteAfterAClickOnAThumbnailDeletesThePhotoNotThePage()
+		{
+			AlbumPanel panel = OpenTripsFirstPage();
+			AlbumPage page = (AlbumPage)((AlbumData)SymphonyMain.AlbumsList[0]).Pages[0];
+			Upload(page, Picture("a.jpg", 10, 10), Picture("b.jpg", 10, 10));
+			Ui.Wait(() => Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1").Controls.Count == 2);
+			Ui.Field<MenuItem>(panel, "mnuViewThumbs").PerformClick();
+			Ui.Field<ListView>(panel, "pageList").Focus();
+			Ui.Call(((AlbumPhoto)page.Photos[0]).Item, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Ui.Answer(d => d.DialogResult = DialogResult.Yes);
+			Ui.FindMenu(SymphonyMain.MainForm.Menu, "Actions", "Delete").PerformClick();
+			Assert.Equal(new[] { "b.jpg" }, Titles(page));
+		}
+
+		[Fact]
 		public void PropertiesShowThePhotosDetails()
 		{
 			AlbumPanel panel = OpenTripsFirstPage();
@@ -368,6 +383,74 @@ namespace Client.Tests
 			Assert.Equal(0, SymphonyMain.UserAlbums.CountAll());
 			Assert.Empty(albums.Items);
 			Assert.Equal("Pages:", Ui.Field<GroupBox>(panel, "grpPages").Text);
+		}
+
+		[Fact]
+		public void OtherUsersAlbumsAreConnectedBeforeTheOwnAreRead()
+		{
+			SymphonyMain.Connection.SignIn("bob", "pw", null, null);
+			f.Album_UpdatePermissions(NewAlbum("Public"), new SymphonyPermissions { EnableRead = true, ReadAll = true });
+			AlbumPanel panel = SignIn("ann", "secret");
+			Ui.SignOut();
+			// signed in, but the own albums not read (as when the sign-in's read of them fails)
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			f.Album_BuildTree("bob");
+			panel.UpdateAlbumsOfUser("bob");
+			Assert.Equal(new[] { "ann", "bob" }, SymphonyMain.UserAlbums.GetUsers());
+			Assert.Equal(ToolBarButtonStyle.DropDownButton, Ui.Field<ToolBarButton>(panel, "tlbtRefresh").Style);
+			panel.Clear();
+			SymphonyMain.UserAlbums.Clear();
+		}
+
+		[Fact]
+		public void ThumbnailsOfAPageLeftAreDisposed()
+		{
+			AlbumPanel panel = OpenTripsFirstPage();
+			AlbumData trip = (AlbumData)SymphonyMain.AlbumsList[0];
+			Upload((AlbumPage)trip.Pages[0], Picture("a.jpg", 10, 10), Picture("b.jpg", 10, 10));
+			ThumbnailViewer thumbs = Ui.Field<ThumbnailViewer>(panel, "thumbnailViewer1");
+			Ui.Wait(() => thumbs.Controls.Count == 2 && thumbs.Controls.Cast<ThumbnailItem>().All(t => t.Image != null));
+			Control[] old = thumbs.Controls.Cast<Control>().ToArray();
+			thumbs.ShowPage((AlbumPage)trip.Pages[0]);
+			Assert.True(old.All(c => c.IsDisposed));
+			old = thumbs.Controls.Cast<Control>().ToArray();
+			thumbs.Clear();
+			Assert.True(old.All(c => c.IsDisposed));
+			thumbs.ShowPage((AlbumPage)trip.Pages[0]);
+			Assert.Equal(new Size(10, 10), thumbs.Controls.Cast<ThumbnailItem>().First().Image.Size);
+		}
+
+		[Fact]
+		public void TheAlbumSimulationIsReadFromItsFolder()
+		{
+			string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop), top = Path.Combine(desktop, "Jordan");
+			Assert.False(Directory.Exists(top));
+			string page = Path.Combine(top, "Album simulation", "Trip", "Beach");
+			Directory.CreateDirectory(page);
+			try
+			{
+				File.Copy(Picture("a.png", 30, 20), Path.Combine(page, "a.png"));
+				AlbumSimulation.Reread();
+				AlbumPhoto photo = (AlbumPhoto)((AlbumPage)((AlbumData)AlbumSimulation.AlbumsList[0]).Pages[0]).Photos[0];
+				Assert.Equal(new object[] { "a.png", 30, 20 }, new object[] { photo.title, photo.width, photo.height });
+			}
+			finally
+			{
+				Directory.Delete(top, true);
+			}
+		}
+
+		[Fact]
+		public void PagesMovedOrCopiedToAnotherAlbumGoAfterItsChosenPage()
+		{
+			SymphonyMain.Connection.SignIn("ann", "secret", null, null);
+			AlbumData from = NewAlbum("From", "A", "B"), to = NewAlbum("To", "X", "Y");
+			AlbumPage after = (AlbumPage)to.Pages[1];
+			f.Album_MovePages(new[] { (AlbumPage)from.Pages[1] }, to, false, false, after);
+			f.Album_MovePages(new[] { (AlbumPage)from.Pages[2] }, to, true, false, after);
+			f.Album_BuildTree();
+			AlbumData now = SymphonyMain.AlbumsList.Cast<AlbumData>().Single(a => a.title == "To");
+			Assert.Equal(new[] { "Page 1", "X", "B", "A", "Y" }, now.Pages.Cast<AlbumPage>().Select(p => p.title));
 		}
 
 		[Fact]
