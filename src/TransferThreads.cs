@@ -367,6 +367,9 @@ namespace elritor
             byte[] buf;
             foreach (FileSystemInfo fileInfo in fileInfos)
             {
+                // a cancel or a stop ends the zipping, as it ends a file upload
+                if (trans != null && (UploadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled))
+                    return;
                 if ((fileInfo.Attributes & FileAttributes.Directory) > 0)
                 {
                     ZipSubfolder(path + '/' + fileInfo.Name, relativePath + '/' + fileInfo.Name, s, trans);
@@ -385,7 +388,7 @@ namespace elritor
                     s.Flush();
                     if (trans != null)
                         trans.Send(size);
-                } while (size > 0);
+                } while (size > 0 && (trans == null || (!UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled)));
                 fileStream.Close();
             }
         }
@@ -407,6 +410,9 @@ namespace elritor
             trans.StartSend();
             foreach (FileSystemInfo fileInfo in fileInfos)
             {
+                // a cancel or a stop ends the zipping; DoUpload then cancels the upload
+                if (UploadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
+                    break;
                 if ((fileInfo.Attributes & FileAttributes.Directory) > 0)
                 {
                     ZipSubfolder(path + '/' + fileInfo.Name, fileInfo.Name, s, trans);
@@ -424,7 +430,7 @@ namespace elritor
                     s.Flush();
                     trans.Send(size);
                     SymphonyMain.MainForm.symphonyStatusBar.UpdateUploadPercent(trans.GetPercent());
-                } while (size > 0);
+                } while (size > 0 && !UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled);
                 fileStream.Close();
             }
             trans.EndSend();

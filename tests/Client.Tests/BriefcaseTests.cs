@@ -501,6 +501,13 @@ namespace Client.Tests
 				TreeFolder pics = (TreeFolder)tree.Nodes[0];
 				Assert.Equal("Pics", pics.Text);
 				Assert.Equal("in", pics.Nodes[0].Text);
+				// cancelled before its zipping, a folder upload zips none of it
+				TransferDetails gone = new TransferDetails(Path.Combine(src, "Pics"), "Pics", "0", 12, true, TransferType.Briefcase);
+				con.BC_Upload(gone, ref os);
+				gone.Cancel();
+				SymphonyMain.TransferThreads.ZipUpload(gone, os);
+				os.Cancel();
+				Assert.Equal(0, gone.bytesSent);
 
 				string dest = TempDir();
 				Write(dest, "keep.txt", "mine");
