@@ -217,8 +217,8 @@ namespace elritor
 			int avgTransferRate = (int) (transferredBytes / (totalTime + ts).TotalSeconds);
 
 			// Clamped to 100 because compression or a low total can push transferred bytes past
-			// the total; a zero total gives an infinite or undefined double before the int cast.
-			int percent = (int) ((100.0 * transferredBytes) / totalTransferSize);
+			// the total; a zero or unknown total shows 0.
+			int percent = totalTransferSize > 0 ? (int) ((100.0 * transferredBytes) / totalTransferSize) : 0;
 			if(percent > 100) percent = 100;
 			progressBar1.Value = percent;
 			this.Text = String.Format("{0}% Complete. {1}ing...", percent, ActionName);

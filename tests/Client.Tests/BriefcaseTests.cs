@@ -375,6 +375,24 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ProgressOfAnEmptyFileShowsZeroPercent()
+		{
+			ProgressForm progress = new ProgressForm();
+			try
+			{
+				progress.Init(0, 1, ProgressAction.Download);
+				progress.NextItem("empty.txt");
+				progress.Transfer(0);
+				Assert.Equal(0, progress.progressBar1.Value);
+				Assert.Equal("0% Complete. Downloading...", progress.Text);
+			}
+			finally
+			{
+				progress.Dispose();
+			}
+		}
+
+		[Fact]
 		public void UploadFolderDialogClosedWhileShownCancels()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
