@@ -212,9 +212,9 @@ namespace elritor
 			TimeSpan ts = DateTime.Now - startTime;
 			
 			// Bytes over all finished item time plus the current item time; zero elapsed time
-			// gives an infinite or undefined double, and casting that to int gives an unspecified
-			// value.
-			int avgTransferRate = (int) (transferredBytes / (totalTime + ts).TotalSeconds);
+			// gives a rate of 0.
+			double seconds = (totalTime + ts).TotalSeconds;
+			int avgTransferRate = seconds > 0 ? (int) (transferredBytes / seconds) : 0;
 
 			// Clamped to 100 because compression or a low total can push transferred bytes past
 			// the total; a zero or unknown total shows 0.
@@ -227,9 +227,8 @@ namespace elritor
 
 			// Pending items each get the average inter-item gap added to the byte-based estimate.
 			int remainingDelay = (int) (avgDelay * (totalItemCount - curItem));
-			// A zero avgTransferRate makes this a floating-point division by zero, so the cast to
-			// int gives an unspecified value.
-			int remainingTransferSeconds = (int)(((double)totalTransferSize - transferredBytes) / avgTransferRate);
+			// A zero avgTransferRate leaves the bytes out of the estimate.
+			int remainingTransferSeconds = avgTransferRate > 0 ? (int)(((double)totalTransferSize - transferredBytes) / avgTransferRate) : 0;
 			lbTimeLeft.Text = "time left: " + SF_utils.GetTimeRepresentation(remainingTransferSeconds + remainingDelay);
 
 			this.Refresh();
