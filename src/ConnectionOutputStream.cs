@@ -56,11 +56,19 @@ namespace elritor
             OutputStream.Flush();
 		}
         /// <summary>
-        /// Closes the body without writing the tail or reading a response.
+        /// Closes the body without writing the tail and aborts the request, which frees its
+        /// connection, as no response is read.
         /// </summary>
         public void Cancel()
 		{
-			OutputStream.Close();
+			try
+			{
+				OutputStream.Close();
+			}
+			finally
+			{
+				request.Abort();
+			}
 		}
 		public void Close()
 		{

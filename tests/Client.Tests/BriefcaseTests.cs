@@ -393,6 +393,26 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void UploadsDoneOrCancelledFreeTheirConnections()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string file = Write(TempDir(), "f.txt", "text");
+				// more of each than the 16 connections the program allows
+				for (int i = 0; i < 17; i++)
+				{
+					Upload(other, file, "0", true);
+					TransferDetails t = new TransferDetails(file, "f.txt", "0", 4, false, TransferType.Briefcase);
+					ConnectionOutputStream os = null;
+					other.BC_Upload(t, ref os);
+					os.Cancel();
+				}
+				Assert.Equal(ConnectionStatusTypes.StatusOK, Upload(other, file, "0", true).Status.Status);
+			}
+		}
+
+		[Fact]
 		public void UploadFolderDialogClosedWhileShownCancels()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
