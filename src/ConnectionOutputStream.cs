@@ -115,6 +115,8 @@ namespace elritor
 			catch(Exception e)
 			{
 				SymphonyMain.DebugWindow.AddDebug(e);
+				// frees the request's stream and connection, which a failure left open
+				request.Abort();
 				Status = new ConnectionStatus(ConnectionStatusTypes.StatusFailure, e.Message);
 			}
 		}
