@@ -211,13 +211,23 @@ namespace elritor
             FileStream fileStream = File.OpenWrite(trans.dest);
 
             trans.StartSend();
-            while ((count = binRead.Read(buf, 0, buf.Length)) > 0)
+            try
             {
-                if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
-                    break;
-                fileStream.Write(buf, 0, count);
-                trans.Send(count);
-                SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
+                while ((count = binRead.Read(buf, 0, buf.Length)) > 0)
+                {
+                    if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
+                        break;
+                    fileStream.Write(buf, 0, count);
+                    trans.Send(count);
+                    SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
+                }
+            }
+            catch
+            {
+                // a read or write failure closes both (and the answer) before it is passed on
+                binRead.Close();
+                fileStream.Close();
+                throw;
             }
 
             if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
@@ -375,21 +385,22 @@ namespace elritor
                     ZipSubfolder(path + '/' + fileInfo.Name, relativePath + '/' + fileInfo.Name, s, trans);
                     continue;
                 }
-                fileStream = File.OpenRead(fileInfo.FullName);
-                size = 0;
-                buf = new byte[4096];
-                ZipEntry entry = new ZipEntry(relativePath + '/' + fileInfo.Name);
-                s.PutNextEntry(entry);
-
-                do
+                using (fileStream = File.OpenRead(fileInfo.FullName))
                 {
-                    size = fileStream.Read(buf, 0, buf.Length);
-                    s.Write(buf, 0, size);
-                    s.Flush();
-                    if (trans != null)
-                        trans.Send(size);
-                } while (size > 0 && (trans == null || (!UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled)));
-                fileStream.Close();
+                    size = 0;
+                    buf = new byte[4096];
+                    ZipEntry entry = new ZipEntry(relativePath + '/' + fileInfo.Name);
+                    s.PutNextEntry(entry);
+
+                    do
+                    {
+                        size = fileStream.Read(buf, 0, buf.Length);
+                        s.Write(buf, 0, size);
+                        s.Flush();
+                        if (trans != null)
+                            trans.Send(size);
+                    } while (size > 0 && (trans == null || (!UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled)));
+                }
             }
         }
 
@@ -418,20 +429,21 @@ namespace elritor
                     ZipSubfolder(path + '/' + fileInfo.Name, fileInfo.Name, s, trans);
                     continue;
                 }
-                fileStream = File.OpenRead(fileInfo.FullName);
-                int size = 0;
-                byte[] buf = new byte[4096];
-                ZipEntry entry = new ZipEntry(fileInfo.Name);
-                s.PutNextEntry(entry);
-                do
+                using (fileStream = File.OpenRead(fileInfo.FullName))
                 {
-                    size = fileStream.Read(buf, 0, buf.Length);
-                    s.Write(buf, 0, size);
-                    s.Flush();
-                    trans.Send(size);
-                    SymphonyMain.MainForm.symphonyStatusBar.UpdateUploadPercent(trans.GetPercent());
-                } while (size > 0 && !UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled);
-                fileStream.Close();
+                    int size = 0;
+                    byte[] buf = new byte[4096];
+                    ZipEntry entry = new ZipEntry(fileInfo.Name);
+                    s.PutNextEntry(entry);
+                    do
+                    {
+                        size = fileStream.Read(buf, 0, buf.Length);
+                        s.Write(buf, 0, size);
+                        s.Flush();
+                        trans.Send(size);
+                        SymphonyMain.MainForm.symphonyStatusBar.UpdateUploadPercent(trans.GetPercent());
+                    } while (size > 0 && !UploadsList.WasStopRequested() && trans.status != TransferStatus.Cancelled);
+                }
             }
             trans.EndSend();
             s.Finish();
@@ -446,48 +458,55 @@ namespace elritor
             string file = null;
             string top = trans.dest;
             trans.StartSend();
-            entry = z.GetNextEntry();
-            Directory.CreateDirectory(top);
-            bool first = true;
-            while (entry != null)
+            try
             {
-                if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
-                    break;
-
-                dir = top + '\\' + Path.GetDirectoryName(entry.Name);
-                file = Path.GetFileName(entry.Name);
-                if (!IsInsideFolder(top, dir) || !IsInsideFolder(top, dir + '\\' + file))
-                {
-                    first = false;
-                    entry = z.GetNextEntry();
-                    continue;
-                }
-                if (!first)
-                    Directory.CreateDirectory(dir);
-                else
-                    first = false;
-                if (file != String.Empty)
-                {
-                    FileStream fileout = File.Create(dir + '\\' + file);
-                    int size = 4096;
-                    byte[] buf = new byte[4096];
-                    while (size > 0)
-                    {
-                        if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
-                            break;
-
-                        size = z.Read(buf, 0, buf.Length);
-                        if (size <= 0)
-                            break;
-                        fileout.Write(buf, 0, size);
-                        trans.Send(size);
-                        SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
-                    }
-                    fileout.Close();
-                }
                 entry = z.GetNextEntry();
+                Directory.CreateDirectory(top);
+                bool first = true;
+                while (entry != null)
+                {
+                    if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
+                        break;
+
+                    dir = top + '\\' + Path.GetDirectoryName(entry.Name);
+                    file = Path.GetFileName(entry.Name);
+                    if (!IsInsideFolder(top, dir) || !IsInsideFolder(top, dir + '\\' + file))
+                    {
+                        first = false;
+                        entry = z.GetNextEntry();
+                        continue;
+                    }
+                    if (!first)
+                        Directory.CreateDirectory(dir);
+                    else
+                        first = false;
+                    if (file != String.Empty)
+                    {
+                        using (FileStream fileout = File.Create(dir + '\\' + file))
+                        {
+                            int size = 4096;
+                            byte[] buf = new byte[4096];
+                            while (size > 0)
+                            {
+                                if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
+                                    break;
+
+                                size = z.Read(buf, 0, buf.Length);
+                                if (size <= 0)
+                                    break;
+                                fileout.Write(buf, 0, size);
+                                trans.Send(size);
+                                SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
+                            }
+                        }
+                    }
+                    entry = z.GetNextEntry();
+                }
             }
-            z.Close();
+            finally
+            {
+                z.Close();
+            }
             
             if (trans.status == TransferStatus.Cancelled || DownloadsList.WasStopRequested())
             {
@@ -737,13 +756,23 @@ namespace elritor
             FileStream fileStream = File.OpenWrite(trans.dest);
 
             trans.StartSend();
-            while ((count = binRead.Read(buf, 0, buf.Length)) > 0)
+            try
             {
-                if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
-                    break;
-                fileStream.Write(buf, 0, count);
-                trans.Send(count);
-                SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
+                while ((count = binRead.Read(buf, 0, buf.Length)) > 0)
+                {
+                    if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
+                        break;
+                    fileStream.Write(buf, 0, count);
+                    trans.Send(count);
+                    SymphonyMain.MainForm.symphonyStatusBar.UpdateDownloadPercent(trans.GetPercent());
+                }
+            }
+            catch
+            {
+                // a read or write failure closes both (and the answer) before it is passed on
+                binRead.Close();
+                fileStream.Close();
+                throw;
             }
 
             if (DownloadsList.WasStopRequested() || trans.status == TransferStatus.Cancelled)
