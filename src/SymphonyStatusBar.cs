@@ -334,6 +334,7 @@ namespace elritor
 						sbdevent.Graphics.FillRectangle( Brushes.LightSteelBlue, fill );
 						sbdevent.Graphics.DrawString(msg, this.Font, Brushes.Black, r, drawFormat);
 					}
+					drawFormat.Dispose();
 				}
 			} 
 			catch

@@ -303,6 +303,7 @@ namespace elritor
 
 			Brush bgBrush=new SolidBrush(bgColor);
 			g.FillRectangle(bgBrush,startX,startY,wid,height);
+			bgBrush.Dispose();
 			if (trans.status==TransferStatus.Progressing)
 			{
 				// draw the foreground bar
@@ -310,6 +311,7 @@ namespace elritor
 				// Example: 40% of a 98-pixel column fills 39 pixels.
 				wid=(int)(trans.GetPercent()/100.0*wid);
 				g.FillRectangle(fgBrush,startX,startY,wid,height);
+				fgBrush.Dispose();
 			}
 		}
 
