@@ -127,7 +127,8 @@ namespace elritor
 		private void LinkLabel1LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			SymphonyMain.MainForm.mainTabControl.SelectedTab = SymphonyMain.MainForm.tabTransfers;
-			Hide();
+			// stores the box and hides, as OK does
+			BtOKClick(sender, e);
 		}
 
 		private void BtOKClick(object sender, System.EventArgs e)
