@@ -730,15 +730,18 @@ namespace elritor
 		// sets the 'after' field of all of the transfers of group num
 		public void SetGroupAfter(int group, string after)
 		{
-			// Runs without taking the list lock, unlike the other members.
-			foreach(TransferItem it in this.Items)
+			// Locks the list, as the other members do: rows are added and removed meanwhile.
+			lock (this)
 			{
-				TransferDetails trans=it.GetTransfer();
-				if (trans.groupNum==group && trans.status==TransferStatus.Waiting) 
+				foreach(TransferItem it in this.Items)
 				{
-					trans.after=after;
-					SymphonyMain.DebugWindow.AddDebug("set after="+after);
+					TransferDetails trans=it.GetTransfer();
+					if (trans.groupNum==group && trans.status==TransferStatus.Waiting) 
+					{
+						trans.after=after;
+						SymphonyMain.DebugWindow.AddDebug("set after="+after);
 
+					}
 				}
 			}
 		}
