@@ -606,9 +606,9 @@ namespace elritor
 				{
 					TransferItem item=(TransferItem)list[i];
 					TransferDetails t=item.GetTransfer();
-					// Removes only the first row whose dest matches; the key is dropped once its
-					// list is empty.
-					if (t.dest.Equals(transfer.dest))
+					// Removes the row of this transfer, not another one re-added with the same dest;
+					// the key is dropped once its list is empty.
+					if (t==transfer)
 					{
 						// remove
 						if (activeItem!=null && activeItem.Equals(item))
