@@ -292,7 +292,12 @@ namespace elritor
             if (trans.zip) // a zip file
             {
                 if (!ZipUpload(trans, outputStream))
+                {
+                    // the request opened for it is given up, which frees its connection
+                    try { outputStream.Cancel(); }
+                    catch { }
                     return;
+                }
             }
             else   // if not a zip file
             {
@@ -302,6 +307,8 @@ namespace elritor
                     string error = String.Format("File '{0}' doesn't exist",
                         trans.displayName);
                     trans.Fail(error);
+                    try { outputStream.Cancel(); }
+                    catch { }
                     return;
                 }
                 if (fileInfo.Length == 0)
@@ -309,6 +316,8 @@ namespace elritor
                     string error = String.Format("Can't upload empty file '{0}'",
                         trans.displayName);
                     trans.Fail(error);
+                    try { outputStream.Cancel(); }
+                    catch { }
                     return;
                 }
 
@@ -828,6 +837,8 @@ namespace elritor
                 string error = String.Format("File '{0}' doesn't exist",
                     trans.displayName);
                 trans.Fail(error);
+                try { outputStream.Cancel(); }
+                catch { }
                 return;
             }
             if (fileInfo.Length == 0)
@@ -835,6 +846,8 @@ namespace elritor
                 string error = String.Format("Can't upload empty file '{0}'",
                     trans.displayName);
                 trans.Fail(error);
+                try { outputStream.Cancel(); }
+                catch { }
                 return;
             }
 

@@ -413,6 +413,29 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void EmptyFilesRefusedFreeTheirConnections()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					for (int i = 0; i < 16; i++)
+						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, i + ".txt", "")), -1), "0", "ann", true);
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, "full.txt", "full")), -1), "0", "ann", true);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Assert.Equal("Can't upload empty file '0.txt'", ((TransferItem)form.UploadsList.Items[0]).GetTransfer().message);
+					Assert.Equal(TransferStatus.Completed, ((TransferItem)form.UploadsList.Items[16]).GetTransfer().status);
+				}
+				finally
+				{
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void UploadFolderDialogClosedWhileShownCancels()
 		{
 			using (StandInServer server = Serve.Start("--user", "ann:secret"))
