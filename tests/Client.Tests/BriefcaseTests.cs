@@ -325,10 +325,13 @@ namespace Client.Tests
 					}
 					Assert.All(form.UploadsList.Items.Cast<TransferItem>().Concat(form.DownloadsList.Items.Cast<TransferItem>()),
 						i => Assert.Equal(TransferStatus.Cancelled, i.GetTransfer().status));
+					TransferDetails cleared = ((TransferItem)form.UploadsList.Items[0]).GetTransfer();
 					Ui.Find<Button>(form.tabTransfers, "btUploadsClear").PerformClick();
 					Ui.Find<Button>(form.tabTransfers, "btDownloadsClear").PerformClick();
 					Assert.Empty(form.UploadsList.Items);
 					Assert.Empty(form.DownloadsList.Items);
+					// a transfer still sending when its row went has no row to rewrite
+					cleared.Send(1);
 
 					Hashtable files = new Hashtable();
 					Assert.Single(Tree(Other(), files));
