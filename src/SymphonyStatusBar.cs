@@ -103,10 +103,13 @@ namespace elritor
 
 			// show new name
 			panelAction.Text = newName;
+			// the dots move on each tick until StopAction
+			actionTimer.Start();
 		}
 
 		public void StopAction()
 		{
+			action = null;
 			panelAction.Text = "";
 		}
 
