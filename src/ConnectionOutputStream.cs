@@ -56,11 +56,19 @@ namespace elritor
             OutputStream.Flush();
 		}
         /// <summary>
-        /// Closes the body without writing the tail or reading a response.
+        /// Closes the body without writing the tail and aborts the request, which frees its
+        /// connection, as no response is read.
         /// </summary>
         public void Cancel()
 		{
-			OutputStream.Close();
+			try
+			{
+				OutputStream.Close();
+			}
+			finally
+			{
+				request.Abort();
+			}
 		}
 		public void Close()
 		{
@@ -107,6 +115,8 @@ namespace elritor
 			catch(Exception e)
 			{
 				SymphonyMain.DebugWindow.AddDebug(e);
+				// frees the request's stream and connection, which a failure left open
+				request.Abort();
 				Status = new ConnectionStatus(ConnectionStatusTypes.StatusFailure, e.Message);
 			}
 		}

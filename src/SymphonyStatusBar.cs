@@ -103,10 +103,13 @@ namespace elritor
 
 			// show new name
 			panelAction.Text = newName;
+			// the dots move on each tick until StopAction
+			actionTimer.Start();
 		}
 
 		public void StopAction()
 		{
+			action = null;
 			panelAction.Text = "";
 		}
 
@@ -334,6 +337,7 @@ namespace elritor
 						sbdevent.Graphics.FillRectangle( Brushes.LightSteelBlue, fill );
 						sbdevent.Graphics.DrawString(msg, this.Font, Brushes.Black, r, drawFormat);
 					}
+					drawFormat.Dispose();
 				}
 			} 
 			catch

@@ -303,6 +303,7 @@ namespace elritor
 
 			Brush bgBrush=new SolidBrush(bgColor);
 			g.FillRectangle(bgBrush,startX,startY,wid,height);
+			bgBrush.Dispose();
 			if (trans.status==TransferStatus.Progressing)
 			{
 				// draw the foreground bar
@@ -310,6 +311,7 @@ namespace elritor
 				// Example: 40% of a 98-pixel column fills 39 pixels.
 				wid=(int)(trans.GetPercent()/100.0*wid);
 				g.FillRectangle(fgBrush,startX,startY,wid,height);
+				fgBrush.Dispose();
 			}
 		}
 
@@ -604,9 +606,9 @@ namespace elritor
 				{
 					TransferItem item=(TransferItem)list[i];
 					TransferDetails t=item.GetTransfer();
-					// Removes only the first row whose dest matches; the key is dropped once its
-					// list is empty.
-					if (t.dest.Equals(transfer.dest))
+					// Removes the row of this transfer, not another one re-added with the same dest;
+					// the key is dropped once its list is empty.
+					if (t==transfer)
 					{
 						// remove
 						if (activeItem!=null && activeItem.Equals(item))
@@ -728,15 +730,18 @@ namespace elritor
 		// sets the 'after' field of all of the transfers of group num
 		public void SetGroupAfter(int group, string after)
 		{
-			// Runs without taking the list lock, unlike the other members.
-			foreach(TransferItem it in this.Items)
+			// Locks the list, as the other members do: rows are added and removed meanwhile.
+			lock (this)
 			{
-				TransferDetails trans=it.GetTransfer();
-				if (trans.groupNum==group && trans.status==TransferStatus.Waiting) 
+				foreach(TransferItem it in this.Items)
 				{
-					trans.after=after;
-					SymphonyMain.DebugWindow.AddDebug("set after="+after);
+					TransferDetails trans=it.GetTransfer();
+					if (trans.groupNum==group && trans.status==TransferStatus.Waiting) 
+					{
+						trans.after=after;
+						SymphonyMain.DebugWindow.AddDebug("set after="+after);
 
+					}
 				}
 			}
 		}

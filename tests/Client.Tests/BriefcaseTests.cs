@@ -325,10 +325,13 @@ namespace Client.Tests
 					}
 					Assert.All(form.UploadsList.Items.Cast<TransferItem>().Concat(form.DownloadsList.Items.Cast<TransferItem>()),
 						i => Assert.Equal(TransferStatus.Cancelled, i.GetTransfer().status));
+					TransferDetails cleared = ((TransferItem)form.UploadsList.Items[0]).GetTransfer();
 					Ui.Find<Button>(form.tabTransfers, "btUploadsClear").PerformClick();
 					Ui.Find<Button>(form.tabTransfers, "btDownloadsClear").PerformClick();
 					Assert.Empty(form.UploadsList.Items);
 					Assert.Empty(form.DownloadsList.Items);
+					// a transfer still sending when its row went has no row to rewrite
+					cleared.Send(1);
 
 					Hashtable files = new Hashtable();
 					Assert.Single(Tree(Other(), files));
@@ -369,6 +372,67 @@ namespace Client.Tests
 				finally
 				{
 					form.symphonyStatusBar.Invalidated -= note;
+					Ui.SignOut();
+				}
+			}
+		}
+
+		[Fact]
+		public void ProgressOfAnEmptyFileShowsZeroPercent()
+		{
+			ProgressForm progress = new ProgressForm();
+			try
+			{
+				progress.Init(0, 1, ProgressAction.Download);
+				progress.NextItem("empty.txt");
+				progress.Transfer(0);
+				Assert.Equal(0, progress.progressBar1.Value);
+				Assert.Equal("0% Complete. Downloading...", progress.Text);
+			}
+			finally
+			{
+				progress.Dispose();
+			}
+		}
+
+		[Fact]
+		public void UploadsDoneOrCancelledFreeTheirConnections()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				SymphonyConnection other = Other();
+				string file = Write(TempDir(), "f.txt", "text");
+				// more of each than the 16 connections the program allows
+				for (int i = 0; i < 17; i++)
+				{
+					Upload(other, file, "0", true);
+					TransferDetails t = new TransferDetails(file, "f.txt", "0", 4, false, TransferType.Briefcase);
+					ConnectionOutputStream os = null;
+					other.BC_Upload(t, ref os);
+					os.Cancel();
+				}
+				Assert.Equal(ConnectionStatusTypes.StatusOK, Upload(other, file, "0", true).Status.Status);
+			}
+		}
+
+		[Fact]
+		public void EmptyFilesRefusedFreeTheirConnections()
+		{
+			using (StandInServer server = Serve.Start("--user", "ann:secret"))
+			{
+				string dir = TempDir();
+				MainForm form = Ui.SignIn(tab: 1);
+				try
+				{
+					for (int i = 0; i < 16; i++)
+						SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, i + ".txt", "")), -1), "0", "ann", true);
+					SymphonyMain.TransferThreads.QueueUpload(new LocalItem(new FileInfo(Write(dir, "full.txt", "full")), -1), "0", "ann", true);
+					Ui.Wait(() => form.UploadsList.CountActiveAndWaiting() == 0);
+					Assert.Equal("Can't upload empty file '0.txt'", ((TransferItem)form.UploadsList.Items[0]).GetTransfer().message);
+					Assert.Equal(TransferStatus.Completed, ((TransferItem)form.UploadsList.Items[16]).GetTransfer().status);
+				}
+				finally
+				{
 					Ui.SignOut();
 				}
 			}
@@ -501,6 +565,13 @@ namespace Client.Tests
 				TreeFolder pics = (TreeFolder)tree.Nodes[0];
 				Assert.Equal("Pics", pics.Text);
 				Assert.Equal("in", pics.Nodes[0].Text);
+				// cancelled before its zipping, a folder upload zips none of it
+				TransferDetails gone = new TransferDetails(Path.Combine(src, "Pics"), "Pics", "0", 12, true, TransferType.Briefcase);
+				con.BC_Upload(gone, ref os);
+				gone.Cancel();
+				SymphonyMain.TransferThreads.ZipUpload(gone, os);
+				os.Cancel();
+				Assert.Equal(0, gone.bytesSent);
 
 				string dest = TempDir();
 				Write(dest, "keep.txt", "mine");
