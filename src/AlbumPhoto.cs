@@ -26,7 +26,7 @@ namespace elritor
 		public string producer;
 		public string model;
 		public bool isLink;
-		public bool Flag;
+		public bool MirroringSelection;
 		/// <summary>
 		/// The thumbnail control showing this photo, or null when it is not shown.
 		/// </summary>

@@ -43,13 +43,13 @@ namespace elritor
 		public void UpdateThumbnailSelection()
 		{
 			ThumbnailItem thumb = Photo.Item;
-			// Flag stops the thumbnail from setting this row back while the selection is being
+			// MirroringSelection stops the thumbnail from setting this row back while the selection is being
 			// mirrored to it.
-			if (thumb != null && !Photo.Flag)
+			if (thumb != null && !Photo.MirroringSelection)
 			{
-				Photo.Flag = true;
+				Photo.MirroringSelection = true;
 				thumb.Selected = this.Selected;
-				Photo.Flag = false;
+				Photo.MirroringSelection = false;
 			}
 		}
 	}

@@ -71,13 +71,13 @@ namespace elritor
 					this.ForeColor = SystemColors.WindowText;
 				}
 				AlbumPhotoListItem li = Photo.ListItem;
-				// Flag stops the list item from setting this tile back while the selection is
+				// MirroringSelection stops the list item from setting this tile back while the selection is
 				// being mirrored to it.
-				if ( li != null && !Photo.Flag )
+				if ( li != null && !Photo.MirroringSelection )
 				{
-					Photo.Flag = true;
+					Photo.MirroringSelection = true;
 					li.Selected = selected;
-					Photo.Flag = false;
+					Photo.MirroringSelection = false;
 				}
 			}
 		}
