@@ -562,18 +562,18 @@ namespace elritor
 					pictureBox.Location = new Point(0, 0);
 					
 					int pbw = picPanel.Width;
-					// Example: a 1600x1200 photo in a 400-wide panel gives kind 4 and a height of
+					// Example: a 1600x1200 photo in a 400-wide panel gives ratio 4 and a height of
 					// 300.
-					double kind = (double)curPhoto.width / (double)pbw;
-					int pbh = (int)(curPhoto.height/kind);
+					double ratio = (double)curPhoto.width / (double)pbw;
+					int pbh = (int)(curPhoto.height/ratio);
 					
 					// A taller result needs a vertical scrollbar, so 20 px is reserved for it and
 					// the height is recomputed.
 					if(pbh > picPanel.Height)
 					{
 						pbw -= 20;
-						kind = (double)curPhoto.width / (double)pbw;
-						pbh = (int)(curPhoto.height/kind);
+						ratio = (double)curPhoto.width / (double)pbw;
+						pbh = (int)(curPhoto.height/ratio);
 					}
 					
 					
@@ -585,19 +585,19 @@ namespace elritor
 				{
 					// The larger ratio is the limiting side. Example: 1600x1200 in 400x400 gives
 					// ratios 4 and 3, so the box is 400x300.
-					double kindw = (double)curPhoto.width / (double)picPanel.Width;
-					double kindh = (double)curPhoto.height / (double)picPanel.Height;
+					double ratioW = (double)curPhoto.width / (double)picPanel.Width;
+					double ratioH = (double)curPhoto.height / (double)picPanel.Height;
 					
 					int pbw = picPanel.Width;
 					int pbh = picPanel.Height;
 					
-					if(kindh > kindw)
+					if(ratioH > ratioW)
 					{
-						pbw = (int)(curPhoto.width / kindh);
+						pbw = (int)(curPhoto.width / ratioH);
 					}
 					else
 					{
-						pbh = (int)(curPhoto.height / kindw);
+						pbh = (int)(curPhoto.height / ratioW);
 					}
 					
 					pictureBox.Size = new Size(pbw, pbh); 
