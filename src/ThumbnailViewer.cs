@@ -161,8 +161,8 @@ namespace elritor
 					this.numCols = 1;
 				}
 
-				int col = (int)(index % numCols);
-				int row = (int)(index / numCols);
+				int col = index % numCols;
+				int row = index / numCols;
 
 				int x = ThumbnailViewer.leftPadding + col * w;
 				int y = (ThumbnailViewer.topPadding + row * h);
@@ -598,8 +598,8 @@ namespace elritor
 		{
 			lock(this)
 			{
-				this.shiftState = (((int)ModifierKeys & (int)Keys.Shift) == (int)Keys.Shift);
-				this.ctrlState = (((int)ModifierKeys & (int)Keys.Control) == (int)Keys.Control);
+				this.shiftState = ((ModifierKeys & Keys.Shift) == Keys.Shift);
+				this.ctrlState = ((ModifierKeys & Keys.Control) == Keys.Control);
 
 				base.OnMouseDown(e);
 				
@@ -725,7 +725,7 @@ namespace elritor
 			int i_keyData = (int)keyData;
 			// The low byte is compared with carriage return so Enter opens the first selected
 			// photo whatever modifiers are held.
-			if ((i_keyData & (int)0xFF) == (int)'\r')
+			if ((i_keyData & 0xFF) == (int)'\r')
 			{
 				AlbumPhoto[] photos = this.SelectedPhotos;
 				if (photos.Length > 0)
@@ -758,8 +758,8 @@ namespace elritor
 				int CurLoc = items.IndexOf(anchorItem);
 				int targetIndex = CurLoc; //Init to current index
 				ThumbnailItem targetItem = this.anchorItem; //Init to current item
-				bool shift = (((int)keyData & (int)Keys.Shift) == (int)Keys.Shift);
-				bool ctrl = (((int)keyData & (int)Keys.Control) == (int)Keys.Control);
+				bool shift = ((keyData & Keys.Shift) == Keys.Shift);
+				bool ctrl = ((keyData & Keys.Control) == Keys.Control);
 				
 				if((i_keyData & (0xFF)) == (int)Keys.Down)
 				{
@@ -885,7 +885,7 @@ namespace elritor
 					(targetRow == viewPortEndRow && lastRowIncompleteness < h/2))
 				
 				{
-					this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X,(int)(targetRow * h + ThumbnailViewer.topPadding));
+					this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X,targetRow * h + ThumbnailViewer.topPadding);
 				}
 			}
 			else
@@ -893,7 +893,7 @@ namespace elritor
 				//viewPortStartRow == viewPortEndRow
 				if (viewPortStartRow != targetRow)
 				{
-					this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X,(int)(targetRow * h + ThumbnailViewer.topPadding));
+					this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X,targetRow * h + ThumbnailViewer.topPadding);
 				}
 			}
 		}
@@ -994,7 +994,7 @@ namespace elritor
 				if (photos != null)
 				{
                     bool bShouldRearrange = false;
-					AlbumPhoto beforePhoto = null;
+					AlbumPhoto afterPhoto = null;
 					
 					if (this.MarkedAfter == -1)
 					{
@@ -1003,14 +1003,14 @@ namespace elritor
 					else if(this.MarkedAfter >= 0)
 					{
 						bShouldRearrange = true;
-						beforePhoto = ((ThumbnailItem)items[this.MarkedAfter]).Photo;
+						afterPhoto = ((ThumbnailItem)items[this.MarkedAfter]).Photo;
 					}
 					
 					if(bShouldRearrange)
 					{
-						// A null beforePhoto, used for the slot before the first item, is passed
+						// A null afterPhoto, used for the slot before the first item, is passed
 						// when the mark is -1.
-						ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_RearrangePhotos(photos,beforePhoto);
+						ConnectionStatus status = SymphonyMain.AlbumFunctions.Album_RearrangePhotos(photos,afterPhoto);
 						if (!SymphonyMain.MainForm.ContinueFunc(status,"Can't rearrange photos"))
 						{
 							return;
@@ -1025,7 +1025,7 @@ namespace elritor
 				else if (paths != null)
 				{
 
-					AlbumPhoto beforePhoto = null;
+					AlbumPhoto afterPhoto = null;
 					if(this.MarkedAfter == -1)
 					{
 						// For the -1 slot, the upload is queued with no photo to follow and the
@@ -1035,8 +1035,8 @@ namespace elritor
 					}
 					else if(this.MarkedAfter >= 0)
 					{
-						beforePhoto = ((ThumbnailItem)items[this.MarkedAfter]).Photo;
-						SymphonyMain.TransferThreads.QueueAlbumGroupUpload(paths,this.curPage,beforePhoto,false);
+						afterPhoto = ((ThumbnailItem)items[this.MarkedAfter]).Photo;
+						SymphonyMain.TransferThreads.QueueAlbumGroupUpload(paths,this.curPage,afterPhoto,false);
 					}
 				}
 			}
