@@ -24,7 +24,7 @@ namespace elritor
 			if(thread != null) return;
 			thread = new Thread(new ThreadStart(Start));
 			thread.IsBackground = true;
-			thread.Start        (                     );
+			thread.Start();
 		}
 		public void StopThread()
 		{
@@ -34,7 +34,7 @@ namespace elritor
 			{
 				// Abort state true lets the abort end the worker. False, from ClearList, makes it
 				// reset and keep looping.
-				thread.Abort((object)new SyncBoolean(true));
+				thread.Abort(new SyncBoolean(true));
 				thread = null;
 			}
 		}
@@ -46,7 +46,7 @@ namespace elritor
 				if(thread != null)
 				{
 					// Interrupts the item being read so the cleared queue starts fresh.
-					thread.Abort((object)new SyncBoolean(false));
+					thread.Abort(new SyncBoolean(false));
 				}
 				foreach(ThumbnailItem item in thumbnails)
 				{
