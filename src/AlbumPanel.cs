@@ -897,7 +897,7 @@ namespace elritor {
             this.pictureListView.TabIndex = 2;
             this.pictureListView.DragOver += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragOver);
             this.pictureListView.DragDrop += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragDrop);
-            this.pictureListView.ItemActivate += new System.EventHandler(this.PictureListViewDoubleClick);
+            this.pictureListView.ItemActivate += new System.EventHandler(this.PictureListViewItemActivate);
             this.pictureListView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.PictureListViewItemDrag);
             this.pictureListView.DragEnter += new System.Windows.Forms.DragEventHandler(this.PictureListViewDragEnter);
             this.pictureListView.DragLeave += new System.EventHandler(this.PictureListViewDragLeave);
@@ -1224,7 +1224,7 @@ namespace elritor {
             return ret;
         }
 
-        private void PictureListViewDoubleClick(object sender, EventArgs e) {
+        private void PictureListViewItemActivate(object sender, EventArgs e) {
             SymphonyMain.MainForm.TimerTimeoutRestart();
 
             // view picture
@@ -1367,10 +1367,9 @@ namespace elritor {
 
                 if (status.Status == ConnectionStatusTypes.StatusOK) {
                     //refresh!
-                    string destID = curAlbum.id;
-                    string pageID = page.id;
+                    string albumID = curAlbum.id;
                     Reload();
-                    AlbumListItem item = FindAlbum(destID);
+                    AlbumListItem item = FindAlbum(albumID);
                     if (item != null) {
                         item.Selected = true;
                         AlbumPageListItem pageItem = FindPage(page.id);
@@ -1674,7 +1673,7 @@ namespace elritor {
                 for (int i = 0; i < items.Length; i++) {
                     // The selected thumbnails are turned into the photo array the delete call
                     // expects.
-                    photos[i] = (AlbumPhoto)items[i].Photo;
+                    photos[i] = items[i].Photo;
                 }
 
                 // delete
@@ -1831,7 +1830,6 @@ namespace elritor {
 
             if (status.Status == ConnectionStatusTypes.StatusOK) {
                 AlbumPage page = (AlbumPage)status.Tag;
-                int idx = curAlbum.Pages.IndexOf(page);
                 AlbumPageListItem listItem = new AlbumPageListItem(page);
                 try {
                     // The placeholder row at e.Item is replaced by one bound to the server's page.
@@ -2241,7 +2239,7 @@ namespace elritor {
 
             // Editing items in the photo menu is allowed only when the album is not read-only.
             // Viewing and downloading are still allowed.
-            bool allowEdit = curAlbum.ReadOnly ? false : true;
+            bool allowEdit = !curAlbum.ReadOnly;
             int numSelected = thumbnailViewer1.SelectedPhotos.Length;
             bool hasSelected = numSelected > 0;
             bool singleSelected = numSelected == 1;
