@@ -657,8 +657,8 @@ namespace elritor
 			AlbumsList.Clear();
 			// Each subfolder is an album, each of its subfolders is a page, and each file is a
 			// photo. Files that FromFile rejects are dropped.
-			string myDocs = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-			string dirPath = myDocs + @"\Jordan\Album simulation";
+			string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+			string dirPath = desktop + @"\Jordan\Album simulation";
 
 			DirectoryInfo di = new DirectoryInfo(dirPath);
 			DirectoryInfo[] dirs = di.GetDirectories();
