@@ -278,8 +278,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "del photos", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "del photos", out root);
             }
             catch (Exception e)
             {
@@ -324,8 +323,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "reorder pages", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "reorder pages", out root);
             }
             catch (Exception e)
             {
@@ -366,8 +364,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "move album", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "move album", out root);
             }
             catch (Exception e)
             {
@@ -444,8 +441,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "move pages", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "move pages", out root);
             }
             catch (Exception e)
             {
@@ -550,8 +546,7 @@ namespace elritor
 				Byte[] dataBuffer = encoding.GetBytes(data);
 				HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "update album", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "update album", out root);
 			}
 			catch (Exception e)
 			{
@@ -581,8 +576,7 @@ namespace elritor
 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "update page", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "update page", out root);
 			}
 			catch (Exception e)
 			{
@@ -614,8 +608,7 @@ namespace elritor
 
 				HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "update photo", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "update photo", out root);
 			}
 			catch (Exception e)
 			{
@@ -668,8 +661,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "move photos", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "move photos", out root);
             }
             catch (Exception e)
             {
@@ -725,8 +717,7 @@ namespace elritor
                 // create request 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.MultiPart, boundary);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "del pages", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "del pages", out root);
             }
             catch (Exception e)
             {
@@ -762,8 +753,7 @@ namespace elritor
 
 				HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "del albums", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "del albums", out root);
 			}
 			catch (Exception e)
 			{
@@ -1289,8 +1279,7 @@ namespace elritor
 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "update default permissions", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "update default permissions", out root);
             }
             catch (Exception e)
             {
@@ -1318,8 +1307,7 @@ namespace elritor
 
                 HttpWebRequest webRequest = con.HttpPOSTRequest(url, contentLength, ContentType.WWWForm, null);
                 XmlNode root;
-                ConnectionStatus s = HandlePostRequest(webRequest, dataBuffer, "update permissions", out root);
-                return s;
+                return HandlePostRequest(webRequest, dataBuffer, "update permissions", out root);
             }
             catch (Exception e)
             {
