@@ -30,13 +30,12 @@ namespace elritor
 				new System.Resources.ResourceManager(typeof(elritor.TransferList)); 
 
 				byte[] bts = (byte[])res.GetObject("mimes");
-				Encoding uft8 = Encoding.ASCII;
-				string sXmlMStr = uft8.GetString(bts);
+				string sXmlMStr = Encoding.ASCII.GetString(bts);
 
-				System.Xml.XmlDocument xdq = new System.Xml.XmlDocument();
-				xdq.LoadXml(sXmlMStr);
+				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+				doc.LoadXml(sXmlMStr);
 
-				System.Xml.XmlNode rt = SF_utils.getSon(xdq, "mime-types");
+				System.Xml.XmlNode rt = SF_utils.getSon(doc, "mime-types");
 
 				for(System.Xml.XmlNode mm = SF_utils.getSon(rt, "mime-mapping"); 
 				mm != null; 
