@@ -99,7 +99,7 @@ namespace elritor
 			this.picClose.TabIndex = 2;
 			this.picClose.TabStop = false;
 			this.toolTip1.SetToolTip(this.picClose, "Close popup");
-			this.picClose.Click += new System.EventHandler(this.PictureBox1Click);
+			this.picClose.Click += new System.EventHandler(this.PicCloseClick);
 			// 
 			// newMailLinksPanel1
 			// 
@@ -292,7 +292,7 @@ namespace elritor
 		}
 
 		// close button pressed
-		private void PictureBox1Click(object sender, System.EventArgs e)
+		private void PicCloseClick(object sender, System.EventArgs e)
 		{
 			Disappear();
 		}

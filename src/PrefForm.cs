@@ -586,7 +586,7 @@ namespace elritor
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Preferences";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormClosing);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.PrefFormClosing);
 			((System.ComponentModel.ISupportInitialize)(this.timeoutSecs)).EndInit();
 			this.grpPopup.ResumeLayout(false);
 			this.popupAutoClosePanel.ResumeLayout(false);
@@ -741,7 +741,7 @@ namespace elritor
 		}
 		
 		
-		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void PrefFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// Closing is cancelled so the form survives; the close is treated as Cancel, which
 			// restores the last saved values and hides the form instead.
