@@ -797,25 +797,25 @@ namespace elritor
 			else if(col == 2)
 			{	// modify time
 
-				bool xnull1 = false;
-				bool ynull1 = false;
+				bool xIsParent = false;
+				bool yIsParent = false;
 
 				if(xx._itemType == LocalItemType.LocalParentFolderType)
-					xnull1 = true;
+					xIsParent = true;
 				if(yy._itemType == LocalItemType.LocalParentFolderType)
-					ynull1 = true;
+					yIsParent = true;
 
-				if(xnull1)
+				if(xIsParent)
 				{
-					if(ynull1)
+					if(yIsParent)
 						return 0;
 				}
 				// The parent folder entry comes first in ascending order, ahead of every dated
 				// item.
-				if(xnull1)
+				if(xIsParent)
 					return -inter;
 
-				if(ynull1)
+				if(yIsParent)
 					return inter;
 
 				DateTime xx_time;
