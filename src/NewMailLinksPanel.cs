@@ -128,7 +128,7 @@ namespace elritor
 			LinkLabel theLink = (LinkLabel)sender;
 			// The link is removed and reported to the monitor only when AccessWebSite returns
 			// true.
-			if( SymphonyMain.MainForm.AccessWebSite( URL, ((LinkLabel)sender).Text) )
+			if( SymphonyMain.MainForm.AccessWebSite( URL, theLink.Text) )
 			{
 				// remove link from the display
 				mainPanel.Controls.Remove(theLink);

@@ -664,7 +664,7 @@ namespace elritor
 			// write new version to disk
 			try
 			{
-				while ((cnt = br.Read(readBuffer,0,System.Convert.ToInt32(readBuffer.Length))) > 0)
+				while ((cnt = br.Read(readBuffer,0,readBuffer.Length)) > 0)
 				{
 					if (pf.isCancelled()) {break;}
 					// write to disk
