@@ -24,8 +24,8 @@ namespace elritor
         public void Reset()
         {
             prefTable.Clear();
-            SetInt(PrefStrings.BCaseDefaultRemoteView, 0);
-            SetInt(PrefStrings.BCaseDefaultLocalView, 0);
+            SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
+            SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
             SetInt(PrefStrings.DefaultUploadFolderId, 0);
             SetString(PrefStrings.DefaultUploadFolderTxt, "");
             // Path of the current user's Desktop folder at the time Reset runs.
@@ -121,7 +121,7 @@ namespace elritor
         {
             // Null values are ignored, leaving any earlier value in place.
             if(val != null)
-                prefTable[prefKey] = val.ToString();
+                prefTable[prefKey] = val;
         }
 
         public string GetAllPref()
