@@ -10,7 +10,7 @@ using System.Xml;
 namespace elritor
 {
 	/// <summary>
-	/// Talks to the server (wire format: PROTOCOL.md). Every answer is HTTP 200 and carries its
+	/// Talks to the server. Every answer is HTTP 200 and carries its
 	/// status in the X-Status-Code header; a timeout gives StatusRetry, any other exception
 	/// StatusFailure with the exception's message.
 	/// </summary>

@@ -16,8 +16,8 @@ using System.Xml.Linq;
 namespace ServerStandIn
 {
 	/// <summary>
-	/// The server stand-in: an HttpListener on 127.0.0.1 that speaks the wire format of
-	/// PROTOCOL.md and keeps every account, session, file, album and mail in memory.
+	/// The server stand-in: an HttpListener on 127.0.0.1 that speaks the client's wire format
+	/// and keeps every account, session, file, album and mail in memory.
 	/// </summary>
 	public partial class StandInServer : IDisposable
 	{
