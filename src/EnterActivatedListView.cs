@@ -12,7 +12,7 @@ namespace elritor
 			int key = (int)keyData;
 			// Enter is 13 in the low byte; masking also catches Enter with modifier keys. The key
 			// is consumed even with nothing selected.
-			if((key & 0xff) == 13)
+			if((key & 0xff) == (int)Keys.Enter)
 			{
 				if(SelectedItems.Count > 0)
 					this.OnItemActivate(new EventArgs());
