@@ -146,7 +146,7 @@ namespace elritor
 			if(curItem > 0)
 			{	// first item doesn't have a delay
 				TimeSpan delay = DateTime.Now - startTime;
-				double delayed = ((double) delay.TotalMilliseconds / 1000);
+				double delayed = delay.TotalMilliseconds / 1000;
 				// Running mean over curItem earlier samples, seeded with InitialAverageDelay; e.g.
 				// avg 2.0 after 1 item plus a 5 s gap gives (2.0*1+5)/2 = 3.5 s.
 				avgDelay = (avgDelay * curItem + delayed) / (curItem + 1);

@@ -140,7 +140,7 @@ namespace elritor
 			if (totalSize<=0) return 0;
 			// Example: 750 of 1000 bytes gives 75; overshoot such as 1200 of 1000 is clamped to
 			// 100.
-			int perc=(int)(100.0*(double)(bytesSent)/(double)(totalSize));
+			int perc=(int)(100.0*bytesSent/totalSize);
 			if (perc>100) perc=100;
 			return perc;
 		}
@@ -151,7 +151,7 @@ namespace elritor
 			if (timeElapsed.TotalSeconds==0) return 0;
 			// Example: 1,048,576 bytes over 4 seconds gives 262144 bytes/sec; the int cast
 			// truncates.
-			return (int)((double)(bytesSent)/timeElapsed.TotalSeconds);
+			return (int)(bytesSent/timeElapsed.TotalSeconds);
 		}
 
 		public int GetTimeLeftSecs()
@@ -160,7 +160,7 @@ namespace elritor
 			// -1 means unknown, which Refresh shows as "???".
 			if (speed==0 || totalSize<=0) return -1;
 			// Example: 1000 bytes left at 250 bytes/sec gives 4 seconds.
-			return (int)(((double)totalSize-(double)bytesSent)/(double)speed);
+			return (int)(((double)totalSize-bytesSent)/speed);
 		}
 
 		public int GetElapsedTimeSecs()
