@@ -344,19 +344,19 @@ namespace elritor
 				// those cells.
 				if (trans.status==TransferStatus.Progressing || trans.status==TransferStatus.Ending || trans.status==TransferStatus.Starting)
 				{
-					int render=trans.GetSpeedBytesSec();
-					if (render>=0)
-						SubItems[4].Text=SF_utils.FileSizeToString(render)+"/Sec";
+					int value=trans.GetSpeedBytesSec();
+					if (value>=0)
+						SubItems[4].Text=SF_utils.FileSizeToString(value)+"/Sec";
 					else
 						SubItems[4].Text="???";
-					render=trans.GetTimeLeftSecs();
-					if (render>=0)
-						SubItems[7].Text=SF_utils.GetTimeRepresentation(render);
+					value=trans.GetTimeLeftSecs();
+					if (value>=0)
+						SubItems[7].Text=SF_utils.GetTimeRepresentation(value);
 					else
 						SubItems[7].Text="???";
-					render=trans.GetElapsedTimeSecs();
-					if (render>=0)
-						SubItems[8].Text=SF_utils.GetTimeRepresentation(render);
+					value=trans.GetElapsedTimeSecs();
+					if (value>=0)
+						SubItems[8].Text=SF_utils.GetTimeRepresentation(value);
 					else
 						SubItems[8].Text="???";
 				}
@@ -698,7 +698,6 @@ namespace elritor
 
 		public int CountActiveAndWaiting()
 		{
-			int render=0;
 			int actual=0;
 			lock (this)
 			{
@@ -711,20 +710,19 @@ namespace elritor
 					if (trans.status==TransferStatus.Cancelled || trans.status==TransferStatus.Completed || trans.status==TransferStatus.Failed) continue;
 					actual++;
 				}
-				render=actual;
 			}
-			return render;
+			return actual;
 		}
 
 		public TransferDetails GetActiveTransfer()
 		{
-			TransferDetails render=null;
+			TransferDetails ret=null;
 			lock (this)
 			{
 				if (activeItem==null) return null;
-				render=activeItem.GetTransfer();
+				ret=activeItem.GetTransfer();
 			}
-			return render;			
+			return ret;			
 		}
 
 		// sets the 'after' field of all of the transfers of group num
@@ -767,9 +765,9 @@ namespace elritor
 					return null;
 				}
 				activeItem=(TransferItem)Items[nextTrans];
-				TransferDetails render=activeItem.GetTransfer();
-				render.Activate();
-				return render;
+				TransferDetails ret=activeItem.GetTransfer();
+				ret.Activate();
+				return ret;
 			}
 		}
 	}
