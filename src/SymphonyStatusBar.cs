@@ -250,11 +250,11 @@ namespace elritor
 				// set widths accordingly
 				int totalWidth = this.Size.Width;
 				// Each of the three panels gets a third, e.g. a 600 pixel bar gives 200 each.
-				int halfWidth = totalWidth / 3;
+				int thirdWidth = totalWidth / 3;
 
-				panelDownload.Width = Math.Max( halfWidth, panelDownload.MinWidth );
-				panelUpload.Width = Math.Max( halfWidth, panelUpload.MinWidth );
-				panelAction.Width = Math.Max( halfWidth, panelAction.MinWidth );
+				panelDownload.Width = Math.Max( thirdWidth, panelDownload.MinWidth );
+				panelUpload.Width = Math.Max( thirdWidth, panelUpload.MinWidth );
+				panelAction.Width = Math.Max( thirdWidth, panelAction.MinWidth );
 			}
 			else
 			{
