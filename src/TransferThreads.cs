@@ -689,13 +689,12 @@ namespace elritor
             {
                 AlbumData album = destPage.Parent;
                 string destPageId = album.Owner + "&" + album.id + "&" + destPage.id;
-                string newSrcPath = srcPath;
                 string fileName = Path.GetFileName(srcPath);
 
-                FileInfo fileInfo = new FileInfo(newSrcPath);
+                FileInfo fileInfo = new FileInfo(srcPath);
 
                 bool folder = false;
-                TransferDetails trans = new TransferDetails(newSrcPath, fileName, destPageId,
+                TransferDetails trans = new TransferDetails(srcPath, fileName, destPageId,
                     fileInfo.Length, folder, TransferType.Album);
                 trans.groupNum = group;
                 trans.after = after;
