@@ -140,7 +140,7 @@ namespace elritor
 			if (totalSize<=0) return 0;
 			// Example: 750 of 1000 bytes gives 75; overshoot such as 1200 of 1000 is clamped to
 			// 100.
-			int perc=(int)(100.0*(double)(bytesSent)/(double)(totalSize));
+			int perc=(int)(100.0*bytesSent/totalSize);
 			if (perc>100) perc=100;
 			return perc;
 		}
@@ -151,7 +151,7 @@ namespace elritor
 			if (timeElapsed.TotalSeconds==0) return 0;
 			// Example: 1,048,576 bytes over 4 seconds gives 262144 bytes/sec; the int cast
 			// truncates.
-			return (int)((double)(bytesSent)/timeElapsed.TotalSeconds);
+			return (int)(bytesSent/timeElapsed.TotalSeconds);
 		}
 
 		public int GetTimeLeftSecs()
@@ -160,7 +160,7 @@ namespace elritor
 			// -1 means unknown, which Refresh shows as "???".
 			if (speed==0 || totalSize<=0) return -1;
 			// Example: 1000 bytes left at 250 bytes/sec gives 4 seconds.
-			return (int)(((double)totalSize-(double)bytesSent)/(double)speed);
+			return (int)(((double)totalSize-bytesSent)/speed);
 		}
 
 		public int GetElapsedTimeSecs()
@@ -344,19 +344,19 @@ namespace elritor
 				// those cells.
 				if (trans.status==TransferStatus.Progressing || trans.status==TransferStatus.Ending || trans.status==TransferStatus.Starting)
 				{
-					int render=trans.GetSpeedBytesSec();
-					if (render>=0)
-						SubItems[4].Text=SF_utils.FileSizeToString(render)+"/Sec";
+					int value=trans.GetSpeedBytesSec();
+					if (value>=0)
+						SubItems[4].Text=SF_utils.FileSizeToString(value)+"/Sec";
 					else
 						SubItems[4].Text="???";
-					render=trans.GetTimeLeftSecs();
-					if (render>=0)
-						SubItems[7].Text=SF_utils.GetTimeRepresentation(render);
+					value=trans.GetTimeLeftSecs();
+					if (value>=0)
+						SubItems[7].Text=SF_utils.GetTimeRepresentation(value);
 					else
 						SubItems[7].Text="???";
-					render=trans.GetElapsedTimeSecs();
-					if (render>=0)
-						SubItems[8].Text=SF_utils.GetTimeRepresentation(render);
+					value=trans.GetElapsedTimeSecs();
+					if (value>=0)
+						SubItems[8].Text=SF_utils.GetTimeRepresentation(value);
 					else
 						SubItems[8].Text="???";
 				}
@@ -698,7 +698,6 @@ namespace elritor
 
 		public int CountActiveAndWaiting()
 		{
-			int render=0;
 			int actual=0;
 			lock (this)
 			{
@@ -711,20 +710,19 @@ namespace elritor
 					if (trans.status==TransferStatus.Cancelled || trans.status==TransferStatus.Completed || trans.status==TransferStatus.Failed) continue;
 					actual++;
 				}
-				render=actual;
 			}
-			return render;
+			return actual;
 		}
 
 		public TransferDetails GetActiveTransfer()
 		{
-			TransferDetails render=null;
+			TransferDetails ret=null;
 			lock (this)
 			{
 				if (activeItem==null) return null;
-				render=activeItem.GetTransfer();
+				ret=activeItem.GetTransfer();
 			}
-			return render;			
+			return ret;			
 		}
 
 		// sets the 'after' field of all of the transfers of group num
@@ -767,9 +765,9 @@ namespace elritor
 					return null;
 				}
 				activeItem=(TransferItem)Items[nextTrans];
-				TransferDetails render=activeItem.GetTransfer();
-				render.Activate();
-				return render;
+				TransferDetails ret=activeItem.GetTransfer();
+				ret.Activate();
+				return ret;
 			}
 		}
 	}
