@@ -143,7 +143,7 @@ namespace elritor
 			// the id is not under node.
 			for (TreeFolder	tf = (TreeFolder)node.FirstNode; tf != null; tf = (TreeFolder)tf.NextNode)
 			{
-				retval = FindFolderNode(id, (TreeFolder)tf, false);
+				retval = FindFolderNode(id, tf, false);
 				if (retval != null)
 				{
 					return retval;
@@ -184,7 +184,7 @@ namespace elritor
 			folder.Nodes.Add(addedNode);
 			folder._BCItems.Add(addedItem);
 
-			this.remoteFoldersIds.Add(serverStatus.Message, (TreeFolder)addedNode);
+			this.remoteFoldersIds.Add(serverStatus.Message, addedNode);
 
 			// Rebuilds the list from currentFolder._BCItems, so the new folder appears if its
 			// parent is the folder on display.

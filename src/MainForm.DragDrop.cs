@@ -79,7 +79,7 @@ namespace elritor
 				// The folder picked in the dialog replaces the default upload folder and is
 				// selected in the remote tree, whose name is passed to each upload.
 				uploadFolderId = prefForm.remTree.folderID;
-				remoteTreeView.SelectedNode = (TreeNode)FindFolderNodeInTree(uploadFolderId);
+				remoteTreeView.SelectedNode = FindFolderNodeInTree(uploadFolderId);
 				if (pref.GetBool(PrefStrings.NotifyTransfer)) 
 				{
 				    transferFrm.Text = "Uploading...";
@@ -477,7 +477,6 @@ namespace elritor
 
 				// lastSelectedNode was recorded in DragEnter when local items came in; it is the
 				// folder the items left, so both source and target are reread to show the move.
-				string previousPath = ((FolderItem)lastSelectedNode.Tag).Path;
 				localTreeView.rereadNode(lastSelectedNode);
 				if (!lastSelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(targetNode);
@@ -493,7 +492,6 @@ namespace elritor
 			if (selectedDirectoryNode != null) 
 			{
 				selectedDirInfo = new DirectoryInfo(((FolderItem)selectedDirectoryNode.Tag).Path);
-				string name = selectedDirInfo.Name;
 
 				try 
 				{
@@ -503,8 +501,6 @@ namespace elritor
 				{
 					MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
-				string previousPath = ((FolderItem)prevLocalTreeNode.Tag).Path;
-				string currentPath = ((FolderItem)selectedDirectoryNode.Tag).Path;
 				localTreeView.rereadNode(targetNode);
 				if (!localTreeView.SelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(localTreeView.SelectedNode);

@@ -288,7 +288,7 @@ namespace elritor
 			/* Figure out where to drop. */
 			if (dropItem != null && dropItem._itemType == LocalItemType.LocalFolderType)
 			{
-				destPath = ((FileSystemInfo)dropItem._dirInfo).FullName;
+				destPath = dropItem._dirInfo.FullName;
 			}
 			// Dropping on an item but said item isn't a valid drop point for folders, abort.
 			else if ((dropItem != null) && (dropItem._itemType == LocalItemType.LocalSystemFolderType))
@@ -1043,7 +1043,7 @@ namespace elritor
 			TimerTimeoutRestart();
 			this.Cursor = Cursors.WaitCursor;
 
-            TreeNode selNode = (TreeNode)this.localTreeView.SelectedNode.Parent;
+            TreeNode selNode = this.localTreeView.SelectedNode.Parent;
 			if (selNode == null)
 			{
 				// At a root node there is nothing above, so the Up menu item is disabled.
@@ -1068,7 +1068,7 @@ namespace elritor
 			}
 			this.Cursor = Cursors.WaitCursor;
 			this.localTreeView.SelectedNode = this.localTreeView.Nodes[0];
-            this.localTreeView.rereadNode((TreeNode)this.localTreeView.SelectedNode);
+            this.localTreeView.rereadNode(this.localTreeView.SelectedNode);
 			this.Cursor = Cursors.Default;
 		}
 

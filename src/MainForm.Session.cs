@@ -893,8 +893,7 @@ namespace elritor
 				{
 					string s="Some items may not have been presented due to encoding errors.\n";
 					s+="Some descriptions for shown items may not be displayed due to encoding errors.";
-					String errorMsg = s;
-					MessageBox.Show(errorMsg, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);				
+					MessageBox.Show(s, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);				
 				}
 					
 				return true;
@@ -906,8 +905,7 @@ namespace elritor
 				{
 					string s="Sorry, but you are already logged out of your account.\n";
 					s+="To login again you'll have to re-enter your username and password.";
-					String errorMsg = s;
-					MessageBox.Show(errorMsg, "Already Logged Out", MessageBoxButtons.OK, MessageBoxIcon.Error);				
+					MessageBox.Show(s, "Already Logged Out", MessageBoxButtons.OK, MessageBoxIcon.Error);				
 					ChangeFormMode(MainFormMode.ModeSignIn);
 				}
 				return false;
@@ -918,8 +916,7 @@ namespace elritor
 				{
 					string s="Sorry, but your account has timed out.\n";
 					s+="To login again you'll have to re-enter your username and password.";
-					String errorMsg = s;
-					MessageBox.Show(errorMsg, "Already Logged Out", MessageBoxButtons.OK, MessageBoxIcon.Error);				
+					MessageBox.Show(s, "Already Logged Out", MessageBoxButtons.OK, MessageBoxIcon.Error);				
 					ChangeFormMode(MainFormMode.ModeSignIn);
 				}
 				return false;
@@ -932,8 +929,7 @@ namespace elritor
 					string s="Server doesn't respond. Please try to login again in a few seconds.\n";
 					s+="If login still doesn't succeed, send mail to symphony@vendor.example";
 				
-					String errorMsg = s;
-					MessageBox.Show(errorMsg, "Fatal Error", MessageBoxButtons.OK, MessageBoxIcon.Error);				
+					MessageBox.Show(s, "Fatal Error", MessageBoxButtons.OK, MessageBoxIcon.Error);				
 					ChangeFormMode(MainFormMode.ModeSignIn);
 				}
 				return false;
@@ -1206,8 +1202,6 @@ namespace elritor
 		{
 			TimerTimeoutRestart();
 
-			int popupTimeout=pref.GetInt(PrefStrings.PopupAutoClose);
-			
 			// Restores the window only when there is at least one new-mail link; otherwise the
 			// menu item does nothing.
 			if (mon.CountLinks()>0)

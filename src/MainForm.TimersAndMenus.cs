@@ -89,7 +89,7 @@ namespace elritor
                         // clear-and-rebuild.
                         remoteTreeView.BeginUpdate();
                         remoteTreeView.Nodes.Clear();
-                        remoteTreeView.Nodes.Add((TreeNode)newTree);
+                        remoteTreeView.Nodes.Add(newTree);
                         newTree.ExpandAll();
                         remoteTreeView.EndUpdate();
                         TreeFolder newNodeChosen = FindFolderNodeInTree(nodeIDChosen);
@@ -393,8 +393,6 @@ namespace elritor
 		private void MnuUserNameMeasureItem(object sender, System.Windows.Forms.MeasureItemEventArgs e)
 		{
 			SymphonyMain.DebugWindow.AddDebug("measuring");
-			MenuItem mi = (MenuItem)sender;
-			
 			SizeF stringSize;
 			using (Font font = new Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point))
 			{
