@@ -220,22 +220,22 @@ namespace elritor
 				//SAVE CURRENT SETTINGS
 				//save current drive views
 				if (mnuRemoteViewLarge.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 0);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
 				}
 				if (mnuRemoteViewList.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 1);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewSmall);
 				}
 				if (mnuRemoteViewDetails.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 2);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewDetails);
 				}
 				if (mnuLocalViewLarge.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 0);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
 				}
 				if (mnuLocalViewList.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 1);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewSmall);
 				}
 				if (mnuLocalViewDetails.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 2);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewDetails);
 				}
 				
 				//Main Window Size
