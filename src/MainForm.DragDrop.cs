@@ -516,7 +516,7 @@ namespace elritor
 			// The AfterSelect handler is detached while the drag moves the selection to the
 			// hovered node, so highlighting a drop target does not reload the local list; every
 			// return path below reattaches it exactly once.
-			localTreeView.AfterSelect -= tmpLocalEvHand;
+			localTreeView.AfterSelect -= localAfterSelectHandler;
 			e.Effect = DragDropEffects.None;
 
 			if (e.Data.GetDataPresent(System.Windows.Forms.DataFormats.FileDrop, false)) 
@@ -554,13 +554,13 @@ namespace elritor
 					localTreeView.SelectedNode = prevLocalTreeNode;
 					prevLocalNodeIsKept = false;
 				}
-				localTreeView.AfterSelect += tmpLocalEvHand;
+				localTreeView.AfterSelect += localAfterSelectHandler;
 				return;
 			}
 			//operation is disabled - nothing to highlight
 			if (e.Effect == DragDropEffects.None) 
 			{
-				localTreeView.AfterSelect += tmpLocalEvHand;
+				localTreeView.AfterSelect += localAfterSelectHandler;
 				return;
 			}
 
@@ -590,7 +590,7 @@ namespace elritor
 				prevLocalNodeIsKept = true;
 			}
             localTreeView.SelectedNode = curNode;
-			localTreeView.AfterSelect += tmpLocalEvHand;
+			localTreeView.AfterSelect += localAfterSelectHandler;
 		}
 
 		private void remoteListViewDragOver(object sender, DragEventArgs e)
@@ -902,7 +902,7 @@ namespace elritor
             // The AfterSelect handler is detached for the whole method so that selecting the
             // hovered folder as a highlight does not load its contents; each exit reattaches it,
             // and an exit without reattaching would leave the tree deaf to later selections.
-            remoteTreeView.AfterSelect -= tmpRemoteEvHand;
+            remoteTreeView.AfterSelect -= remoteAfterSelectHandler;
             Point curPosition = remoteTreeView.PointToClient(new Point(e.X, e.Y));
             TreeFolder curFolder = (TreeFolder)remoteTreeView.GetNodeAt(curPosition.X, curPosition.Y);
 
@@ -942,7 +942,7 @@ namespace elritor
 					remoteTreeView.SelectedNode = prevRemoteTreeNode;
 					prevRemoteNodeIsKept = false;
 				}
-				remoteTreeView.AfterSelect += tmpRemoteEvHand;
+				remoteTreeView.AfterSelect += remoteAfterSelectHandler;
 				return;
 			} 
 
@@ -956,7 +956,7 @@ namespace elritor
 			}
 			
 			remoteTreeView.SelectedNode = curFolder;
-            remoteTreeView.AfterSelect += tmpRemoteEvHand;
+            remoteTreeView.AfterSelect += remoteAfterSelectHandler;
 		}
 
 		private void remoteTreeViewItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)

@@ -126,10 +126,10 @@ namespace elritor
 				// AfterSelect is detached while the selection is restored, so returning to the
 				// remembered node does not trigger a folder reload. It is reattached straight
 				// afterwards.
-				localTreeView.AfterSelect -= tmpLocalEvHand;
+				localTreeView.AfterSelect -= localAfterSelectHandler;
 				localTreeView.SelectedNode = prevLocalTreeNode;
 				prevLocalNodeIsKept = false;
-				localTreeView.AfterSelect += tmpLocalEvHand;
+				localTreeView.AfterSelect += localAfterSelectHandler;
 			}
 		}
 
@@ -156,11 +156,11 @@ namespace elritor
             // cleared.
             if (prevRemoteNodeIsKept)
             {
-                remoteTreeView.AfterSelect -= tmpRemoteEvHand;
+                remoteTreeView.AfterSelect -= remoteAfterSelectHandler;
                 remoteTreeView.SelectedNode = prevRemoteTreeNode;
                 prevRemoteTreeNode = null;
                 prevRemoteNodeIsKept = false;
-                remoteTreeView.AfterSelect += tmpRemoteEvHand;
+                remoteTreeView.AfterSelect += remoteAfterSelectHandler;
             }
         }
 

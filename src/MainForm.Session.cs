@@ -765,7 +765,7 @@ namespace elritor
 					notifyIcon.Visible=true;
 					
 					// turn-off for one additional syncronization if it was there
-					localTreeView.AfterSelect-=tmpLocalEvHand;
+					localTreeView.AfterSelect-=localAfterSelectHandler;
 
 					try
 					{
@@ -1186,7 +1186,7 @@ namespace elritor
 						
 					// Re-attaches the handler detached in minimizeToTray. Restoring twice without
 					// minimising in between would attach it twice.
-					localTreeView.AfterSelect+=tmpLocalEvHand;
+					localTreeView.AfterSelect+=localAfterSelectHandler;
 				}
 			}
 

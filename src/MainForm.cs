@@ -234,8 +234,8 @@ namespace elritor
         public FolderTreeView localTreeView;
         private EnterActivatedListView remoteListView;
         private EnterActivatedListView localListView;
-        public System.Windows.Forms.TreeViewEventHandler tmpRemoteEvHand;
-        public System.Windows.Forms.TreeViewEventHandler tmpLocalEvHand;
+        public System.Windows.Forms.TreeViewEventHandler remoteAfterSelectHandler;
+        public System.Windows.Forms.TreeViewEventHandler localAfterSelectHandler;
 
         /// <summary>
         /// This starts as null, so code that reads it must handle the case where no node has been
@@ -379,8 +379,8 @@ namespace elritor
             SymphonyMain.Monitor.Updated += new MonitorUpdatedEventHandler(MonitorUpdated);
             // The selection handlers are built once and kept in public fields, so other code can
             // attach or detach these same delegate instances on the tree views.
-            tmpRemoteEvHand = new TreeViewEventHandler(remoteTreeViewAfterSelect);
-            tmpLocalEvHand = new TreeViewEventHandler(LocalTreeViewAfterSelect);
+            remoteAfterSelectHandler = new TreeViewEventHandler(remoteTreeViewAfterSelect);
+            localAfterSelectHandler = new TreeViewEventHandler(LocalTreeViewAfterSelect);
 
 			// Order matters here. Windows Forms docks controls in reverse z-order. Each control is
 			// sent to the back in turn (.NET's Controls.Add does so with a child, Mono's does not),
