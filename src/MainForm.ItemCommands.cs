@@ -330,7 +330,7 @@ namespace elritor
 				}
 			}
 
-			/* Drop was for some BUSINESS CASE ITEMS? */
+			/* Drop was for some BRIEFCASE ITEMS? */
 			if (bItems != null)
 			{
                 this.Cursor = Cursors.WaitCursor;
