@@ -79,7 +79,7 @@ namespace elritor
 				// The folder picked in the dialog replaces the default upload folder and is
 				// selected in the remote tree, whose name is passed to each upload.
 				uploadFolderId = prefForm.remTree.folderID;
-				remoteTreeView.SelectedNode = (TreeNode)FindFolderNodeInTree(uploadFolderId);
+				remoteTreeView.SelectedNode = FindFolderNodeInTree(uploadFolderId);
 				if (pref.GetBool(PrefStrings.NotifyTransfer)) 
 				{
 				    transferFrm.Text = "Uploading...";
@@ -220,22 +220,22 @@ namespace elritor
 				//SAVE CURRENT SETTINGS
 				//save current drive views
 				if (mnuRemoteViewLarge.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 0);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
 				}
 				if (mnuRemoteViewList.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 1);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewSmall);
 				}
 				if (mnuRemoteViewDetails.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, 2);
+					pref.SetInt(PrefStrings.BCaseDefaultRemoteView, (int)Constants.ElriTorViewTypes.VirtFolderViewDetails);
 				}
 				if (mnuLocalViewLarge.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 0);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewLarge);
 				}
 				if (mnuLocalViewList.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 1);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewSmall);
 				}
 				if (mnuLocalViewDetails.Checked) {
-					pref.SetInt(PrefStrings.BCaseDefaultLocalView, 2);
+					pref.SetInt(PrefStrings.BCaseDefaultLocalView, (int)Constants.ElriTorViewTypes.VirtFolderViewDetails);
 				}
 				
 				//Main Window Size
@@ -477,7 +477,6 @@ namespace elritor
 
 				// lastSelectedNode was recorded in DragEnter when local items came in; it is the
 				// folder the items left, so both source and target are reread to show the move.
-				string previousPath = ((FolderItem)lastSelectedNode.Tag).Path;
 				localTreeView.rereadNode(lastSelectedNode);
 				if (!lastSelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(targetNode);
@@ -493,7 +492,6 @@ namespace elritor
 			if (selectedDirectoryNode != null) 
 			{
 				selectedDirInfo = new DirectoryInfo(((FolderItem)selectedDirectoryNode.Tag).Path);
-				string name = selectedDirInfo.Name;
 
 				try 
 				{
@@ -503,8 +501,6 @@ namespace elritor
 				{
 					MessageBox.Show(exceptionIO.Message, "Can't move item", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
-				string previousPath = ((FolderItem)prevLocalTreeNode.Tag).Path;
-				string currentPath = ((FolderItem)selectedDirectoryNode.Tag).Path;
 				localTreeView.rereadNode(targetNode);
 				if (!localTreeView.SelectedNode.Equals(targetNode))
 					localTreeView.rereadNode(localTreeView.SelectedNode);
@@ -520,7 +516,7 @@ namespace elritor
 			// The AfterSelect handler is detached while the drag moves the selection to the
 			// hovered node, so highlighting a drop target does not reload the local list; every
 			// return path below reattaches it exactly once.
-			localTreeView.AfterSelect -= tmpLocalEvHand;
+			localTreeView.AfterSelect -= localAfterSelectHandler;
 			e.Effect = DragDropEffects.None;
 
 			if (e.Data.GetDataPresent(System.Windows.Forms.DataFormats.FileDrop, false)) 
@@ -558,13 +554,13 @@ namespace elritor
 					localTreeView.SelectedNode = prevLocalTreeNode;
 					prevLocalNodeIsKept = false;
 				}
-				localTreeView.AfterSelect += tmpLocalEvHand;
+				localTreeView.AfterSelect += localAfterSelectHandler;
 				return;
 			}
 			//operation is disabled - nothing to highlight
 			if (e.Effect == DragDropEffects.None) 
 			{
-				localTreeView.AfterSelect += tmpLocalEvHand;
+				localTreeView.AfterSelect += localAfterSelectHandler;
 				return;
 			}
 
@@ -594,7 +590,7 @@ namespace elritor
 				prevLocalNodeIsKept = true;
 			}
             localTreeView.SelectedNode = curNode;
-			localTreeView.AfterSelect += tmpLocalEvHand;
+			localTreeView.AfterSelect += localAfterSelectHandler;
 		}
 
 		private void remoteListViewDragOver(object sender, DragEventArgs e)
@@ -906,7 +902,7 @@ namespace elritor
             // The AfterSelect handler is detached for the whole method so that selecting the
             // hovered folder as a highlight does not load its contents; each exit reattaches it,
             // and an exit without reattaching would leave the tree deaf to later selections.
-            remoteTreeView.AfterSelect -= tmpRemoteEvHand;
+            remoteTreeView.AfterSelect -= remoteAfterSelectHandler;
             Point curPosition = remoteTreeView.PointToClient(new Point(e.X, e.Y));
             TreeFolder curFolder = (TreeFolder)remoteTreeView.GetNodeAt(curPosition.X, curPosition.Y);
 
@@ -946,7 +942,7 @@ namespace elritor
 					remoteTreeView.SelectedNode = prevRemoteTreeNode;
 					prevRemoteNodeIsKept = false;
 				}
-				remoteTreeView.AfterSelect += tmpRemoteEvHand;
+				remoteTreeView.AfterSelect += remoteAfterSelectHandler;
 				return;
 			} 
 
@@ -960,7 +956,7 @@ namespace elritor
 			}
 			
 			remoteTreeView.SelectedNode = curFolder;
-            remoteTreeView.AfterSelect += tmpRemoteEvHand;
+            remoteTreeView.AfterSelect += remoteAfterSelectHandler;
 		}
 
 		private void remoteTreeViewItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)
